@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// Flies to cell cellmove and deletes the chip there when it arrives.
+/// </summary>
+public class ChipRainbowParticle : MonoBehaviour {
+	public int cellmove;
+	private float speed;
+	private float startTime;
+	private Vector3 spritePosition;
+	private Vector3 spriteDestination;
+	private int isMoving;
+	public float chipSpeed;
+	public float chipAcelerate;
+	private float journeyLength;
+	private Round currentRound;
+
+    void Start () {
+		currentRound = GameObject.FindGameObjectWithTag ("round").GetComponent<Round> ();
+		currentRound.animdelay.Add (gameObject);
+		SetMoveParams ();
+    }
+
+	void Update () {
+		if (isMoving == 2) {
+			// Speed grows by chipAcelerate each frame; Lerp clamps at 1, so arrival is exact.
+			speed = speed + chipAcelerate;
+			float distCovered = (Time.time - startTime) * speed;
+			if (journeyLength != 0) {
+				float fracJourney = distCovered / journeyLength;
+				gameObject.transform.position = Vector3.Lerp (spritePosition, spriteDestination, fracJourney);
+			}
+			if (gameObject.transform.position == spriteDestination) {
+				// The chip is read again on arrival because the cell may have changed or emptied
+				// during the flight.
+				GameObject achip = currentRound.cells [cellmove].curObjLayers [1];
+				if (achip != null) {
+					achip.GetComponent<ChipBehaviour> ().DeleteChip (gameObject);
+				}
+				currentRound.animdelay.Remove (gameObject);
+				Destroy (gameObject);
+			}
+		}
+	}
+
+	public void SetMoveParams(){
+		spritePosition = gameObject.transform.position;
+		spriteDestination = new Vector3 (currentRound.CellX (cellmove), currentRound.CellY (cellmove), Base.zLayer (4));
+		startTime = Time.time;
+		journeyLength =  Vector3.Distance(spritePosition, spriteDestination);
+		speed = chipSpeed;
+		isMoving = 2;
+	}
+
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using TMPro;
+
+public class HudMapCoins : MonoBehaviour
+{
+    void OnEnable()
+    {
+        InterfaceController.OnCoinsBuy += new InterfaceController.CoinsBuy(checkCoins);
+    }
+    void OnDisable()
+    {
+        InterfaceController.OnCoinsBuy -= new InterfaceController.CoinsBuy(checkCoins);
+    }
+    void Start()
+    {
+        checkCoins();
+
+    }
+    void Update()
+    {
+        if (BaseController.touchEventBeganByTag("b_map_plus_coins") && Base.GamePhase == Phases.WaitUser) 
+        { 
+            Base.sendMessageToObject("InterfaceController", "OpenStore");
+        }
+    }
+
+    void checkCoins()
+    {
+        Base.dataController().GetCoinsCount(GetCoinsCountCallback);
+    }
+
+    void GetCoinsCountCallback(DataResult sdata)
+    {
+        GameObject textCoins = Base.getChildObjectByName(gameObject, "textCoins");
+        TextMeshPro textСoins = textCoins.GetComponent<TextMeshPro>();
+        textСoins.text = sdata.coins_count.ToString();
+    }
+
+
+
+}
