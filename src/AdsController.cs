@@ -5,7 +5,20 @@ using UnityEngine.SceneManagement;
 public class AdsController : MonoBehaviour
 {
 		public static InterstitialAd interstitial;
+		public static RewardBasedVideoAd rewardBasedVideo;
+		static bool isRewarded = false;
 		public GameObject ourads;
+
+		void Awake ()
+		{
+			// The plugin's rewarded video is one for the whole game, so its handlers are added once.
+			if (rewardBasedVideo == null) {
+				rewardBasedVideo = RewardBasedVideoAd.Instance;
+				rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+				rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
+			}
+			CacheRewardedVideo();
+		}
 
 		void Start ()
 		{
@@ -137,15 +150,45 @@ public class AdsController : MonoBehaviour
 		{
 		}
 	
+		public void CacheRewardedVideo()
+		{
+			string rewardedAdUnitId = "YOUR_REWARDED_AD_UNIT_ID";
+			if (!rewardBasedVideo.IsLoaded()) {
+				rewardBasedVideo.LoadAd(createAdRequest(), rewardedAdUnitId);
+			}
+		}
+
+		static void HandleRewardBasedVideoRewarded(object sender, Reward args)
+		{
+			isRewarded = true;
+		}
+
+		// Once the video is closed, the window that asked for it gets the result: the out-of-moves
+		// window 2 moves or the failed game, the video-coins window and the map box the coins.
+		static void HandleRewardBasedVideoClosed(object sender, System.EventArgs args)
+		{
+			foreach (GameObject obj in SceneManager.GetActiveScene().GetRootGameObjects()) {
+				if (obj.GetComponent<MenuOutOfMoves>() != null) obj.SendMessage(isRewarded ? "ReturnToGame" : "FailedWatchVideo");
+				if (obj.GetComponent<MenuVideoCoins>() != null && isRewarded) {
+					Base.sendMessageToObject("HudMapVideoCoins", "OnVideoFinish");
+					obj.SendMessage("OnVideoFinish");
+				}
+			}
+			isRewarded = false;
+			Base.adsController().CacheRewardedVideo();
+		}
+
 		public bool isRewardedVideoLoaded ()
 		{
-			return false;
+			return rewardBasedVideo.IsLoaded();
 		}
 		
 	
 		public void ShowRewardedAd ()
 		{
-
+			if (rewardBasedVideo.IsLoaded()) {
+				rewardBasedVideo.Show();
+			}
 		}
 
 }

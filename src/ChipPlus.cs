@@ -23,17 +23,18 @@ public class ChipPlus : MonoBehaviour {
             if (subtypechip > 6) {
 				subtypechip = subtypechip - 6;
 			}
-			// When that colour is no goal, the colour of a random ChipHard goal is used instead.
+			// When that colour is no goal, the colour of a random ChipSimple goal of the round is
+			// used instead; one exists, as checked above.
 			if (!round.SubtypeInTasks(subtypechip)) {
-				int atask = Random.Range (0, hud.tasks.Length); // random task
-				GameObject ggg = hud.tasks [atask];
+				int atask = Random.Range (0, round.tasks.Length); // random task
+				GameObject ggg = round.tasks [atask].task;
 				if (ggg != null) {	
-					TypeChip typechip = hud.tasks [atask].GetComponent<ChipTask> ().typeChip;
-					while (typechip != TypeChip.ChipHard) { // choose only ChipHard task
-						atask = Random.Range (0, hud.tasks.Length);
-						typechip = hud.tasks [atask].GetComponent<ChipTask> ().typeChip;
+					TypeChip typechip = round.tasks [atask].task.GetComponent<ChipTask> ().typeChip;
+					while (typechip != TypeChip.ChipSimple) { // choose only ChipSimple task
+						atask = Random.Range (0, round.tasks.Length);
+						typechip = round.tasks [atask].task.GetComponent<ChipTask> ().typeChip;
 					}
-					subtypechip = hud.tasks [atask].GetComponent<ChipTask> ().subtypeChip;
+					subtypechip = round.tasks [atask].task.GetComponent<ChipTask> ().subtypeChip;
 				}
 			}
 			for (int i = 0; i < round.cells.Length; i++) { // create list of particles

@@ -280,8 +280,7 @@ public class ChipSimple : MonoBehaviour {
 		}
 		int chipcell = currentRound.CellXY(this.gameObject.transform.position);
 		GameObject chipnext = null;
-		// Cell 0 is skipped by this check, so a piece there never counts as covered.
-		if (chipcell > 0) {
+		if (chipcell >= 0) {
 			chipnext = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
 		}
 		if (chipnext != null) {

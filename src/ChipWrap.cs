@@ -127,8 +127,8 @@ public class ChipWrap : ChipSimple {
 
 	public void ChipNext(bool acivatebonus) {
 		int chipcell = currentRound.CellXY(this.gameObject.transform.position);
-		// Cell 0 and off-board positions are skipped, so nothing happens there.
-		if (chipcell > 0) {
+		// Off-board positions are skipped, so nothing happens there.
+		if (chipcell >= 0) {
 			GameObject chipnextback = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
 			// A covering layer-2 object takes the hit and this piece stays.
 			if (chipnextback != null) {

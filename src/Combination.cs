@@ -142,8 +142,8 @@ public class Combination {
 			if((cellup && cellup2 && cellleft && cellleft2)||(celldown && celldown2 && cellleft && cellleft2)
 				||(cellup && cellup2 && cellright && cellright2)||(celldown && celldown2 && cellright && cellright2)
 				||(cellup && celldown && cellleft && cellright)||(cellup && cellup2 && cellleft && cellright)
-				||(cellup && celldown && cellleft && cellleft)||(cellup && celldown && cellright && cellright)
-				||(celldown && celldown && cellleft && cellright))
+				||(cellup && celldown && cellleft && cellleft2)||(cellup && celldown && cellright && cellright2)
+				||(celldown && celldown2 && cellleft && cellright))
 			{
 				// At most two cross bonuses per combo, and each cell is counted once.
 				if (!cellscross.Contains(cell.cell) && cellscross.Count < 2 )

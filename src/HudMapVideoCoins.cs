@@ -25,6 +25,7 @@ public class HudMapVideoCoins : MonoBehaviour
     void Start()
     {
         SetDisabled();
+        CheckStateVideoCoins();
     }
 
     void CheckStateVideoCoins()

@@ -275,10 +275,20 @@ public class Map : MonoBehaviour {
 	}
 	
 	public int BeginOfLocation (int roundnum) {
+			foreach(Transform t in Base.getChildObjectByName(gameObject, "locations").transform) {
+					if(t.gameObject.GetComponent<MapLocation>().startRound == roundnum) {
+							return t.gameObject.GetComponent<MapLocation>().number;
+					}
+			}
 			return 0;
 	}
 
 	public GameObject GetLocation(int num) {
+			foreach(Transform t in Base.getChildObjectByName(gameObject, "locations").transform) {
+					if(t.gameObject.GetComponent<MapLocation>().number == num) {
+							return t.gameObject;
+					}
+			}
 		return null;
 	}
 	
@@ -290,9 +300,19 @@ public class Map : MonoBehaviour {
 	}
 	
 	public void CheckStateLocations() {
+			foreach(Transform t in Base.getChildObjectByName(gameObject, "locations").transform) {
+					t.gameObject.GetComponent<MapLocation>().InitLocation();
+			}
 	}
 	
+	/// <summary>
+	/// Fills Base.beginoflocation (first level of a location to its number) for MenuComplete in the
+	/// Round scene.
+	/// </summary>
 	void CacheLocations() {
+			foreach(Transform t in Base.getChildObjectByName(gameObject, "locations").transform) {
+					Base.beginoflocation[t.gameObject.GetComponent<MapLocation>().startRound] = t.gameObject.GetComponent<MapLocation>().number;
+			}
 	}
 	
 	/// <summary>

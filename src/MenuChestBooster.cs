@@ -13,18 +13,14 @@ public class MenuChestBooster : MonoBehaviour {
 		InterfaceController.OnRotateSecond -= SetOrientScreen;
 	}
 
-	/// <summary>
-	/// This also runs on every rotation, so after a rotation prevPhase already holds BoosterMenu
-	/// and OK no longer restores the phase that was active before.
-	/// </summary>
 	private void SetOrientScreen()
 	{
-		prevPhase = Base.GamePhase;
-		Base.GamePhase = Phases.BoosterMenu;
 		Base.SetMenuOrientScreen(this.gameObject);
 	}
 	// Use this for initialization
 	void Start () {
+		prevPhase = Base.GamePhase;
+		Base.GamePhase = Phases.BoosterMenu;
 		SetOrientScreen();
 	}
 	

@@ -56,9 +56,7 @@ public class MenuEnergy : MonoBehaviour {
 			datacontroller.GetCoinsCount(GetCoinsCountCallback);
 		}
 		
-		// This touch name, fb_b_ask_friends, differs from fb_b_askfriends, the child name looked
-		// up in Start.
-		if (BaseController.touchEventBeganByObject (this.gameObject, "fb_b_ask_friends") && Base.GamePhase == Phases.Energy && FB.IsLoggedIn) {
+		if (BaseController.touchEventBeganByObject (this.gameObject, "fb_b_askfriends") && Base.GamePhase == Phases.Energy && FB.IsLoggedIn) {
 			Base.sendMessageToObject ("InterfaceController", "OpenAskFriends");
 			Base.GamePhase = prevPhase;
 			Destroy (gameObject);

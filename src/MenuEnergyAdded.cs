@@ -19,14 +19,13 @@ public class MenuEnergyAdded : MonoBehaviour {
 	
 	private void SetOrientScreen()
 	{
-		// Runs again on each rotation, which overwrites prevPhase with EnergyAdded.
-		prevPhase = Base.GamePhase;
-		Base.GamePhase = Phases.EnergyAdded;
 		Base.SetMenuOrientScreen(this.gameObject);
 	}
 	
 	// Use this for initialization
 	void Start () {
+		prevPhase = Base.GamePhase;
+		Base.GamePhase = Phases.EnergyAdded;
 		SetOrientScreen();
 	}
 	

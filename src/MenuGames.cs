@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -37,7 +38,8 @@ public class MenuGames : MonoBehaviour
 		prevPhase = Base.GamePhase;
 		Base.GamePhase = Phases.MenuGames;
 
-
+		//load list of games from server
+		StartCoroutine(loadListGames());
 
 	}
 
@@ -56,6 +58,20 @@ public class MenuGames : MonoBehaviour
 			Destroy(gameObject);
 		}
 
+	}
+
+	// Server op 30 answers resp {"rows":[{"name":..., "url_icon":...}, ...]}; a failed or empty
+	// reply leaves the window empty.
+	IEnumerator loadListGames(){
+		WWWForm form = new WWWForm();
+		form.AddField("paramstr", "30," + Base.GetIdGameSocBackend() + "," + Base.GetUserSocID());
+		WWW connect = new WWW(Base.APIurl, form);
+		yield return connect;
+		resp = connect.error == null ? Facebook.MiniJSON.Json.Deserialize(Base.respDeserialize(connect)) as Dictionary<string, object> : null;
+		if (resp != null) {
+			rows = (List<object>)resp["rows"];
+			getListGames();
+		}
 	}
 
 	//fill game rows from the list of games

@@ -125,6 +125,9 @@ public class MenuLocation : MonoBehaviour {
 					   //wait dialog
 					   Base.PhasesStack.Push(Phases.WaitUser);
 
+					//pay the price in coins
+					datacontroller.SetCoinsCount(-price, delegate(DataResult cdata) { Base.sendMessageToObject("HudMapCoins", "checkCoins"); });
+
 					//set new open location and open first round
 					if(price == 12){
 						// Price 12 buys all three keys, 8 the last two, 4 only the third; keys

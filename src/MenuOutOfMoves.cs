@@ -23,14 +23,8 @@ public class MenuOutOfMoves : MonoBehaviour {
       InterfaceController.OnEverySecond -= RunCounter;      
    }
 
-   /// <summary>
-   /// Called on every rotation too, so it re-reads the phase; after a rotation prevPhase may
-   /// already be OutOfMoves.
-   /// </summary>
    void SetOrientScreen() {
       datacontroller = GameObject.Find("DataController").GetComponent<DataController>();
-      prevPhase = Base.GamePhase;
-      Base.GamePhase = Phases.OutOfMoves;
       //- Set Orient
       Base.SetMenuOrientScreen(gameObject);
       //- Get Price 
@@ -41,6 +35,8 @@ public class MenuOutOfMoves : MonoBehaviour {
    }
 
    void Start() {
+      prevPhase = Base.GamePhase;
+      Base.GamePhase = Phases.OutOfMoves;
       SetOrientScreen();
       Base.hudRound().SetSadCharactersGood();
       Base.analyticsController().OutOfMovesEvent(Base.curRound);

@@ -1841,7 +1841,7 @@ public class Round : MonoBehaviour
 			if (cells[cellup].stateCell == Cell.fieldEnum.Active && !PossibleFillDirect(cell,CellDirect.CellDownLeft) && !PossibleFillDirect(cellup,CellDirect.CellDownRight)) {
 				return false;
 			}
-			if (ExistsChip (cellupright) && !PossibleFill (cellupright, CellDirect.CellDownRight) || !ExistsChip (cellupright))
+			if (ExistsChip (cellupright) && !PossibleFill (cellupright, CellDirect.CellDownLeft) || !ExistsChip (cellupright))
 			{
 				return false;
 			}

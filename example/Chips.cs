@@ -1,0 +1,225 @@
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Special chips, the other round kinds and the levels after the first three: wrap, surprise, hard,
+/// ice, cannon and wall chips, the Manual, Claw and Boss rounds with their characters, boosters,
+/// a tutorial; levels up to 45 cycle through them.
+/// </summary>
+static class Chips
+{
+	public static GameObject[] wraps = new GameObject[6], hards, characters_girl, characters_boss;
+	public static GameObject movesParticle, transporter, taptoset, taskManual, taskClaw, surprise, ice, cannon,
+		wall, hardBox, hardStone, tutorial;
+	/// <summary>The goal of hard chips: the gem inside a hard box flies to it.</summary>
+	public static GameObject taskGem;
+
+	public static void Build()
+	{
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject w = wraps[i] = B.P("wrap_" + Prefabs.Colours[i]);
+			B.Spr(w);
+			w.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipWrap;
+			ChipWrap cw = w.AddComponent<ChipWrap>();
+			cw.subtypeChip = i + 1;
+			cw.isMovableChip = true;
+			cw.chipnext = Prefabs.chips[i];
+			cw.particle = Prefabs.particle;
+			Prefabs.ChipParts(w);
+			B.Box(w, 0.7f, 0.7f);
+		}
+		surprise = B.P("surprise");
+		B.Spr(surprise);
+		surprise.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipSurprise;
+		surprise.AddComponent<ChipSurprise>().isMovableChip = true;
+		Prefabs.ChipParts(surprise);
+
+		// hard chips crack layer by layer: a box holds a gem (subtype 5, a goal); a stone ends empty (subtype 4)
+		GameObject gem = Hard("hard_gem", 5, null);
+		hardBox = Hard("hard_box", 1, gem);
+		hardStone = Hard("hard_stone", 2, Hard("hard_stone_cracked", 3, Hard("hard_empty", 4, null)));
+		hards = new GameObject[] { hardBox, hardStone };
+		taskGem = Prefabs.Task("task_gem", TypeChip.ChipHard, 5);
+
+		ice = B.P("ice");
+		B.Spr(ice);
+		ice.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipIce;
+		ice.AddComponent<ChipIce>().crackparticle = Prefabs.Fading("ice_crack", 0.3f);
+
+		GameObject bullet = Prefabs.Fading("bullet", 3f);
+		bullet.GetComponent<RemoveObjectDelay>().timeRemove = 3;
+		B.Box(bullet, 0.2f, 0.2f);
+		bullet.AddComponent<Rigidbody>();
+		bullet.AddComponent<ChipBullet>().blastparticle = Prefabs.Fading("bullet_blast", 0.3f);
+		cannon = B.P("cannon");
+		B.Spr(cannon);
+		cannon.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipCannon;
+		ChipCannon cc = cannon.AddComponent<ChipCannon>();
+		cc.isMovableChip = true;
+		cc.bullet = bullet;
+		cc.direct = CellDirect.CellUp;
+
+		GameObject cracked = Wall("wall_cracked", null);
+		wall = Wall("wall", cracked);
+
+		movesParticle = B.P("moves_particle");
+		B.Spr(movesParticle);
+		movesParticle.AddComponent<ChipMovesParticle>();
+		transporter = B.P("transporter");
+		transporter.AddComponent<Transporter>();
+		taptoset = B.P("taptoset");
+		B.Spr(taptoset);
+
+		taskManual = B.P("task_manual_transporter");
+		B.Spr(taskManual, "cart");
+		taskManual.AddComponent<TaskManualTransporter>();
+		taskManual.AddComponent<TransporterComp>();
+		B.O("character_manual_pivot", taskManual, -0.9f, 0);
+		taskClaw = B.P("task_claw_transporter");
+		B.Spr(taskClaw, "claw");
+		taskClaw.AddComponent<TaskClawTransporter>();
+		taskClaw.AddComponent<TransporterComp>();
+		Animator ca = taskClaw.AddComponent<Animator>();
+		ca.AddEvent("State=1", "ResetState", 0.5f);
+		ca.AddEvent("State=2", "MoveInEnd", 0.5f);
+
+		GameObject girl = B.P("character_girl");
+		B.Spr(girl);
+		girl.AddComponent<Animator>();
+		girl.AddComponent<CharacterAnim>();
+		characters_girl = new GameObject[] { girl };
+		GameObject boss = B.P("character_boss");
+		B.Spr(boss);
+		Animator ba = boss.AddComponent<Animator>();
+		ba.AddEvent("State=16", "BossHitEnd", 0.8f);
+		ba.AddEvent("State=17", "BossHitEnd", 0.8f);
+		ba.AddState("State=2", "cat_boss_exhausted_idle");
+		ba.AddState("State=20", "cat_boss_stars_idle_from_idle");
+		ba.AddState("State=21", "cat_boss_stars_idle_from_idle_exhausted");
+		boss.AddComponent<CharacterAnimBoss>();
+		B.O("head", boss, 0, 0.6f);
+		B.O("hand_straight_down", B.O("hand_straight_up_right", boss, 0.5f, 0.3f), 0.2f, -0.3f);
+		characters_boss = new GameObject[] { boss };
+
+		tutorial = B.P("tutorial", 0, 0, -5);
+		B.Spr(tutorial, "tutorial_swap");
+		tutorial.AddComponent<MenuTutorial>();
+		B.Btn("b_close", tutorial, 0, -2.5f, 2.4f, 1);
+	}
+
+	static GameObject Hard(string name, int subtype, GameObject next)
+	{
+		GameObject h = B.P(name);
+		B.Spr(h);
+		h.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipHard;
+		ChipHard ch = h.AddComponent<ChipHard>();
+		ch.subtypeChip = subtype;
+		ch.chipnext = next;
+		ch.crackparticle = Prefabs.Fading("hard_crack", 0.3f);
+		return h;
+	}
+
+	static GameObject Wall(string name, GameObject next)
+	{
+		GameObject w = B.P(name);
+		B.Spr(w);
+		B.Box(w, 0.3f, 0.3f);
+		w.AddComponent<ChipWall>().chipnext = next;
+		return w;
+	}
+
+	/// <summary>Extra map HUD under the camera.</summary>
+	public static void MenuExtras(GameObject cam)
+	{
+	}
+
+	/// <summary>Levels 4..45: every kind of chip and round, boosters from level 4, a tutorial on 4;
+	/// from 14 on they repeat in turn, a little bigger.</summary>
+	public static void MoreLevels(GameObject[] rounds)
+	{
+		for (int n = 4; n <= rounds.Length; n++)
+		{
+			int k = n <= 13 ? n : 4 + (n - 4) % 10, more = (n - 4) / 10 * 2;
+			Round r;
+			switch (k)
+			{
+				case 5: // walls; cross bonus from 5
+					r = Ordinary(n, 6, 6, 18 + more, 10 + more);
+					for (int row = 1; row < 5; row++)
+						r.walls = Add(r.walls, new Wall { wall = wall, cell1 = row * 6 + 2, cell2 = row * 6 + 3 });
+					break;
+				case 6: // ice
+					r = Ordinary(n, 6, 6, 18 + more, 10 + more);
+					foreach (int c in new int[] { 7, 8, 9, 10, 13, 16 })
+						r.cells[c].setObjLayers[2] = ice;
+					break;
+				case 7: // wraps; rainbow from 7, mania time after 6
+					r = Ordinary(n, 6, 6, 20 + more, 12 + more);
+					for (int c = 0; c < 4; c++)
+						r.cells[7 + c * 2 + (c / 2) * 6].setObjLayers[1] = wraps[c];
+					break;
+				case 8:
+					r = Kind(n, RoundType.Manual, 22 + more, 6 + more);
+					break;
+				case 9: // hard chips, the gem a goal
+					r = Levels.L(n, 6, 6, 20 + more, 4, 1500, 3000, 4500, Levels.T(0, 10 + more), Levels.T(2, 10 + more), new Tasks { task = taskGem, count = 3 });
+					foreach (int c in new int[] { 7, 10, 14 })
+						r.cells[c].setObjLayers[1] = hardBox;
+					foreach (int c in new int[] { 8, 9 })
+						r.cells[c].setObjLayers[1] = hardStone;
+					break;
+				case 10:
+					r = Kind(n, RoundType.Claw, 22 + more, 6 + more);
+					break;
+				case 11: // surprise chips
+					r = Ordinary(n, 6, 6, 20 + more, 10 + more);
+					foreach (int c in new int[] { 8, 15, 21 })
+						r.cells[c].setObjLayers[1] = surprise;
+					break;
+				case 12: // boss: throws ice, then hard stones
+					r = Kind(n, RoundType.Boss, 25 + more, 6 + more);
+					r.bossThrowsSet = new BossThrow[] { new BossThrow { chips = new GameObject[] { ice, ice } } };
+					r.bossThrowsRand = new BossThrow[] { new BossThrow { chips = new GameObject[] { hardStone } }, new BossThrow { chips = new GameObject[] { ice } } };
+					r.boosters = new GameObject[] { Prefabs.boosters[0], Prefabs.boosters[2], Prefabs.boosters[5], Prefabs.boosters[7] };
+					break;
+				case 13: // cannons shoot up each turn
+					r = Ordinary(n, 6, 6, 20 + more, 10 + more);
+					r.cells[1].setObjLayers[1] = cannon;
+					r.cells[4].setObjLayers[1] = cannon;
+					break;
+				default: // 4 (with a tutorial) and its repeats
+					r = Ordinary(n, 6, 6, 18 + more, 10 + more);
+					if (n == 4)
+						r.tutorial = tutorial;
+					break;
+			}
+			rounds[n - 1] = r.gameObject;
+		}
+	}
+
+	/// <summary>An ordinary 4-colour level, every colour a goal, boosters 1-6.</summary>
+	static Round Ordinary(int n, int rows, int cols, int moves, int count)
+	{
+		Round r = Levels.L(n, rows, cols, moves, 4, 300 * count, 600 * count, 900 * count, Levels.T(0, count), Levels.T(1, count), Levels.T(2, count), Levels.T(3, count));
+		r.boosters = new GameObject[6];
+		System.Array.Copy(Prefabs.boosters, r.boosters, 6);
+		return r;
+	}
+
+	/// <summary>A Manual, Claw or Boss level on a 6x6 board.</summary>
+	static Round Kind(int n, RoundType type, int moves, int count)
+	{
+		Round r = Ordinary(n, 6, 6, moves, count);
+		r.typround = type;
+		return r;
+	}
+
+	static Wall[] Add(Wall[] a, Wall w)
+	{
+		Wall[] b = new Wall[a.Length + 1];
+		a.CopyTo(b, 0);
+		b[a.Length] = w;
+		return b;
+	}
+}

@@ -1,0 +1,106 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Input layer: presses, moves and releases of the mouse (or the first touch on a phone), read once a
+/// frame and hit-tested with raycasts under the pointer; the front-most hit is the one touched.
+/// </summary>
+public static class BaseController
+{
+	static int frame = -1;
+	static bool pressed, began, moved, ended;
+	static Vector3 pos, delta;
+	static GameObject hitObject;
+
+	static void ReadInput()
+	{
+		if (frame == Time.frameCount)
+			return;
+		frame = Time.frameCount;
+		bool touchable = Base.isTouchable();
+		bool down = touchable ? Input.touchCount > 0 : Input.GetMouseButton(0);
+		Vector3 newpos = touchable && down ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+		began = down && !pressed;
+		ended = !down && pressed;
+		delta = down && pressed ? newpos - pos : Vector3.zero;
+		moved = down && pressed && delta != Vector3.zero;
+		pressed = down;
+		if (down || ended)
+			pos = newpos;
+		hitObject = (began || ended) ? FrontHit() : null;
+	}
+
+	static GameObject FrontHit()
+	{
+		if (Camera.main == null)
+			return null;
+		List<TouchHit> hits = new List<TouchHit>();
+		foreach (RaycastHit hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(pos)))
+			hits.Add(new TouchHit(hit, hit.collider.transform.position.z));
+		TouchHit front = null;
+		foreach (TouchHit th in hits)
+			if (front == null || th.z < front.z)
+				front = th;
+		return front == null ? null : front.hit.collider.gameObject;
+	}
+
+	static bool IsHitOn(GameObject obj)
+	{
+		if (obj == null || hitObject == null)
+			return false;
+		for (Transform t = hitObject.transform; t != null; t = t.parent)
+			if (t.gameObject == obj)
+				return true;
+		return false;
+	}
+
+	public static bool touchEvent(PhasesTouch phase)
+	{
+		ReadInput();
+		return phase == PhasesTouch.Began ? began : phase == PhasesTouch.Moved ? moved : ended;
+	}
+
+	public static Vector3 getTouchPosition()
+	{
+		ReadInput();
+		return Camera.main.ScreenToWorldPoint(pos);
+	}
+
+	public static float getDeltaPositionX(int mode)
+	{
+		ReadInput();
+		return delta.x;
+	}
+
+	public static float getDeltaPositionY(int mode)
+	{
+		ReadInput();
+		return delta.y;
+	}
+
+	public static bool touchEventBeganByObject(GameObject obj)
+	{
+		ReadInput();
+		return began && IsHitOn(obj);
+	}
+
+	public static bool touchEventBeganByObject(GameObject parent, string childName)
+	{
+		return touchEventBeganByObject(Base.getChildObjectByName(parent, childName));
+	}
+
+	public static bool touchEventBeganByTag(string tag)
+	{
+		ReadInput();
+		for (Transform t = began && hitObject != null ? hitObject.transform : null; t != null; t = t.parent)
+			if (t.gameObject.tag == tag)
+				return true;
+		return false;
+	}
+
+	public static bool touchEventEndByObject(GameObject obj)
+	{
+		ReadInput();
+		return ended && IsHitOn(obj);
+	}
+}

@@ -1,0 +1,89 @@
+// Stands in for VK (VKontakte) sign-in and the two VK calls the game makes: login, logout, the friends list and a wall post, on a small local account.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace VK
+{
+	public class VKUser { public string id; public string name; public string photo; }
+
+	// The local account (JSON with these lower-case names): the user and the friends who play.
+	public class VKAccount
+	{
+		public string id;
+		public string name;
+		public string photo;
+		public List<VKUser> friends = new List<VKUser>();
+		public List<string> posts = new List<string>();
+	}
+
+	public static class VKApi
+	{
+		static VKAccount account;
+		static bool accountSet;
+
+		// The account that signs in: the JSON file named by VK_ACCOUNT, unless a test set one (null: none, login is cancelled).
+		public static VKAccount Account
+		{
+			get
+			{
+				if (!accountSet)
+				{
+					accountSet = true;
+					string file = Environment.GetEnvironmentVariable("VK_ACCOUNT");
+					if (!string.IsNullOrEmpty(file))
+					{
+						try { account = JsonSerializer.Deserialize<VKAccount>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true }); }
+						catch (Exception e) { Console.Error.WriteLine("VK: cannot read account " + file + ": " + e.Message); }
+					}
+				}
+				return account;
+			}
+			set { accountSet = true; account = value; UserId = null; AuthKey = null; }
+		}
+
+		public static bool IsLoggedIn { get { return UserId != null; } }
+		public static string UserId { get; private set; }
+		public static string AuthKey { get; private set; }
+
+		// Signs in the account; false (cancelled) when there is none.
+		public static void Login(Action<bool> callback)
+		{
+			VKAccount a = Account;
+			if (a == null) Console.WriteLine("VK: login (no account): cancelled");
+			else
+			{
+				UserId = a.id;
+				AuthKey = Guid.NewGuid().ToString("N");
+				Console.WriteLine("VK: logged in as " + a.name + " (" + a.id + ")");
+			}
+			callback(a != null);
+		}
+
+		public static void Logout()
+		{
+			if (UserId != null) Console.WriteLine("VK: logged out");
+			UserId = null;
+			AuthKey = null;
+		}
+
+		// The signed-in user's friends (none when signed out).
+		public static void GetFriends(Action<List<VKUser>> callback)
+		{
+			callback(IsLoggedIn ? new List<VKUser>(Account.friends) : new List<VKUser>());
+		}
+
+		// Posts to the user's wall; false when signed out.
+		public static void WallPost(string message, Action<bool> callback)
+		{
+			if (IsLoggedIn)
+			{
+				Account.posts.Add(message);
+				Console.WriteLine("VK: wall post \"" + message + "\"");
+			}
+			else Console.WriteLine("VK: wall post while signed out: refused");
+			callback(IsLoggedIn);
+		}
+	}
+}
