@@ -32,9 +32,10 @@ static class Chips
 		surprise = B.P("surprise");
 		B.Spr(surprise);
 		surprise.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipSurprise;
-		surprise.AddComponent<ChipSurprise>().isMovableChip = true;
+		surprise.AddComponent<ChipSurprise>();
 		Prefabs.ChipParts(surprise);
 
+		// surprise and cannon stay put (isMovableChip false): a bonus put under one would never fire
 		// hard chips crack layer by layer: a box holds a gem (subtype 5, a goal); a stone ends empty (subtype 4)
 		GameObject gem = Hard("hard_gem", 5, null);
 		hardBox = Hard("hard_box", 1, gem);
@@ -56,7 +57,6 @@ static class Chips
 		B.Spr(cannon);
 		cannon.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipCannon;
 		ChipCannon cc = cannon.AddComponent<ChipCannon>();
-		cc.isMovableChip = true;
 		cc.bullet = bullet;
 		cc.direct = CellDirect.CellUp;
 
@@ -178,7 +178,7 @@ static class Chips
 						r.cells[c].setObjLayers[1] = surprise;
 					break;
 				case 12: // boss: throws ice, then hard stones
-					r = Kind(n, RoundType.Boss, 25 + more, 6 + more);
+					r = Kind(n, RoundType.Boss, 25 + more, 15 + more);
 					r.bossThrowsSet = new BossThrow[] { new BossThrow { chips = new GameObject[] { ice, ice } } };
 					r.bossThrowsRand = new BossThrow[] { new BossThrow { chips = new GameObject[] { hardStone } }, new BossThrow { chips = new GameObject[] { ice } } };
 					r.boosters = new GameObject[] { Prefabs.boosters[0], Prefabs.boosters[2], Prefabs.boosters[5], Prefabs.boosters[7] };

@@ -292,7 +292,7 @@ public static class Game
 			return;
 		StringBuilder sb = new StringBuilder("board   x:");
 		for (int c = 0; c < r.countColumns; c++)
-			sb.Append(string.Format(CultureInfo.InvariantCulture, "{0,12:0.00}", r.cells[c].cellx));
+			sb.Append(string.Format(CultureInfo.InvariantCulture, " {0,12:0.00}", r.cells[c].cellx));
 		Console.WriteLine(sb);
 		for (int row = r.countRows - 1; row >= 0; row--)
 		{
@@ -305,7 +305,7 @@ public static class Game
 					s += "+" + Short(cell.curObjLayers[0]);
 				if (cell.curObjLayers[2] != null)
 					s += "[" + Short(cell.curObjLayers[2]) + "]";
-				sb.Append(string.Format("{0,12}", s));
+				sb.Append(" " + s.PadLeft(12));
 			}
 			Console.WriteLine(sb);
 		}

@@ -187,7 +187,7 @@ static class Scenes
 		GameObject conveer = B.O("conveer", bg, 0, -2.1f);
 		conveer.AddComponent<MeshRenderer>();
 		conveer.AddComponent<ConveerScroll>();
-		GameObject boxes = B.S("boxes", bg, 2.6f, -1.5f, -0.1f);
+		GameObject boxes = B.S("boxes", bg, 2.4f, -1.5f, -0.1f);
 		B.T("boxestext", boxes, 0, -0.4f, "");
 
 		GameObject scores = B.O("scores", hud);

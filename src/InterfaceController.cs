@@ -31,7 +31,7 @@ using VK;
 /// chestBoosterMenus[n-1] the MenuChestBooster of map chest n (MapChest.number). OpenTutorial opens
 /// the current round's own Round.tutorial (MenuTutorial).
 /// App requests carry the mail type in data: "0" asks a life, "1" sends one, "2,loc" asks a key of
-/// location loc, "3,loc" sends it. The mail count goes to the Menu scene's HudMap named "hud_map".
+/// location loc, "3,loc" sends it. The mail count goes to the Menu scene's HudMap named "hud_social" (the one with b_mail).
 /// </summary>
 public class InterfaceController : MonoBehaviour {
 
@@ -487,7 +487,7 @@ public class InterfaceController : MonoBehaviour {
 			Base.messageBox.Add(0);
 			messageData.Add(data);
 		}
-		GameObject hud = GameObject.Find("hud_map");
+		GameObject hud = GameObject.Find("hud_social");
 		if (hud != null) hud.GetComponent<HudMap>().SetCountMail(Base.messageId.Count);
 	}
 

@@ -27,6 +27,8 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
+			// Profile pictures from the Facebook Graph are the Facebook stand-in's blank placeholders: no request is made.
+			if (url.StartsWith("https://graph.facebook.com/")) { done = true; return; }
 			Task.Run(async () =>
 			{
 				try
