@@ -32,7 +32,11 @@ public static class Game
 			if (!string.IsNullOrEmpty(seed))
 				UnityEngine.Random.InitState(int.Parse(seed));
 			string api = Environment.GetEnvironmentVariable("GAME_API_URL");
-			Base.APIurl = string.IsNullOrEmpty(api) ? GameServer.Start() : api;
+			Base.APIurl = string.IsNullOrEmpty(api) ? GameServer.Start() + "api/gserv" : api;
+			Base.APIurlar = Base.APIurl + "ar";
+			if (GameServer.Games.Count == 0)
+				GameServer.Games.AddRange(System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "games.json"))));
+			Application.isMobilePlatform = true; // the phone the game is made for: touch input, ads
 			Host.SetScreen(720, 1280);
 			Host.RegisterSprites("atlas_menu02", "map_round_on", "map_round_off", "round_simple", "round_manual", "round_claw", "round_boss", "fb_heart_off");
 			Host.RegisterSprites("atlas_menu01", "b_check");
@@ -42,6 +46,7 @@ public static class Game
 				Prefabs.Build();
 				Chips.Build();
 				Levels.Build();
+				Social.Build();
 				Windows.Build();
 				Scenes.Register();
 				built = true;
@@ -146,14 +151,19 @@ public static class Game
 	}
 
 	/// <summary>Press and release at a screen position, two frames each. A press that loads another
-	/// scene is released off the screen: the finger is up before the new scene shows.</summary>
+	/// scene ends off the screen, as the finger is up before the new scene shows (a touch reports its
+	/// last place while it ends, so it moves off only in the frame after).</summary>
 	static void Press(Vector3 p)
 	{
 		int l = loads;
+		Vector3 off = new Vector3(-10000, -10000, 0);
 		Host.SetPointer(p, true);
 		Frames(2);
-		Host.SetPointer(loads == l ? p : new Vector3(-10000, -10000, 0), false);
-		Frames(2);
+		Host.SetPointer(loads == l || Application.isMobilePlatform ? p : off, false);
+		Frames(1);
+		if (loads != l)
+			Host.SetPointer(off, false);
+		Frames(1);
 	}
 
 	static void Drag(Vector3 p1, Vector3 p2)

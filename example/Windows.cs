@@ -63,7 +63,9 @@ static class Windows
 			B.O("pivot_booster_" + i, details, -2.7f + 1.1f * i, -0.6f, -0.1f);
 		TaskPivots(details, 1.1f);
 		MenuLevelDetais md = details.GetComponent<MenuLevelDetais>();
-		md.toplistoff = md.topliston = md.toplistpermissionoff = Prefabs.toplistOff;
+		md.toplistoff = Prefabs.toplistOff;
+		md.topliston = Social.topOn;
+		md.toplistpermissionoff = Social.topPermissionOff;
 
 		catWin = W<MenuBeforeComplete>("MenuBeforeComplete", -5);
 		B.S("cat", catWin, 0, 0, -0.1f, "cat_win");
@@ -78,7 +80,9 @@ static class Windows
 		B.Btn("b_next", complete, 1.3f, -3.2f, 2, 1);
 		B.O("m_menu_toplist", complete, 0, -1.5f, -0.1f);
 		MenuComplete mc = complete.GetComponent<MenuComplete>();
-		mc.toplistoff = mc.topliston = mc.toplistpermissionoff = Prefabs.toplistOff;
+		mc.toplistoff = Prefabs.toplistOff;
+		mc.topliston = Social.topOn;
+		mc.toplistpermissionoff = Social.topPermissionOff;
 
 		outOfMoves = W<MenuOutOfMoves>("MenuOutOfMoves", -5);
 		B.T("title", outOfMoves, 0, 3.4f, "Out of moves");
@@ -94,7 +98,9 @@ static class Windows
 		B.O("m_menu_toplist", failed, 0, -1.5f, -0.1f);
 		TaskPivots(failed, 1.2f);
 		MenuFailed mf = failed.GetComponent<MenuFailed>();
-		mf.toplistoff = mf.topliston = mf.toplistpermissionoff = Prefabs.toplistOff;
+		mf.toplistoff = Prefabs.toplistOff;
+		mf.topliston = Social.topOn;
+		mf.toplistpermissionoff = Social.topPermissionOff;
 
 		pause = W<MenuPause>("MenuPause", -5);
 		Close(pause);
@@ -230,5 +236,6 @@ static class Windows
 		ic.boosterMenus = boosterMenus;
 		ic.offerMenus = offerMenus;
 		ic.chestBoosterMenus = chestMenus;
+		Social.Wire(ic);
 	}
 }

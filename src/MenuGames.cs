@@ -60,12 +60,12 @@ public class MenuGames : MonoBehaviour
 
 	}
 
-	// Server op 30 answers resp {"rows":[{"name":..., "url_icon":...}, ...]}; a failed or empty
-	// reply leaves the window empty.
+	// The games server (Base.APIurlar) answers resp {"rows":[{"name":..., "url_icon":...}, ...]}
+	// with the games other than this one; a failed or empty reply leaves the window empty.
 	IEnumerator loadListGames(){
 		WWWForm form = new WWWForm();
-		form.AddField("paramstr", "30," + Base.GetIdGameSocBackend() + "," + Base.GetUserSocID());
-		WWW connect = new WWW(Base.APIurl, form);
+		form.AddField("paramstr", Base.idGame.ToString());
+		WWW connect = new WWW(Base.APIurlar, form);
 		yield return connect;
 		resp = connect.error == null ? Facebook.MiniJSON.Json.Deserialize(Base.respDeserialize(connect)) as Dictionary<string, object> : null;
 		if (resp != null) {

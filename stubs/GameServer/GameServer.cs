@@ -18,6 +18,8 @@ public static class GameServer
 	static readonly Dictionary<string, int> coins = new Dictionary<string, int>();       // game,user -> coins
 	static readonly Dictionary<string, string> boosters = new Dictionary<string, string>(); // game,user,booster -> "count,date"
 	static readonly Dictionary<string, string> locations = new Dictionary<string, string>(); // game,user,location -> "active,date,key1,key2,key3"
+	// The games list served at a path ending in "ar" (Base.APIurlar): rows of MenuGames' keys plus "id"; set by the host.
+	public static readonly List<Dictionary<string, string>> Games = new List<Dictionary<string, string>>();
 
 	// Starts the listener on a free port (once; a second call returns the same URL) with empty storage; returns http://127.0.0.1:<port>/.
 	public static string Start()
@@ -61,7 +63,7 @@ public static class GameServer
 			{
 				string body = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
 				par = Param(body, c.Request.ContentType ?? "");
-				if (par != null) lock (gate) resp = Op(par.Split(','));
+				if (par != null) lock (gate) resp = c.Request.Url.AbsolutePath.EndsWith("ar") ? GamesOtherThan(par) : Op(par.Split(','));
 			}
 			catch (Exception e) { Console.Error.WriteLine("GameServer: " + par + ": " + e.Message); }
 			Console.WriteLine("GameServer: " + par + " -> " + (resp ?? "bad request"));
@@ -88,6 +90,12 @@ public static class GameServer
 			if (i > 0 && Unescape(kv.Substring(0, i)) == "paramstr") return Unescape(kv.Substring(i + 1));
 		}
 		return null;
+	}
+
+	// paramstr = the asking game's id: {"rows":[...]} of the other games.
+	static string GamesOtherThan(string game)
+	{
+		return JsonSerializer.Serialize(new Dictionary<string, object> { { "rows", Games.Where(g => g["id"] != game).ToList() } });
 	}
 
 	static string Unescape(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }

@@ -1,0 +1,136 @@
+using UnityEngine;
+using Xunit;
+using static TestGame;
+
+/// <summary>The first path (issue 5): title to level 1, the map, a swap, win and lose, pause and exit.</summary>
+public class JobsPlay
+{
+	[Fact]
+	public void NewPlayerTapsPlayAndLandsInLevel1()
+	{
+		Start();
+		Assert.Contains("HudLoad/Buttons/b_play", Run("show"));
+		Run("tap b_play");
+		Assert.True(Until(() => Ready()));
+		Assert.Equal("Round", Scene);
+		Assert.Equal(1, Base.curRound);
+		Assert.Equal(15, Moves);
+		string show = Run("show");
+		Assert.Contains("board   x:", show);
+		Assert.Contains("Hud_round/moves/movestext", show);
+		Assert.Equal(25, CellsWith<ChipSimple>().Count);
+	}
+
+	[Fact]
+	public void MapShowsWonLevelsAndOpensDetailsOfAnOpenLevelOnly()
+	{
+		Map(1);
+		Assert.Equal("Menu", Scene);
+		Assert.Equal(2, Base.curRound);
+		GameObject l1 = Obj("level1"), l2 = Obj("level2");
+		Assert.Equal("map_round_on", l1.GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("map_round_off", l2.GetComponent<SpriteRenderer>().sprite.name);
+		Assert.True(Base.getChildObjectByName(l1, "round_star3").GetComponent<SpriteRenderer>().enabled);
+		Assert.False(Base.getChildObjectByName(l2, "round_star1").GetComponent<SpriteRenderer>().enabled);
+		Tap("level3");
+		Assert.False(Opened("MenuLevelDetails", 1));
+		Tap("level2");
+		Assert.True(Opened("MenuLevelDetails", 2));
+		Assert.Equal(Phases.LevelDetails, Base.GamePhase);
+		Assert.Contains("2", Text("dtitle_en"));
+		Tap("b_play");
+		Assert.True(Until(() => Ready()));
+		Assert.Equal(2, Base.curRound);
+		Assert.Equal(8, Moves);
+	}
+
+	[Fact]
+	public void SwapThatMatchesRemovesLineRefillsScoresAndSpendsAMove()
+	{
+		Round r = Level1();
+		Swap s = FindSwap();
+		GameObject a = r.cells[s.a].curObjLayers[1];
+		Drag(s.a, s.b);
+		Assert.True(Until(() => Phase(Phases.WaitUser)));
+		Assert.Equal(14, Moves);
+		Assert.True(Score > 0);
+		Assert.True(a == null || r.cells[s.b].curObjLayers[1] != a, "the swapped chip went with its line");
+		Assert.Equal(25, CellsWith<ChipSimple>().Count);
+	}
+
+	[Fact]
+	public void SwapThatMakesNoLineSwapsBackAndCostsNothing()
+	{
+		Round r = Level1();
+		Swap s = FindSwap(false);
+		GameObject a = r.cells[s.a].curObjLayers[1], b = r.cells[s.b].curObjLayers[1];
+		Vector3 pa = a.transform.position;
+		Drag(s.a, s.b);
+		Until(() => Phase(Phases.WaitUser) && (a.transform.position - pa).magnitude < 0.01f, 3);
+		Assert.Same(a, r.cells[s.a].curObjLayers[1]);
+		Assert.Same(b, r.cells[s.b].curObjLayers[1]);
+		Assert.True((a.transform.position - pa).magnitude < 0.01f);
+		Assert.Equal(15, Moves);
+		Assert.Equal(0, Score);
+	}
+
+	[Fact]
+	public void WinningSavesBestScoreAndOpensNextLevelOnMap()
+	{
+		Level1();
+		PlayOut(1);
+		Assert.Equal(Phases.Complete, Base.GamePhase);
+		Assert.True(Opened("MenuComplete"));
+		int score = Score;
+		Assert.Equal(score.ToString(), Text("text_score"));
+		Tap("b_close");
+		Assert.True(Until(() => Scene == "Menu" && Phase(Phases.WaitUser) && Base.PhasesStack.Count == 0, 15));
+		Assert.Equal(score, Data.GetScorePref(1));
+		Assert.Equal("map_round_on", Obj("level1").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.True((Obj("portrait_me").transform.position - Obj("level2").transform.position).magnitude < 0.5f);
+		Until(() => false, 1);
+		Tap("level2");
+		Assert.True(Opened("MenuLevelDetails", 2));
+		Assert.Equal(2, Base.curRound);
+	}
+
+	[Fact]
+	public void OutOfMovesThenFailedTakesALife()
+	{
+		Map(1);
+		int lives = Lives;
+		Round r = Play(2);
+		for (int i = 0; i < 10 && Phase(Phases.WaitUser); i++)
+			Match(6);
+		Assert.True(Opened("MenuOutOfMoves"));
+		Assert.Equal(0, Moves);
+		Tap("b_close");
+		Assert.True(Opened("MenuFailed"));
+		Assert.Equal(Phases.MenuFailed, Base.GamePhase);
+		Assert.Equal("Level 2", Text("title_en"));
+		Tap("b_close");
+		Assert.True(Until(() => Scene == "Menu", 5));
+		Assert.Equal(lives - 1, Lives);
+		Assert.Equal(0, Data.GetScorePref(2));
+	}
+
+	[Fact]
+	public void PauseResumesAndExitLeavesTheLevelForALife()
+	{
+		Level1();
+		int lives = Lives;
+		Tap("b_pause");
+		Assert.True(Opened("MenuPause"));
+		Assert.Equal(Phases.Pause, Base.GamePhase);
+		Tap("b_back_to_game");
+		Assert.Equal(Phases.WaitUser, Base.GamePhase);
+		Assert.Null(Obj("MenuPause"));
+		Tap("b_pause");
+		Opened("MenuPause");
+		Tap("b_quit_level");
+		Assert.True(Opened("MenuExit"));
+		Tap("b_exit");
+		Assert.True(Until(() => Scene == "Menu", 5));
+		Assert.Equal(lives - 1, Lives);
+	}
+}
