@@ -97,7 +97,9 @@ static class Chips
 		ba.AddState("State=2", "cat_boss_exhausted_idle");
 		ba.AddState("State=20", "cat_boss_stars_idle_from_idle");
 		ba.AddState("State=21", "cat_boss_stars_idle_from_idle_exhausted");
-		boss.AddComponent<CharacterAnimBoss>();
+		CharacterAnimBoss cb = boss.AddComponent<CharacterAnimBoss>();
+		cb.ThrowCount = 2; // throws every second turn, stunned for one
+		cb.StunCount = 1;
 		B.O("head", boss, 0, 0.6f);
 		B.O("hand_straight_down", B.O("hand_straight_up_right", boss, 0.5f, 0.3f), 0.2f, -0.3f);
 		characters_boss = new GameObject[] { boss };
@@ -129,9 +131,13 @@ static class Chips
 		return w;
 	}
 
-	/// <summary>Extra map HUD under the camera.</summary>
+	/// <summary>Extra map HUD under the camera: the video-coins box (HudMapVideoCoins, its box_pivot
+	/// tapped to open MenuVideoCoins).</summary>
 	public static void MenuExtras(GameObject cam)
 	{
+		GameObject video = B.O("HudMapVideoCoins", cam, -2.6f, 4.4f, 8);
+		video.AddComponent<HudMapVideoCoins>().coinsprefab = Prefabs.Fading("coins_fly", 1);
+		B.S("box", B.Btn("box_pivot", video, 0, 0, 1, 1, -0.1f), 0, 0, -0.01f, "video_coins");
 	}
 
 	/// <summary>Levels 4..45: every kind of chip and round, boosters from level 4, a tutorial on 4;
@@ -178,7 +184,7 @@ static class Chips
 						r.cells[c].setObjLayers[1] = surprise;
 					break;
 				case 12: // boss: throws ice, then hard stones
-					r = Kind(n, RoundType.Boss, 25 + more, 15 + more);
+					r = Kind(n, RoundType.Boss, 25 + more, 30 + more);
 					r.bossThrowsSet = new BossThrow[] { new BossThrow { chips = new GameObject[] { ice, ice } } };
 					r.bossThrowsRand = new BossThrow[] { new BossThrow { chips = new GameObject[] { hardStone } }, new BossThrow { chips = new GameObject[] { ice } } };
 					r.boosters = new GameObject[] { Prefabs.boosters[0], Prefabs.boosters[2], Prefabs.boosters[5], Prefabs.boosters[7] };

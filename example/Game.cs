@@ -47,6 +47,7 @@ public static class Game
 				Chips.Build();
 				Levels.Build();
 				Social.Build();
+				Locations.Build();
 				Windows.Build();
 				Scenes.Register();
 				built = true;
@@ -59,8 +60,6 @@ public static class Game
 			Base.TasksPhasesQueue.Clear();
 			Base.activateAdsPlace = 0;
 			Base.isRateUs = false;
-			SceneManager.sceneLoaded -= Loaded;
-			SceneManager.sceneLoaded += Loaded;
 			SceneManager.LoadScene("Load");
 			Frames(3);
 		});
@@ -143,27 +142,13 @@ public static class Game
 		return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
 	}
 
-	static int loads;
-
-	static void Loaded(Scene s, LoadSceneMode m)
-	{
-		loads++;
-	}
-
-	/// <summary>Press and release at a screen position, two frames each. A press that loads another
-	/// scene ends off the screen, as the finger is up before the new scene shows (a touch reports its
-	/// last place while it ends, so it moves off only in the frame after).</summary>
+	/// <summary>Press and release at a screen position, two frames each.</summary>
 	static void Press(Vector3 p)
 	{
-		int l = loads;
-		Vector3 off = new Vector3(-10000, -10000, 0);
 		Host.SetPointer(p, true);
 		Frames(2);
-		Host.SetPointer(loads == l || Application.isMobilePlatform ? p : off, false);
-		Frames(1);
-		if (loads != l)
-			Host.SetPointer(off, false);
-		Frames(1);
+		Host.SetPointer(p, false);
+		Frames(2);
 	}
 
 	static void Drag(Vector3 p1, Vector3 p2)
@@ -179,14 +164,15 @@ public static class Game
 		Frames(2);
 	}
 
-	/// <summary>Taps the front-most active collider of an object named name.</summary>
+	/// <summary>Taps the front-most active collider of an object named name (or parent/name), when
+	/// it is on the screen.</summary>
 	static void Tap(string name)
 	{
 		BoxCollider best = null;
 		foreach (GameObject g in All())
 		{
 			BoxCollider c = g.GetComponent<BoxCollider>();
-			if (Name(g) == name && c != null && c.enabled && g.activeInHierarchy &&
+			if (Named(g, name) && c != null && c.enabled && g.activeInHierarchy &&
 				(best == null || g.transform.position.z < best.transform.position.z))
 				best = c;
 		}
@@ -195,7 +181,17 @@ public static class Game
 			Console.WriteLine("nothing to tap named " + name);
 			return;
 		}
-		Press(Camera.main.WorldToScreenPoint(best.transform.TransformPoint(best.center)));
+		Vector3 p = Camera.main.WorldToScreenPoint(best.transform.TransformPoint(best.center));
+		if (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height)
+			Console.WriteLine(name + " is off the screen (drag to scroll)");
+		else
+			Press(p);
+	}
+
+	/// <summary>Whether g is named name, or its path ends with name when name has a "/" (parent/child).</summary>
+	static bool Named(GameObject g, string name)
+	{
+		return name.Contains("/") ? ("/" + PathOf(g)).EndsWith("/" + name) : Name(g) == name;
 	}
 
 	static string Name(GameObject g)
@@ -247,7 +243,7 @@ public static class Game
 		Console.WriteLine("scene " + SceneManager.GetActiveScene().name + ", phase " + Base.GamePhase + ", level " + Base.curRound);
 		foreach (GameObject g in All())
 		{
-			if (name != null && Name(g) != name)
+			if (name != null && !Named(g, name))
 				continue;
 			List<GameObject> sub = new List<GameObject>();
 			if (name != null)

@@ -46,8 +46,8 @@ static class Prefabs
 		boosterLock = B.P("booster_lock");
 		B.Spr(boosterLock);
 		boosterLock.AddComponent<Booster>();
-		B.S("back_used", boosterLock, 0, 0, -0.01f);
-		B.S("plus_used", boosterLock, 0.3f, -0.3f, -0.02f);
+		B.S("back_used", boosterLock, 0, 0, -0.01f, null, false);
+		B.S("plus_used", boosterLock, 0.3f, -0.3f, -0.02f, null, false);
 		for (int n = 1; n <= 8; n++)
 		{
 			GameObject b = boosters[n - 1] = B.P("booster" + n);

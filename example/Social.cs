@@ -1,9 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
 /// The social windows and rows: the friends top list in the level windows, the invite, send-lives,
 /// ask-lives, ask-key and mail windows (and their signed-out forms), the connect results, the
-/// wall-post overlay, friends' portraits on the map.
+/// wall-post overlay, friends' portraits on the map. When the start runs the game server stand-in,
+/// Build also posts there the friends' own best scores, as their games would have: "scores" of the
+/// account files named by FB_ACCOUNT and VK_ACCOUNT (friend id: scores of levels 1, 2...).
 /// </summary>
 static class Social
 {
@@ -24,10 +31,13 @@ static class Social
 		B.S("b_box", topRow, 0.4f, 0.3f, -0.01f, "fb_heart");
 		GameObject topInvite = Row<FBFriendTopRowInvite>("friend_top_row_invite");
 		B.S("b_box", topInvite, 0.4f, 0.3f, -0.01f, "b_uncheck");
+		// the top rows stand 2 units apart
+		topRow.GetComponent<BoxCollider>().size = topInvite.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.6f, 0.1f);
 
 		topOn = TopList("toplist_on", true, topRow, topInvite);
 		topPermissionOff = TopList("toplist_permission_off", false, null, null);
 		levelPortrait = B.P("friend_level_portrait", 0, 0, -0.4f);
+		B.Spr(levelPortrait, "portrait_friend");
 		levelPortrait.AddComponent<FBFriendTopLevelPortrait>();
 		B.O("portrait", levelPortrait).AddComponent<MeshRenderer>();
 		B.O("camera_50", levelPortrait).SetActive(false);
@@ -63,7 +73,7 @@ static class Social
 		fm.messageSendKeyRow = Message("message_send_key_row");
 		B.Btn("b_acceptall", mail, -1.2f, -3.4f, 2.2f, 0.9f);
 		B.Btn("b_invitefriends", mail, 1.2f, -3.4f, 2.2f, 0.9f);
-		B.O("rows_pivot", mail, 0, 0, -0.1f);
+		B.O("rows_pivot", mail, 0, 0, -0.1f).transform.localScale = new Vector3(0.5f, 0.5f, 1);
 
 		inviteOff = Off<FBMenuInviteFriendsOff>("FBMenuInviteFriendsOff");
 		sendLivesOff = Off<FBMenuSendLivesOff>("FBMenuSendLivesOff");
@@ -79,6 +89,40 @@ static class Social
 		B.Btn("b_ok", disconnected, 0, -1.5f, 2.4f, 1, -0.1f, "b_ok");
 		loading = W<MenuLoading>("MenuLoading", -8);
 		B.S("back", loading, 0, 0, -0.05f, "loading");
+
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_API_URL")))
+		{
+			Seed(Environment.GetEnvironmentVariable("FB_ACCOUNT"), 1);
+			Seed(Environment.GetEnvironmentVariable("VK_ACCOUNT"), 3);
+		}
+	}
+
+	/// <summary>Posts the "scores" of an account file to the game server (op 2, as each friend's own
+	/// game sends it) under the network's game id (1 Facebook, 3 VK).</summary>
+	public static void Seed(string file, int game)
+	{
+		if (string.IsNullOrEmpty(file) || !File.Exists(file))
+			return;
+		JsonElement scores;
+		try
+		{
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+			using (HttpClient client = new HttpClient())
+				if (doc.RootElement.TryGetProperty("scores", out scores))
+					foreach (JsonProperty friend in scores.EnumerateObject())
+					{
+						int level = 0;
+						foreach (JsonElement score in friend.Value.EnumerateArray())
+						{
+							string par = "2," + game + "," + friend.Name + "," + ++level + "," + score.GetInt32();
+							client.PostAsync(Base.APIurl, new FormUrlEncodedContent(new Dictionary<string, string> { { "paramstr", par } })).Result.Dispose();
+						}
+					}
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine("friends' scores of " + file + " not posted: " + e.Message);
+		}
 	}
 
 	static GameObject W<T>(string name, float z) where T : Component
@@ -140,11 +184,9 @@ static class Social
 		tl.friendTopRow = row;
 		tl.friendTopRowInvite = rowInvite;
 		B.Btn("b_connect", t, -1.2f, -0.8f, 2, 0.6f);
+		B.Btn("b_invite", t, 0, -0.8f, 2, 0.6f);
 		if (on)
-		{
-			B.Btn("b_invite", t, 0, -0.8f, 2, 0.6f);
 			B.Btn("b_share", t, 1.2f, -0.8f, 2, 0.6f);
-		}
 		return t;
 	}
 

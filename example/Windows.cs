@@ -168,7 +168,15 @@ static class Windows
 		games = W<MenuGames>("MenuGames", -6);
 		Close(games);
 		B.Btn("b_ok", games, 0, -3.2f, 2.4f, 1);
-		B.O("rows_pivot", games, 0, 2);
+		B.O("rows_pivot", games, 0, 2, -0.1f);
+		GameObject row = B.P("game_row");
+		B.Spr(row, "row_back");
+		B.Box(row, 5, 1.6f);
+		row.AddComponent<GameRow>();
+		B.O("portrait", row, -2, 0, -0.01f).AddComponent<MeshRenderer>();
+		B.T("name", row, 0, 0.3f);
+		B.T("description", row, 0, -0.3f);
+		games.GetComponent<MenuGames>().gamerowprefab = row;
 
 		int[] prices = { 10, 20, 15, 25, 30, 20, 35, 20 };
 		for (int n = 1; n <= 8; n++)
@@ -232,6 +240,7 @@ static class Windows
 		ic.videoCoinsMenu = videoCoins;
 		ic.earnedCoinsMenu = earnedCoins;
 		ic.gamesMenu = games;
+		ic.locationMenu = Locations.menu;
 		ic.portrait_me = Prefabs.portraitMe;
 		ic.boosterMenus = boosterMenus;
 		ic.offerMenus = offerMenus;

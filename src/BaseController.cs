@@ -10,7 +10,7 @@ public static class BaseController
 	static int frame = -1;
 	static bool pressed, began, moved, ended;
 	static Vector3 pos, delta;
-	static GameObject hitObject;
+	static GameObject hitObject, pressObject;
 
 	static void ReadInput()
 	{
@@ -28,6 +28,8 @@ public static class BaseController
 		if (down || ended)
 			pos = newpos;
 		hitObject = (began || ended) ? FrontHit() : null;
+		if (began)
+			pressObject = hitObject;
 	}
 
 	static GameObject FrontHit()
@@ -44,11 +46,11 @@ public static class BaseController
 		return front == null ? null : front.hit.collider.gameObject;
 	}
 
-	static bool IsHitOn(GameObject obj)
+	static bool IsHitOn(GameObject hit, GameObject obj)
 	{
-		if (obj == null || hitObject == null)
+		if (obj == null || hit == null)
 			return false;
-		for (Transform t = hitObject.transform; t != null; t = t.parent)
+		for (Transform t = hit.transform; t != null; t = t.parent)
 			if (t.gameObject == obj)
 				return true;
 		return false;
@@ -81,7 +83,7 @@ public static class BaseController
 	public static bool touchEventBeganByObject(GameObject obj)
 	{
 		ReadInput();
-		return began && IsHitOn(obj);
+		return began && IsHitOn(hitObject, obj);
 	}
 
 	public static bool touchEventBeganByObject(GameObject parent, string childName)
@@ -101,6 +103,7 @@ public static class BaseController
 	public static bool touchEventEndByObject(GameObject obj)
 	{
 		ReadInput();
-		return ended && IsHitOn(obj);
+		// a release counts only after a press on the same object: a click
+		return ended && IsHitOn(hitObject, obj) && IsHitOn(pressObject, obj);
 	}
 }

@@ -510,7 +510,7 @@ public class InterfaceController : MonoBehaviour {
 			if (data.Length > 1) int.TryParse(data[1], out location);
 			List<string> from = new List<string> { Base.messageFromId[i] };
 			if (Base.messageType[i] == 0) Request(from, "I send you a life", "1");
-			if (Base.messageType[i] == 1) Base.dataController().SetEnergyCount(1, delegate {});
+			if (Base.messageType[i] == 1) Base.dataController().SetEnergyCount(1, delegate { Base.sendMessageToObject("HudMapEnergy", "InitEnergy"); });
 			if (Base.messageType[i] == 2) Request(from, "I send you a key", "3," + location);
 			if (Base.messageType[i] == 3 && location > 0) AddKey(location, Base.messageFromId[i]);
 			FB.API("/" + Base.messageId[i], HttpMethod.DELETE, null);

@@ -64,3 +64,129 @@ public class JobsChips
 		Assert.Equal("0", Text("movestext"));
 	}
 }
+
+/// <summary>The special chips: wrap, surprise, hard, ice, cannon, walls.</summary>
+public class JobsSpecialChips
+{
+	static bool Has<T>(int c, int layer = 1) where T : Component
+	{
+		Round r = Board();
+		return c >= 0 && r.cells[c].curObjLayers[layer] != null && r.cells[c].curObjLayers[layer].GetComponent<T>() != null;
+	}
+
+	[Fact]
+	public void WrapChipInALineUnwrapsIntoAPlainChip()
+	{
+		Map(6);
+		Play(7);
+		int wraps = CellsWith<ChipWrap>().Count;
+		Assert.True(wraps > 0);
+		Assert.True(PlayUntil(() => CellsWith<ChipWrap>().Count < wraps, s => Touches(s, c => Has<ChipWrap>(c)) ? 100 : 0, 5));
+	}
+
+	[Fact]
+	public void SurpriseChipNextToAMatchBecomesAChip()
+	{
+		Map(10);
+		Play(11);
+		System.Collections.Generic.List<int> before = CellsWith<ChipSurprise>();
+		Assert.Equal(3, before.Count);
+		Assert.True(PlayUntil(() => CellsWith<ChipSurprise>().Count < 3, s => Touches(s, c => Has<ChipSurprise>(c), true) ? 100 : 0, 6));
+		int changed = before.Find(c => !Has<ChipSurprise>(c));
+		Assert.True(Has<ChipSimple>(changed) || Has<ChipHard>(changed));
+	}
+
+	[Fact]
+	public void HardChipNextToAMatchCracksToItsNextLayer()
+	{
+		Map(8);
+		Watched.Add("hard_crack");
+		Play(9);
+		string before = HardChips();
+		Assert.Contains("hard_box", before);
+		Assert.True(PlayUntil(() => Seen.Contains("hard_crack"), s => Touches(s, c => Has<ChipHard>(c), true) ? 100 : 0, 6));
+		Assert.NotEqual(before, HardChips());
+	}
+
+	static string HardChips()
+	{
+		return string.Join(",", CellsWith<ChipHard>().ConvertAll(c => c + Board().cells[c].curObjLayers[1].name));
+	}
+
+	[Fact]
+	public void IceCracksWhenTheChipUnderItIsMatched()
+	{
+		Map(5);
+		Watched.Add("ice_crack");
+		Play(6);
+		int ice = CellsWith<ChipIce>(2).Count;
+		Assert.Equal(6, ice);
+		Assert.True(PlayUntil(() => CellsWith<ChipIce>(2).Count < ice, s => Touches(s, c => Has<ChipIce>(c, 2)) ? 100 : 0, 6));
+		Assert.Contains("ice_crack", Seen);
+	}
+
+	[Fact]
+	public void CannonShootsEachTurnAndItsBulletCountsUpAChip()
+	{
+		Map(12);
+		Watched.Add("bullet");
+		Play(13);
+		Assert.Equal(2, CellsWith<ChipCannon>().Count);
+		Assert.Contains("bullet", Seen);
+		Assert.True(Until(() => CellsWith<ChipSimple>().Exists(c => Base.getChildObjectByName(Board().cells[c].curObjLayers[1], "text").GetComponent<TMPro.TextMeshPro>().text == "2"), 2));
+	}
+
+	[Fact]
+	public void WallCracksWhenAMatchSpansBothSides()
+	{
+		Map(4);
+		Watched.Add("wall_cracked");
+		Play(5);
+		Round r = Board();
+		Assert.Equal(4, r.walls.Length);
+		Assert.True(PlayUntil(() => Seen.Contains("wall_cracked"), s => Array.Exists(r.walls, w => w.wallcur != null && s.cells.Contains(w.cell1) && s.cells.Contains(w.cell2)) ? 100 : 0, 8));
+	}
+}
+
+/// <summary>The round types besides the ordinary one: Manual, Claw, Boss.</summary>
+public class JobsRoundTypes
+{
+	/// <summary>Cards on the two task places come from a pool (boxestext) as goals are met.</summary>
+	static void CardsComeFromThePool<T>(int level) where T : Component
+	{
+		Map(level - 1);
+		Play(level);
+		Assert.Equal(2, All<T>().Count);
+		int pool = int.Parse(Text("boxestext"));
+		Assert.True(pool > 0);
+		Assert.True(PlayUntil(() => int.Parse(Text("boxestext")) < pool, s => s.len, 10));
+		Assert.True(Until(() => All<T>().Count >= 2, 3));
+	}
+
+	[Fact]
+	public void ManualRoundHandsOutCardsWithItsCharacter()
+	{
+		CardsComeFromThePool<TaskManualTransporter>(8);
+		Assert.Contains(All<CharacterAnim>(), c => c.transform.parent != null && c.transform.parent.GetComponent<TaskManualTransporter>() != null);
+	}
+
+	[Fact]
+	public void ClawRoundFetchesTheNextCard()
+	{
+		CardsComeFromThePool<TaskClawTransporter>(10);
+	}
+
+	[Fact]
+	public void BossLosesLifeIsStunnedAndBeaten()
+	{
+		Map(11);
+		Play(12);
+		CharacterAnimBoss boss = Obj("character_boss").GetComponent<CharacterAnimBoss>();
+		Assert.Equal("100", Text("lifecount"));
+		bool stunned = false;
+		PlayUntil(() => (stunned |= boss.isStars) && Text("lifecount") == "0", s => s.len, 25);
+		Assert.True(stunned);
+		Assert.Equal("0", Text("lifecount"));
+		Assert.True(Until(() => Obj("MenuComplete") != null, 60));
+	}
+}

@@ -5,20 +5,22 @@ using static TestGame;
 public class JobsDebug
 {
 	ITestOutputHelper o; public JobsDebug(ITestOutputHelper o) { this.o = o; }
-	[Theory]
-	[InlineData(3)] [InlineData(5)] [InlineData(7)]
-	public void Dbg(int lev)
+	[Fact]
+	public void Dbg()
 	{
-		for (int seed = 1; seed < 6; seed++) {
-			Start(seed); for (int n = 1; n < lev; n++) Data.SetScorePref(n, 5000); Run("tap b_play"); Until(() => Phase(Phases.WaitUser) && Scene == "Menu", 5); Until(() => false, 0.5f);
-			Play(lev);
-			string line = seed + ":";
-			for (int i = 0; i < 25 && Phase(Phases.WaitUser); i++) {
-				var sw = Swaps().Where(x => x.cells.Count > 0).ToList();
-				line += " " + sw.Count(x => x.len == 4) + "/" + sw.Count(x => x.cross) + "/" + sw.Count(x => x.len >= 5);
-				Match(0, x => x.len * 10 + (x.cross ? 25 : 0));
-			}
-			o.WriteLine(line + " " + Base.GamePhase);
-		}
+		Map(15, 1, () => { Data.SetLocation(1, "true", Ago(1), "0", "0", "0", d => { }); AddCoins(20); });
+		Until(() => false, 1);
+		o.WriteLine(Base.curRound + " " + Base.GamePhase);
+		o.WriteLine(Run("show location1"));
+		Tap("level16"); o.WriteLine("details " + Opened("MenuLevelDetails", 1));
+		Tap("location1"); o.WriteLine("menu " + Opened("MenuLocation", 2));
+		o.WriteLine(Run("show MenuLocation"));
+		o.WriteLine(Tap("b_buy"));
+		Until(() => false, 3);
+		o.WriteLine(Base.GamePhase + " " + Coins + " " + Base.PhasesStack.Count);
+		o.WriteLine(Run("show location1"));
+		for (int i = 0; i < 8; i++) { Until(() => false, 1); o.WriteLine(Base.GamePhase + " " + Base.SubGamePhase + " " + Base.PhasesStack.Count); }
+		Tap("level16"); o.WriteLine("details " + Opened("MenuLevelDetails", 1));
+		o.WriteLine(string.Join("\n", UnityEngine.Host.Errors));
 	}
 }

@@ -75,7 +75,7 @@ public class JobsPlay
 	}
 
 	[Fact]
-	public void WinningSavesBestScoreAndOpensNextLevelOnMap()
+	public void WinningSavesBestScoreOpensNextLevelOnMapAndNextShowsItsDetails()
 	{
 		Level1();
 		PlayOut(1);
@@ -83,19 +83,18 @@ public class JobsPlay
 		Assert.True(Opened("MenuComplete"));
 		int score = Score;
 		Assert.Equal(score.ToString(), Text("text_score"));
-		Tap("b_close");
-		Assert.True(Until(() => Scene == "Menu" && Phase(Phases.WaitUser) && Base.PhasesStack.Count == 0, 15));
+		Tap("b_next");
+		Assert.True(Opened("MenuLevelDetails", 15));
+		Assert.Equal("Menu", Scene);
+		Assert.Equal(2, Base.curRound);
+		Assert.Equal("Level 2", Text("dtitle_en"));
 		Assert.Equal(score, Data.GetScorePref(1));
 		Assert.Equal("map_round_on", Obj("level1").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.True((Obj("portrait_me").transform.position - Obj("level2").transform.position).magnitude < 0.5f);
-		Until(() => false, 1);
-		Tap("level2");
-		Assert.True(Opened("MenuLevelDetails", 2));
-		Assert.Equal(2, Base.curRound);
 	}
 
 	[Fact]
-	public void OutOfMovesThenFailedTakesALife()
+	public void OutOfMovesThenFailedTakesALifeAndReplayShowsTheLevelAgain()
 	{
 		Map(1);
 		int lives = Lives;
@@ -108,8 +107,10 @@ public class JobsPlay
 		Assert.True(Opened("MenuFailed"));
 		Assert.Equal(Phases.MenuFailed, Base.GamePhase);
 		Assert.Equal("Level 2", Text("title_en"));
-		Tap("b_close");
-		Assert.True(Until(() => Scene == "Menu", 5));
+		Tap("b_reply");
+		Assert.True(Opened("MenuLevelDetails", 10));
+		Assert.Equal("Menu", Scene);
+		Assert.Equal("Level 2", Text("dtitle_en"));
 		Assert.Equal(lives - 1, Lives);
 		Assert.Equal(0, Data.GetScorePref(2));
 	}

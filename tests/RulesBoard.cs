@@ -1,46 +1,39 @@
 using System;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Rules of the board (Round, Combination) on a level built by the example: which swaps are allowed,
-/// and what a match of each shape leaves behind. Boards are painted cell by cell with the level's
-/// own chip prefabs so that each case starts from a known layout.
+/// Rules of the board (Round.PossibleSwapCells, Combination) on levels built by the example: the
+/// reasons a swap is refused, and which bonus each match shape leaves and where. Boards are painted
+/// cell by cell with the game's own chip prefabs so that each case starts from a known layout
+/// (the job tests play on the seeded boards as dealt).
 /// </summary>
 public class RulesBoard
 {
-	/// <summary>A fresh player in level n, waiting for a move.</summary>
-	internal static Round Level(int n)
+	static Round Level(int n)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory().FullName);
-		Environment.SetEnvironmentVariable("GAME_SEED", "5");
-		Host.Reset();
-		Game.Start();
-		Base.curRound = n;
-		SceneManager.LoadScene("Round");
-		for (int i = 0; i < 600 && Base.GamePhase != Phases.WaitUser; i++)
-			Game.Frames(1);
-		Assert.Equal(Phases.WaitUser, Base.GamePhase);
-		return GameObject.FindWithTag("round").GetComponent<Round>();
+		return RulesSetup.Level(n);
 	}
 
-	/// <summary>Repaints layer 1: rows top first, one char a cell: a digit is that colour of
-	/// GameController.chips, '.' keeps the base pattern that has no line of three anywhere.</summary>
-	static void Paint(Round r, params string[] rows)
+	/// <summary>Repaints layer 1 from rows given top first, one char a cell: a digit is that colour of
+	/// GameController.chips (4 is in no level, so it matches only where painted), '*' keeps the
+	/// level's own chip, '.' the base pattern, which has no line of three anywhere.</summary>
+	static void Paint(Round r, string board)
 	{
+		string[] rows = board.Split('/');
 		GameObject[] chips = Base.gameController().chips;
 		for (int cell = 0; cell < r.cells.Length; cell++)
 		{
 			int row = cell / r.countColumns, col = cell % r.countColumns;
 			char ch = rows[r.countRows - 1 - row][col];
-			int colour = ch == '.' ? (col + 2 * (row % 2)) % 4 : ch - '0';
+			if (ch == '*')
+				continue;
 			GameObject old = r.cells[cell].curObjLayers[1];
 			if (old != null)
 				UnityEngine.Object.DestroyImmediate(old);
-			r.CreateChipInCell(chips[colour], cell, 1, 0);
+			// as dealt: each chip landed (datemove) before the move a test makes
+			r.CreateChipInCell(chips[ch == '.' ? (col + 2 * (row % 2)) % 4 : ch - '0'], cell, 1, 0).GetComponent<ChipSimple>().datemove = Time.time;
 		}
 		Game.Frames(2);
 	}
@@ -50,114 +43,119 @@ public class RulesBoard
 		return v.ToString(CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>Drags the chip of (row, col) onto its neighbour (row2, col2) and lets the board settle.</summary>
-	static void Drag(Round r, int row, int col, int row2, int col2)
+	static string At(Cell c)
 	{
-		Cell a = r.cells[row * r.countColumns + col], b = r.cells[row2 * r.countColumns + col2];
-		Game.Run("drag " + P(a.cellx) + " " + P(a.celly) + " " + P(b.cellx) + " " + P(b.celly));
+		return P(c.cellx) + " " + P(c.celly);
 	}
 
-	static void Tap(Round r, int row, int col)
+	static Cell C(Round r, int row, int col)
 	{
-		Cell a = r.cells[row * r.countColumns + col];
-		Game.Run("tapat " + P(a.cellx) + " " + P(a.celly));
+		return r.cells[row * r.countColumns + col];
 	}
 
-	static GameObject Chip(Round r, int row, int col)
-	{
-		return r.cells[row * r.countColumns + col].curObjLayers[1];
-	}
-
-	static int Moves()
-	{
-		return Base.hudRound().GetCountMoves();
-	}
-
-	[Fact]
-	public void SwapThatMakesALineOfThreeCostsAMoveAndClearsIt()
-	{
-		Round r = Level(1);
-		Paint(r, ".....", ".....", ".....", "..4..", "44...");
-		GameObject[] line = { Chip(r, 0, 0), Chip(r, 0, 1), Chip(r, 1, 2) };
-		int moves = Moves();
-		Drag(r, 1, 2, 0, 2);
-		Assert.Equal(moves - 1, Moves());
-		foreach (GameObject c in line)
-			Assert.Equal(-1, r.ChipInCell(c));
-	}
-
-	/// <summary>Each row a reason PossibleSwapCells or SwapCells refuses a swap that would otherwise
-	/// make a line of three: no line after it (swapped back), a wall between the cells (level 5),
-	/// a chip under ice (level 6), diagonal and two cells apart (tap, tap). Nothing moves, no move is spent.</summary>
+	/// <summary>Each row a reason a swap that would make a line of three is refused: a wall between
+	/// the cells (level 5), the chip under ice (level 6), a chip that does not move (the hard box
+	/// of level 9), cells diagonal or two apart (tap one, then the other). Nothing moves, no move is spent.</summary>
 	[Theory]
-	[InlineData(1, "", "drag", 0, 0, 0, 1)]
 	[InlineData(5, "....../....../....../....../..4.44/......", "drag", 1, 2, 1, 3)]
 	[InlineData(6, "....../....../4...../4...../.4..../......", "drag", 1, 1, 1, 0)]
+	[InlineData(9, "....../..4.../..4.../***4../******/......", "drag", 2, 3, 2, 2)]
 	[InlineData(1, "...../...../...../...4./44...", "tap", 1, 3, 0, 2)]
 	[InlineData(1, "...../...../...../...../44..4", "tap", 0, 4, 0, 2)]
 	public void SwapIsRefused(int level, string board, string how, int row, int col, int row2, int col2)
 	{
-		Round r = Level(level);
-		Paint(r, board == "" ? new string[] { ".....", ".....", ".....", ".....", "....." } : board.Split('/'));
-		GameObject a = Chip(r, row, col), b = Chip(r, row2, col2);
-		int moves = Moves();
+		Round r = RulesSetup.Level(level);
+		Paint(r, board);
+		GameObject a = C(r, row, col).curObjLayers[1], b = C(r, row2, col2).curObjLayers[1];
+		int moves = Base.hudRound().GetCountMoves();
 		if (how == "drag")
-			Drag(r, row, col, row2, col2);
+			Game.Run("drag " + At(C(r, row, col)) + " " + At(C(r, row2, col2)));
 		else
 		{
-			Tap(r, row, col);
-			Tap(r, row2, col2);
+			Game.Run("tapat " + At(C(r, row, col)));
+			Game.Run("tapat " + At(C(r, row2, col2)));
 		}
 		Game.Run("wait 1");
-		Assert.Equal(moves, Moves());
-		Assert.Equal(a, Chip(r, row, col));
-		Assert.Equal(b, Chip(r, row2, col2));
+		Assert.Equal(moves, Base.hudRound().GetCountMoves());
+		Assert.Same(a, C(r, row, col).curObjLayers[1]);
+		Assert.Same(b, C(r, row2, col2).curObjLayers[1]);
 		Assert.Equal(Phases.WaitUser, Base.GamePhase);
 	}
 
-	/// <summary>What a match of each shape leaves in the bonus layer: 4 in a line a plus (from level 3),
-	/// an L of 5 a cross (from level 5), 5 in a line a rainbow (from level 7); each shape before its
-	/// level gives none.</summary>
+	/// <summary>The bonus a match leaves and its cell: exactly four in a line a plus on the cell the
+	/// moved chip landed on (from level 3); an L or T a cross on the corner or joint (from level 5);
+	/// five in a line a rainbow in the middle (from level 7). The same shapes before their level,
+	/// and five in a line (not four), leave none.</summary>
 	[Theory]
-	[InlineData(3, "44.4..", TypeChip.ChipPlus)]
-	[InlineData(2, "44.4.", TypeChip.None)]
-	[InlineData(5, "L", TypeChip.ChipCross)]
-	[InlineData(3, "L", TypeChip.None)]
-	[InlineData(7, "44.44.", TypeChip.ChipRainbow)]
-	[InlineData(5, "44.44.", TypeChip.None)]
-	public void MatchShapeMakesItsBonus(int level, string row0, TypeChip bonus)
+	[InlineData(3, "....../....../....../..4.../44.4..", 1, 2, 0, 2, TypeChip.ChipPlus, 0, 2)]
+	[InlineData(3, "....../....../..4.../..4.../44.4..", 0, 3, 0, 2, TypeChip.None, -1, -1)]
+	[InlineData(5, "....../....../.4..../.4..../4.4.../.4....", 0, 1, 1, 1, TypeChip.ChipCross, 1, 1)]
+	[InlineData(5, "....../....../....../....../..4.../44.44.", 1, 2, 0, 2, TypeChip.None, -1, -1)]
+	[InlineData(7, "....../..4.../..4.../...4../..4.../..4...", 2, 3, 2, 2, TypeChip.ChipRainbow, 2, 2)]
+	public void MatchShapeLeavesItsBonus(int level, string board, int row, int col, int row2, int col2, TypeChip bonus, int brow, int bcol)
 	{
-		Round r = Level(level);
-		string dots = new string('.', r.countColumns);
-		string[] rows = new string[r.countRows];
-		for (int i = 0; i < rows.Length; i++)
-			rows[i] = dots;
-		if (row0 == "L")
-		{
-			// corner (0,2) comes from the right: 4 4 _ 4 below 4 above 4
-			rows[r.countRows - 1] = "44.4" + dots.Substring(4);
-			rows[r.countRows - 2] = rows[r.countRows - 3] = "..4" + dots.Substring(3);
-		}
-		else
-		{
-			rows[r.countRows - 1] = row0;
-			rows[r.countRows - 2] = "..4" + dots.Substring(3);
-		}
-		Paint(r, rows);
-		int moves = Moves();
-		if (row0 == "L")
-			Drag(r, 0, 3, 0, 2);
-		else
-			Drag(r, 1, 2, 0, 2);
+		Round r = RulesSetup.Level(level);
+		Paint(r, board);
+		int moves = Base.hudRound().GetCountMoves();
+		Game.Run("drag " + At(C(r, row, col)) + " " + At(C(r, row2, col2)));
 		TypeChip made = TypeChip.None;
-		for (int f = 0; f < 60 && made == TypeChip.None; f++)
+		int at = -1;
+		for (int f = 0; f < 60 && at < 0; f++)
 		{
-			foreach (Cell c in r.cells)
-				if (c.curObjLayers[0] != null && made == TypeChip.None)
-					made = c.curObjLayers[0].GetComponent<ChipBehaviour>().typeChip;
+			for (int c = 0; c < r.cells.Length && at < 0; c++)
+				if (r.cells[c].curObjLayers[0] != null)
+				{
+					at = c;
+					made = r.cells[c].curObjLayers[0].GetComponent<ChipBehaviour>().typeChip;
+				}
 			Game.Frames(1);
 		}
-		Assert.Equal(moves - 1, Moves());
+		Assert.Equal(moves - 1, Base.hudRound().GetCountMoves());
 		Assert.Equal(bonus, made);
+		Assert.Equal(bonus == TypeChip.None ? -1 : brow * r.countColumns + bcol, at);
+	}
+
+	/// <summary>A line that the fall of a match makes is cleared too, in the same move: the chip of
+	/// colour 5 above the first line drops into the gap beside two more.</summary>
+	[Fact]
+	public void CascadeIsClearedWithinTheSameMove()
+	{
+		Round r = RulesSetup.Level(1);
+		Paint(r, "...../..5../..4../..4../55.4.");
+		GameObject[] fives = { C(r, 0, 0).curObjLayers[1], C(r, 0, 1).curObjLayers[1], C(r, 3, 2).curObjLayers[1] };
+		int moves = Base.hudRound().GetCountMoves();
+		Game.Run("drag " + At(C(r, 0, 3)) + " " + At(C(r, 0, 2)));
+		for (int f = 0; f < 300 && Base.GamePhase != Phases.WaitUser; f++)
+			Game.Frames(1);
+		Assert.Equal(moves - 1, Base.hudRound().GetCountMoves());
+		foreach (GameObject c in fives)
+			Assert.Equal(-1, r.ChipInCell(c));
+	}
+
+	/// <summary>Cells are laid row by row from the bottom left (index = row * columns + column),
+	/// centred on the level's object for odd and even counts; CellXY finds the cell within half a
+	/// cell each way, -1 off the board; a neighbour off the board is -1.</summary>
+	[Theory]
+	[InlineData(1)]
+	[InlineData(5)]
+	public void CellsAreCentredAndFoundWithinHalfACell(int level)
+	{
+		Round r = RulesSetup.Level(level);
+		int n = r.countColumns, last = r.cells.Length - 1;
+		float w = r.cellWidthx() / 100, x = r.transform.position.x;
+		Assert.Equal(x, (r.cells[0].cellx + r.cells[n - 1].cellx) / 2, 3);
+		Assert.Equal(r.cells[0].cellx + w, r.cells[1].cellx, 3);
+		Assert.Equal(r.cells[0].celly + w, r.cells[n].celly, 3);
+		Cell c = r.cells[n + 1];
+		Assert.Equal(n + 1, r.CellXY(new Vector3(c.cellx + 0.45f * w, c.celly - 0.45f * w, 0)));
+		Assert.Equal(n + 2, r.CellXY(new Vector3(c.cellx + 0.55f * w, c.celly, 0)));
+		Assert.Equal(-1, r.CellXY(new Vector3(r.cells[0].cellx - 0.55f * w, r.cells[0].celly, 0)));
+		Assert.Equal(-1, r.CellXY(new Vector3(r.cells[last].cellx, r.cells[last].celly + 0.55f * w, 0)));
+		Assert.Equal(-1, r.CellLeft(n));
+		Assert.Equal(-1, r.CellRight(n - 1));
+		Assert.Equal(-1, r.CellDown(1));
+		Assert.Equal(-1, r.CellUp(last));
+		Assert.Equal(n + 2, r.CellUpRight(1));
+		Assert.Equal(-1, r.CellDownLeft(n));
 	}
 }

@@ -6,6 +6,7 @@ using System.Text;
 using Facebook.Unity;
 using TMPro;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Drives the example's game in-process for the job tests: a fresh start (own prefs dir, fixed seed,
@@ -47,13 +48,15 @@ public static class TestGame
 	}
 
 	/// <summary>Runs frames until cond holds (true) or seconds of game time pass (false).</summary>
-	public static bool Until(Func<bool> cond, float seconds = 20)
+	public static bool Until(Func<bool> cond, float seconds = 20, bool real = false)
 	{
 		bool ok = false;
 		Quiet(() =>
 		{
 			for (int i = 0; i < seconds / Game.Step && !(ok = cond()); i++)
 			{
+				if (real)
+					System.Threading.Thread.Sleep((int)(Game.Step * 1000));
 				Game.Frames(1);
 				foreach (string w in Watched)
 					if (Obj(w) != null)
@@ -87,11 +90,13 @@ public static class TestGame
 	}
 
 	/// <summary>A player who has won levels 1..won: from the title to the map.</summary>
-	public static void Map(int won = 1, int seed = 1)
+	public static void Map(int won = 1, int seed = 1, Action setup = null)
 	{
 		Start(seed);
 		for (int n = 1; n <= won; n++)
 			Data.SetScorePref(n, 5000);
+		if (setup != null)
+			setup();
 		Run("tap b_play");
 		Until(() => Phase(Phases.WaitUser) && Scene == "Menu", 5);
 		Until(() => false, 0.5f);
@@ -133,6 +138,15 @@ public static class TestGame
 	/// <summary>Taps an object by name: its name as the console prints it (without "(Clone)").</summary>
 	public static string Tap(string name) { return Run("tap " + name); }
 
+	/// <summary>Taps the child name of the object parent (at its place on the screen).</summary>
+	public static string TapIn(string parent, string name) { return TapAt(Base.getChildObjectByName(Obj(parent), name)); }
+
+	public static string TapAt(GameObject g)
+	{
+		Vector3 p = g.transform.position;
+		return Run(string.Format(CultureInfo.InvariantCulture, "tapat {0} {1}", p.x, p.y));
+	}
+
 	public static DataController Data { get { return GameObject.Find("DataController").GetComponent<DataController>(); } }
 
 	public static int Lives { get { int n = 0; Data.GetEnergyCount(d => n = d.energy_count); return n; } }
@@ -140,6 +154,45 @@ public static class TestGame
 	public static int Boosters(int b) { int n = 0; Data.GetBoosterCount(b, d => n = d.booster_count[b]); return n; }
 	public static void AddLives(int n) { Data.SetEnergyCount(n, d => { }); }
 	public static void AddCoins(int n) { Data.SetCoinsCount(n, d => { }); }
+
+	/// <summary>A Facebook account of id me with three friends who play, two to invite, both
+	/// permissions, and a life sent by friend 101.</summary>
+	public static FBAccount Account(string me = "100")
+	{
+		FBAccount a = new FBAccount { id = me, name = "Alex Player" };
+		a.permissions.AddRange(new string[] { "public_profile", "user_friends" });
+		a.friends.Add(new FBUser { id = "101", name = "Anna Smith" });
+		a.friends.Add(new FBUser { id = "102", name = "Boris Ivanov" });
+		a.friends.Add(new FBUser { id = "103", name = "Carla Diaz" });
+		a.invitable.Add(new FBUser { id = "201", name = "Dan Brown" });
+		a.invitable.Add(new FBUser { id = "202", name = "Eva Green" });
+		a.apprequests.Add(new FBAppRequest { id = "5001", from = new FBUser { id = "101", name = "Anna Smith" }, message = "I send you a life", data = "1" });
+		return a;
+	}
+
+	/// <summary>The map of a player signed in to Facebook in an earlier session (saved network 1).</summary>
+	public static FBAccount SignedIn(int won = 1, string me = "100", Action setup = null)
+	{
+		FBAccount a = Account(me);
+		Map(won, 1, () => { FB.Account = a; Data.SetSocNetState(1); if (setup != null) setup(); });
+		return a;
+	}
+
+	/// <summary>Sends a game server operation (paramstr) as the game does; returns its "resp".</summary>
+	public static string Server(string paramstr)
+	{
+		Assert.StartsWith("http://127.0.0.1:", Base.APIurl);
+		using (System.Net.Http.HttpClient c = new System.Net.Http.HttpClient())
+		{
+			string json = c.PostAsync(Base.APIurl, new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "paramstr", paramstr } })).Result.Content.ReadAsStringAsync().Result;
+			return System.Text.Json.JsonDocument.Parse(json).RootElement.GetProperty("resp").GetString();
+		}
+	}
+
+	/// <summary>A date as the game stores it (DateTime.Now.ToString()), minutes ago.</summary>
+	public static string Ago(double minutes) { return DateTime.Now.AddMinutes(-minutes).ToString(); }
+
+	public static bool Shows(string name) { GameObject g = Obj(name); Renderer r = g == null ? null : g.GetComponent<Renderer>(); return r != null && r.enabled; }
 
 	public static Round Board()
 	{
@@ -151,6 +204,26 @@ public static class TestGame
 	public static GameObject Obj(string name)
 	{
 		return GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
+	}
+
+	/// <summary>Every active component of type T in the scene.</summary>
+	public static List<T> All<T>() where T : Component
+	{
+		List<T> l = new List<T>();
+		foreach (GameObject g in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+			Collect(g, l);
+		return l;
+	}
+
+	static void Collect<T>(GameObject g, List<T> l) where T : Component
+	{
+		if (!g.activeInHierarchy)
+			return;
+		T c = g.GetComponent<T>();
+		if (c != null)
+			l.Add(c);
+		foreach (Transform t in g.transform)
+			Collect(t.gameObject, l);
 	}
 
 	/// <summary>The text of a TextMeshPro (or TextMesh) named name, under parent when given.</summary>
@@ -169,7 +242,7 @@ public static class TestGame
 	static int Sub(Round r, int cell, int a, int b)
 	{
 		int c = cell == a ? b : cell == b ? a : cell;
-		if (c < 0 || r.cells[c].curObjLayers[1] == null || r.cells[c].curObjLayers[2] != null)
+		if (c < 0 || r.cells[c].curObjLayers[1] == null)
 			return -1;
 		ChipBehaviour cb = r.cells[c].curObjLayers[1].GetComponent<ChipBehaviour>();
 		if (cb.typeChip != TypeChip.ChipSimple && cb.typeChip != TypeChip.ChipWrap)
@@ -229,7 +302,7 @@ public static class TestGame
 
 	static bool Movable(Round r, int c)
 	{
-		return c >= 0 && r.cells[c].stateCell == Cell.fieldEnum.Active && Sub(r, c, -1, -1) > 0 &&
+		return c >= 0 && r.cells[c].stateCell == Cell.fieldEnum.Active && Sub(r, c, -1, -1) > 0 && r.cells[c].curObjLayers[2] == null &&
 			r.cells[c].curObjLayers[1].GetComponent<ChipSimple>().isMovableChip;
 	}
 
@@ -298,6 +371,20 @@ public static class TestGame
 	public static void PlayOut(int prefer = 0, int max = 40)
 	{
 		for (int i = 0; i < max && Match(prefer); i++) { }
+	}
+
+	/// <summary>Plays matching swaps that pick likes best until done holds or max swaps are made.</summary>
+	public static bool PlayUntil(Func<bool> done, Func<Swap, int> pick, int max = 15)
+	{
+		for (int i = 0; i < max && !done() && Match(0, pick); i++) { }
+		return done();
+	}
+
+	/// <summary>Whether a line of the swap takes in a cell that test accepts, or its neighbour when near.</summary>
+	public static bool Touches(Swap s, Func<int, bool> test, bool near = false)
+	{
+		Round r = Board();
+		return s.cells.Exists(c => test(c) || near && (test(r.CellUp(c)) || test(r.CellDown(c)) || test(r.CellLeft(c)) || test(r.CellRight(c))));
 	}
 
 	/// <summary>Names of objects (without "(Clone)") looked for in every frame that Until runs.</summary>

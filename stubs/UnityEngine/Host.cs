@@ -393,7 +393,7 @@ namespace UnityEngine
 		{
 			switch (co.wait)
 			{
-				case WWW w: return w.isDone;
+				case WWW w: return w.isDone || w.Wait();
 				case Coroutine c: return c.done;
 				case WaitForSeconds _: return Time.frameCount > co.frame && Time.time >= co.until;
 				default: return Time.frameCount > co.frame;

@@ -18,6 +18,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
+		Task task;
 		string err;
 		byte[] data = new byte[0];
 		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -29,7 +30,7 @@ namespace UnityEngine
 			this.url = url;
 			// Profile pictures from the Facebook Graph are the Facebook stand-in's blank placeholders: no request is made.
 			if (url.StartsWith("https://graph.facebook.com/")) { done = true; return; }
-			Task.Run(async () =>
+			task = Task.Run(async () =>
 			{
 				try
 				{
@@ -47,6 +48,8 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return done; } }
+		// Frames run faster than real time here, so a coroutine that yields a request waits for its answer (30 s at most).
+		internal bool Wait() { if (task != null) task.Wait(30000); return done; }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+using static TestGame;
+
+/// <summary>Facebook and VK sign-in, the friends top list with the server's scores, friends on the
+/// map, requests, mail, score upload.</summary>
+public class JobsSocial
+{
+	[Fact]
+	public void FacebookSignInFromTheSocialWindowAndSignOut()
+	{
+		Start();
+		Run("tap b_connect");
+		Assert.True(Opened("MenuSocialNetwork"));
+		Tap("fb_connect");
+		Assert.False(FB.IsLoggedIn);
+		Assert.Equal(0, Data.GetSocNetState());
+		FB.Account = Account();
+		Tap("fb_connect");
+		Assert.True(Opened("FBMenuConnected"));
+		Assert.True(FB.IsLoggedIn);
+		Assert.Equal(SocNet.Facebook, Base.SocialNet);
+		Assert.Equal(1, Data.GetSocNetState());
+		Assert.NotNull(Obj("fb_disconnect"));
+		Assert.Null(Obj("fb_connect"));
+		Tap("b_ok");
+		Tap("fb_disconnect");
+		Assert.True(Opened("FBMenuDisconnected"));
+		Assert.False(FB.IsLoggedIn);
+		Assert.Equal(SocNet.None, Base.SocialNet);
+		Assert.Equal(0, Data.GetSocNetState());
+		Assert.NotNull(Obj("fb_connect"));
+	}
+
+	[Fact]
+	public void VKSignInFromTheSocialWindowAndSignOut()
+	{
+		Start();
+		VK.VKApi.Account = new VK.VKAccount { id = "700", name = "Ivan Petrov", photo = "" };
+		Run("tap b_connect");
+		Assert.True(Opened("MenuSocialNetwork"));
+		Tap("b_vk");
+		Tap("vk_connect");
+		Assert.True(Opened("FBMenuConnected"));
+		Assert.True(Base.isVKLoggedIn);
+		Assert.Equal(SocNet.Vkontakte, Base.SocialNet);
+		Assert.Equal(2, Data.GetSocNetState());
+		Assert.NotNull(Obj("vk_disconnect"));
+		Tap("b_ok");
+		Tap("vk_disconnect");
+		Assert.True(Opened("FBMenuDisconnected"));
+		Assert.False(Base.isVKLoggedIn);
+		Assert.Equal(SocNet.None, Base.SocialNet);
+		Assert.Equal(0, Data.GetSocNetState());
+	}
+
+	[Fact]
+	public void LevelDetailsShowTheFriendsTopListWithTheServersScores()
+	{
+		SignedIn(2, "100", () => { Server("2,1,101,2,2500"); Server("2,1,103,2,3100"); });
+		Assert.True(FB.IsLoggedIn);
+		Tap("level2");
+		Assert.True(Opened("MenuLevelDetails"));
+		List<string> rows = null;
+		Assert.True(Until(() => (rows = All<FBFriendTopRow>().ConvertAll(r => Base.getChildObjectByName(r.gameObject, "name").GetComponent<TMPro.TextMeshPro>().text + " " +
+			Base.getChildObjectByName(r.gameObject, "scores").GetComponent<TMPro.TextMeshPro>().text)).Exists(r => r.Contains("3100")), 3, true));
+		Assert.Contains(rows, r => r.Contains("Carla") && r.Contains("3100"));
+		Assert.Contains(rows, r => r.Contains("Anna") && r.Contains("2500"));
+		Assert.DoesNotContain(rows, r => r.Contains("Boris"));
+	}
+
+	[Fact]
+	public void FriendsPortraitsStandOnTheMapAtTheirLevels()
+	{
+		SignedIn(1, "100", () => { Server("2,1,102,1,1800"); Server("2,1,102,2,1900"); });
+		Assert.True(Until(() => All<FBFriendTopLevelPortrait>().Count > 0, 5, true));
+		FBFriendTopLevelPortrait p = All<FBFriendTopLevelPortrait>().Find(x => Base.topfriendLevelId[x.numRow] == "102");
+		Assert.NotNull(p);
+		Assert.Equal("3", Base.topfriendLevel[p.numRow]);
+		Assert.True(Mathf.Abs(p.transform.position.y - Obj("level3").transform.position.y) < 1);
+	}
+
+	[Fact]
+	public void InviteSendLivesAndAskLivesSendAppRequestsToTheTickedFriends()
+	{
+		FBAccount a = SignedIn(1, "100", () => AddLives(-2));
+		Tap("b_invitefriends");
+		Assert.True(Opened("FBMenuInviteFriends"));
+		Assert.Equal(2, All<FBFriendRow>().Count);
+		All<FBFriendRow>().ForEach(r => TapAt(r.gameObject));
+		TapIn("FBMenuInviteFriends", "b_send");
+		Assert.Contains(a.sent, r => r.to.Contains("201") && r.to.Contains("202") && string.IsNullOrEmpty(r.data));
+		Until(() => Obj("FBMenuInviteFriends") == null && Phase(Phases.WaitUser), 2);
+		Tap("b_sendlives");
+		Assert.True(Opened("FBMenuSendLives"));
+		Assert.Equal(3, All<FBFriendRow>().Count);
+		All<FBFriendRow>().ForEach(r => TapAt(r.gameObject));
+		TapIn("FBMenuSendLives", "b_send");
+		Assert.Contains(a.sent, r => r.to.Count == 3 && r.data == "1");
+		Until(() => Obj("FBMenuSendLives") == null && Phase(Phases.WaitUser), 2);
+		Tap("b_map_plus_lives");
+		Assert.True(Opened("MenuEnergy"));
+		Tap("fb_b_askfriends");
+		Assert.True(Opened("FBMenuAskFriends"));
+		All<FBFriendRow>().ForEach(r => TapAt(r.gameObject));
+		TapIn("FBMenuAskFriends", "b_send");
+		Assert.Contains(a.sent, r => r.to.Count == 3 && r.data == "0");
+	}
+
+	[Fact]
+	public void MailListsTheLifeRequestAndAcceptingItAddsALife()
+	{
+		FBAccount a = SignedIn(1, "100", () => AddLives(-2));
+		Assert.True(Until(() => Text("mail_text") == "1", 2));
+		Tap("b_mail");
+		Assert.True(Opened("FBMenuMail"));
+		Assert.Single(All<FBMessageRow>());
+		Tap("b_acceptall");
+		Assert.True(Until(() => Obj("FBMenuMail") == null, 2));
+		Assert.Equal(4, Lives);
+		Assert.Empty(a.apprequests);
+		Assert.True(Until(() => Text("mail_text") != "1", 2));
+	}
+
+	[Fact]
+	public void CompletingALevelSignedInStoresTheScoreOnTheServer()
+	{
+		SignedIn(0, "300");
+		Tap("level1");
+		Opened("MenuLevelDetails");
+		Tap("b_play");
+		Until(() => Ready());
+		PlayOut(1);
+		Assert.True(Opened("MenuComplete", 10));
+		int score = Data.GetScorePref(1);
+		Assert.True(score > 0);
+		Assert.True(Until(() => Server("5,1,1,300,301").Contains(score.ToString()), 3, true));
+	}
+}
