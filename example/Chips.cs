@@ -164,6 +164,10 @@ static class Chips
 					r = Ordinary(n, 6, 6, 20 + more, 12 + more);
 					for (int c = 0; c < 4; c++)
 						r.cells[7 + c * 2 + (c / 2) * 6].setObjLayers[1] = wraps[c];
+					// bottom row red red yellow red red, a red above the yellow: one swap makes 5 in a line
+					foreach (int c in new int[] { 0, 1, 3, 4, 8 })
+						r.cells[c].setObjLayers[1] = Prefabs.chips[0];
+					r.cells[2].setObjLayers[1] = Prefabs.chips[1];
 					break;
 				case 8:
 					r = Kind(n, RoundType.Manual, 22 + more, 6 + more);

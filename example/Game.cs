@@ -215,7 +215,8 @@ public static class Game
 			Add(t.gameObject, list);
 	}
 
-	/// <summary>What a visible object shows: its sprite or its text, null when nothing shows.</summary>
+	/// <summary>What a visible object shows: its sprite (and its Animator's State when set) or its text,
+	/// null when nothing shows.</summary>
 	static string Looks(GameObject g)
 	{
 		if (!g.activeInHierarchy)
@@ -227,13 +228,15 @@ public static class Game
 		if (tm != null)
 			return !string.IsNullOrEmpty(tm.text) ? "\"" + tm.text + "\"" : null;
 		SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
-		if (sr != null)
-			return sr.enabled && sr.sprite != null && g.transform.lossyScale.x != 0 ? "[" + sr.sprite.name + "]" : null;
+		Animator a = g.GetComponent<Animator>();
+		if (sr != null && sr.enabled && sr.sprite != null && g.transform.lossyScale.x != 0)
+			return "[" + sr.sprite.name + "]" + (a != null && a.GetInteger("State") != 0 ? " State=" + a.GetInteger("State") : "");
 		return null;
 	}
 
 	/// <summary>Prints the screen: visible objects in the camera's view (name, position, sprite or
-	/// text), or the whole subtree of the objects named name; then the board row by row when a round is on.</summary>
+	/// text), or the whole subtree of the objects named name (a sound source there: playing or stopped);
+	/// then the board row by row when a round is on.</summary>
 	static void Show(string name)
 	{
 		Round round = null;
@@ -255,6 +258,9 @@ public static class Game
 				if (name == null && (round != null && Under(s, round.gameObject) || !OnScreen(s)))
 					continue;
 				string looks = Looks(s);
+				AudioSource au = s.GetComponent<AudioSource>();
+				if (looks == null && name != null && au != null)
+					looks = au.isPlaying ? "(playing)" : "(stopped)";
 				if (looks != null)
 					Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} ({1:0.00},{2:0.00}) {3}", PathOf(s), s.transform.position.x, s.transform.position.y, looks));
 			}

@@ -75,13 +75,19 @@ public class JobsSpecialChips
 	}
 
 	[Fact]
-	public void WrapChipInALineUnwrapsIntoAPlainChip()
+	public void WrapChipsUnwrapIntoPlainChipsOfTheirColourByBooster5()
 	{
 		Map(6);
-		Play(7);
-		int wraps = CellsWith<ChipWrap>().Count;
-		Assert.True(wraps > 0);
-		Assert.True(PlayUntil(() => CellsWith<ChipWrap>().Count < wraps, s => Touches(s, c => Has<ChipWrap>(c)) ? 100 : 0, 5));
+		Round r = Play(7);
+		System.Collections.Generic.List<int> wraps = CellsWith<ChipWrap>();
+		Assert.Equal(4, wraps.Count);
+		int[] colours = wraps.ConvertAll(c => r.cells[c].curObjLayers[1].GetComponent<ChipWrap>().subtypeChip).ToArray();
+		Tap("booster5");
+		Assert.True(Until(() => Ready(), 5));
+		Assert.Empty(CellsWith<ChipWrap>());
+		for (int i = 0; i < wraps.Count; i++)
+			Assert.Equal(colours[i], r.cells[wraps[i]].curObjLayers[1].GetComponent<ChipSimple>().subtypeChip);
+		Assert.Equal(0, Boosters(5));
 	}
 
 	[Fact]

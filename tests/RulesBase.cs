@@ -79,6 +79,36 @@ public class RulesBase
 		}
 	}
 
+	/// <summary>HUD placement by shares of the camera's view (0 the left or bottom edge, 100 the
+	/// right or top, the object's z kept), the box scale by height in portrait and by width in
+	/// landscape against 11.36 units; RandomExcept never gives an excluded value nor max.</summary>
+	[Fact]
+	public void CameraSharesBoxScaleAndRandomExcept()
+	{
+		Host.Reset();
+		Host.SetScreen(720, 1280);
+		GameObject camo = O("Main Camera");
+		camo.tag = "MainCamera";
+		camo.transform.position = new Vector3(1, 2, -10);
+		Camera cam = camo.AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = 5;
+		GameObject g = O("g");
+		g.transform.position = new Vector3(0, 0, 3);
+		float w = 10 * 720f / 1280f;
+		Assert.Equal(new Vector3(1 - w / 2, 2 + 5, 3), Base.objPositionCam(g, 0, 100));
+		Assert.Equal(new Vector3(1 + w / 4, 2 - 2.5f, 3), Base.objPositionCam(g, 75, 25));
+		Assert.Equal(10 / 11.36f, Base.GetBoxScale().x, 4);
+		Host.SetScreen(1280, 720);
+		Screen.orientation = ScreenOrientation.LandscapeLeft;
+		Assert.Equal(10 * 1280f / 720f / 11.36f, Base.GetBoxScale().x, 3);
+		Host.SetScreen(720, 1280);
+		bool[] seen = new bool[3];
+		for (int i = 0; i < 200; i++)
+			seen[Base.RandomExcept(0, 3, 1)] = true;
+		Assert.Equal(new bool[] { true, false, true }, seen);
+	}
+
 	[Fact]
 	public void MessageGoesToTheActiveObjectOfThatNameOnly()
 	{
@@ -136,6 +166,19 @@ public class RulesBase
 		}
 	}
 
+	/// <summary>Lifts the finger at p; the release is read in the frame it ends (a touch still
+	/// counts in the frame it is lifted).</summary>
+	static void Release(Vector3 p)
+	{
+		Host.SetPointer(p, false);
+		for (int i = 0; i < 3; i++)
+		{
+			Host.Frame(0.1f);
+			if (BaseController.touchEvent(PhasesTouch.Ended))
+				return;
+		}
+	}
+
 	/// <summary>A press is on the front-most collider under it and counts for that object and its
 	/// parents, by every caller in the frame it began and in no later one; its release ends on the
 	/// object under it. A child lookup that finds nothing is never pressed.</summary>
@@ -144,6 +187,7 @@ public class RulesBase
 	{
 		Host.Reset();
 		Host.SetScreen(720, 1280);
+		Application.isMobilePlatform = true; // touch, as the game runs
 		GameObject camo = O("Main Camera");
 		camo.tag = "MainCamera";
 		camo.transform.position = new Vector3(0, 0, -10);
@@ -156,6 +200,7 @@ public class RulesBase
 		front.transform.localPosition = new Vector3(0, 0, -1);
 		front.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
 		Vector3 p = cam.WorldToScreenPoint(Vector3.zero);
+		Release(p); // up before the press, whatever ran before
 		Host.SetPointer(p, true);
 		Host.Frame(0.1f);
 		Assert.True(BaseController.touchEventBeganByObject(front));
@@ -168,15 +213,15 @@ public class RulesBase
 		Host.Frame(0.1f);
 		Assert.False(BaseController.touchEventBeganByObject(front));
 		Assert.False(BaseController.touchEventBeganByTag("b_panel"));
-		Host.SetPointer(p, false);
-		Host.Frame(0.1f);
+		Release(p);
 		Assert.True(BaseController.touchEventEndByObject(front));
 		Assert.False(BaseController.touchEventEndByObject(back));
-		Host.SetPointer(cam.WorldToScreenPoint(new Vector3(1.2f, 0, 0)), true);
+		Vector3 q = cam.WorldToScreenPoint(new Vector3(1.2f, 0, 0));
+		Host.SetPointer(q, true);
 		Host.Frame(0.1f);
 		Assert.True(BaseController.touchEventBeganByObject(back)); // off the front one
 		Assert.False(BaseController.touchEventBeganByObject(front));
-		Host.SetPointer(p, false);
-		Host.Frame(0.1f);
+		Release(q);
+		Assert.True(BaseController.touchEventEndByObject(back));
 	}
 }

@@ -177,24 +177,25 @@ public class RulesData
 		Assert.True(b.IsUsed());
 	}
 
-	/// <summary>HudMapOffer, an open offer (offer 1, 48 hours): it shows its time left, and closes
-	/// once its hours are over.</summary>
+	/// <summary>HudMapOffer, an open offer (offer 1, 48 hours): it shows its time left, days
+	/// first, and closes once its hours are over, not when a day of them is.</summary>
 	[Theory]
-	[InlineData(47 * 60, true)]
-	[InlineData(49 * 60, false)]
-	public void OpenOfferLastsItsHours(int minutesAgo, bool active)
+	[InlineData(47 * 3600, true, "^0d:00:[0-5][0-9]:[0-5][0-9]$")]
+	[InlineData(24 * 3600 - 0.9, true, "^1d:00:00:00$")]
+	[InlineData(49 * 3600, false, null)]
+	public void OpenOfferLastsItsHours(double secondsAgo, bool active, string left)
 	{
 		RulesSetup.Menu(d =>
 		{
 			d.SetStateOffer(true);
 			d.SetNumOffer(1);
-			d.SetPref("offer_date", RulesSetup.Ago(minutesAgo));
+			d.SetPref("offer_date", RulesSetup.Ago(secondsAgo / 60));
 		});
 		HudMapOffer offer = GameObject.Find("b_offer").GetComponent<HudMapOffer>();
+		if (active)
+			Assert.Matches(left, Base.getChildObjectByName(offer.gameObject, "textTime").GetComponent<TextMeshPro>().text);
 		Assert.Equal(active, offer.active);
 		Assert.Equal(active, Base.dataController().GetStateOffer());
-		if (active)
-			Assert.Matches("^0d:00:[0-5][0-9]:[0-5][0-9]$", Base.getChildObjectByName(offer.gameObject, "textTime").GetComponent<TextMeshPro>().text);
 	}
 
 	/// <summary>HudMapVideoCoins: four rewarded videos a day (no offer at 4); a day after the date

@@ -25,12 +25,17 @@ static class RulesSetup
 		Game.Run("wait 2");
 	}
 
-	/// <summary>Level n, waiting for a move.</summary>
-	public static Round Level(int n, Action<DataController> before = null)
+	/// <summary>Level n, waiting for a move; after the map when viaMap.</summary>
+	public static Round Level(int n, Action<DataController> before = null, bool viaMap = false)
 	{
-		Start();
-		if (before != null)
-			before(Base.dataController());
+		if (viaMap)
+			Menu(before ?? (d => { }));
+		else
+		{
+			Start();
+			if (before != null)
+				before(Base.dataController());
+		}
 		Base.curRound = n;
 		SceneManager.LoadScene("Round");
 		for (int i = 0; i < 600 && Base.GamePhase != Phases.WaitUser; i++)
