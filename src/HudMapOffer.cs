@@ -138,7 +138,7 @@ public class HudMapOffer : MonoBehaviour
                 textTime.text = d.ToString()+"d:" + hhs + ":" + mms + ":" + sss;
             }
 
-            if (h == 0 & m == 0 & s == 0)
+            if (d == 0 & h == 0 & m == 0 & s == 0)
             {
                 SetDisabled();
             }

@@ -4,7 +4,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>Bonuses made by matches and fired by the chip above them; the special chips; mania time.</summary>
-public class JobsChips
+public class JobsChips : JobTest
 {
 	/// <summary>Makes the bonus by a swap that want accepts, then plays on, matching over the bonus,
 	/// until its effect shows.</summary>
@@ -26,19 +26,19 @@ public class JobsChips
 	}
 
 	[Fact]
-	public void PlusBonusFromFourInALineSendsParticles()
+	public void PlusBonusFromFourInALineSendsParticlesWhenMatchedOver()
 	{
 		MakeAndFire(3, s => s.len == 4 && !s.cross, "bonus_plus", "plus_particle");
 	}
 
 	[Fact]
-	public void CrossBonusFromAnLOrTClearsRowAndColumn()
+	public void CrossBonusFromAnLOrTSplashesWhenMatchedOver()
 	{
 		MakeAndFire(5, s => s.cross && s.len < 5, "bonus_cross", "cross_splash");
 	}
 
 	[Fact]
-	public void RainbowBonusFromFiveInALineSendsParticles()
+	public void RainbowBonusFromFiveInALineSendsParticlesWhenMatchedOver()
 	{
 		MakeAndFire(7, s => s.len >= 5, "bonus_rainbow", "rainbow_particle");
 	}
@@ -66,7 +66,7 @@ public class JobsChips
 }
 
 /// <summary>The special chips: wrap, surprise, hard, ice, cannon, walls.</summary>
-public class JobsSpecialChips
+public class JobsSpecialChips : JobTest
 {
 	static bool Has<T>(int c, int layer = 1) where T : Component
 	{
@@ -127,6 +127,7 @@ public class JobsSpecialChips
 		Play(6);
 		int ice = CellsWith<ChipIce>(2).Count;
 		Assert.Equal(6, ice);
+		Assert.Contains("[ice]", Run("show"));
 		Assert.True(PlayUntil(() => CellsWith<ChipIce>(2).Count < ice, s => Touches(s, c => Has<ChipIce>(c, 2)) ? 100 : 0, 6));
 		Assert.Contains("ice_crack", Seen);
 	}
@@ -150,12 +151,13 @@ public class JobsSpecialChips
 		Play(5);
 		Round r = Board();
 		Assert.Equal(4, r.walls.Length);
+		Assert.Contains("wall between", Run("show"));
 		Assert.True(PlayUntil(() => Seen.Contains("wall_cracked"), s => Array.Exists(r.walls, w => w.wallcur != null && s.cells.Contains(w.cell1) && s.cells.Contains(w.cell2)) ? 100 : 0, 8));
 	}
 }
 
 /// <summary>The round types besides the ordinary one: Manual, Claw, Boss.</summary>
-public class JobsRoundTypes
+public class JobsRoundTypes : JobTest
 {
 	/// <summary>Cards on the two task places come from a pool (boxestext) as goals are met.</summary>
 	static void CardsComeFromThePool<T>(int level) where T : Component

@@ -6,7 +6,7 @@ using static TestGame;
 
 /// <summary>Boosters, lives, coins and the store, the offer, ads, settings, tutorial and rate-us,
 /// chests and the windows after a round.</summary>
-public class JobsMeta
+public class JobsMeta : JobTest
 {
 	static bool Used(string booster) { return Base.getChildObjectByName(Obj(booster), "back_used").GetComponent<SpriteRenderer>().enabled; }
 
@@ -145,7 +145,7 @@ public class JobsMeta
 }
 
 /// <summary>Ads, settings, tutorial, rate-us, chests.</summary>
-public class JobsMenus
+public class JobsMenus : JobTest
 {
 	[Fact]
 	public void BackOnTheMapAfterLevel4OrLaterAnInterstitialOrTheHouseAdShows()

@@ -3,7 +3,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>The first path (issue 5): title to level 1, the map, a swap, win and lose, pause and exit.</summary>
-public class JobsPlay
+public class JobsPlay : JobTest
 {
 	[Fact]
 	public void NewPlayerTapsPlayAndLandsInLevel1()
@@ -49,12 +49,13 @@ public class JobsPlay
 	{
 		Round r = Level1();
 		Swap s = FindSwap();
-		GameObject a = r.cells[s.a].curObjLayers[1];
+		GameObject a = r.cells[s.a].curObjLayers[1], b = r.cells[s.b].curObjLayers[1];
+		System.Collections.Generic.List<GameObject> line = s.cells.ConvertAll(c => c == s.a ? b : c == s.b ? a : r.cells[c].curObjLayers[1]);
 		Drag(s.a, s.b);
-		Assert.True(Until(() => Phase(Phases.WaitUser)));
+		Assert.True(Until(() => Ready()));
 		Assert.Equal(14, Moves);
 		Assert.True(Score > 0);
-		Assert.True(a == null || r.cells[s.b].curObjLayers[1] != a, "the swapped chip went with its line");
+		Assert.All(line, g => Assert.True(g == null, "a chip of the line is gone"));
 		Assert.Equal(25, CellsWith<ChipSimple>().Count);
 	}
 

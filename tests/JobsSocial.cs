@@ -6,7 +6,7 @@ using static TestGame;
 
 /// <summary>Facebook and VK sign-in, the friends top list with the server's scores, friends on the
 /// map, requests, mail, score upload.</summary>
-public class JobsSocial
+public class JobsSocial : JobTest
 {
 	[Fact]
 	public void FacebookSignInFromTheSocialWindowAndSignOut()
@@ -59,9 +59,9 @@ public class JobsSocial
 	[Fact]
 	public void LevelDetailsShowTheFriendsTopListWithTheServersScores()
 	{
-		SignedIn(2, "100", () => { Server("2,1,101,2,2500"); Server("2,1,103,2,3100"); });
+		SignedIn(3, "100", () => { Server("2,1,101,3,2500"); Server("2,1,103,3,3100"); });
 		Assert.True(FB.IsLoggedIn);
-		Tap("level2");
+		Tap("level3");
 		Assert.True(Opened("MenuLevelDetails"));
 		List<string> rows = null;
 		Assert.True(Until(() => (rows = All<FBFriendTopRow>().ConvertAll(r => Base.getChildObjectByName(r.gameObject, "name").GetComponent<TMPro.TextMeshPro>().text + " " +
@@ -125,13 +125,31 @@ public class JobsSocial
 	}
 
 	[Fact]
+	public void AKeyFromAFriendInTheMailFillsALocationKey()
+	{
+		SignedIn(15, "100", () =>
+		{
+			Data.SetLocation(1, "true", Ago(1), "0", "0", "0", d => { });
+			FB.Account.apprequests[0].data = "3,1";
+		});
+		Tap("b_mail");
+		Assert.True(Opened("FBMenuMail"));
+		Tap("b_acceptall");
+		Assert.True(Until(() => Obj("FBMenuMail") == null, 2));
+		string key = null;
+		Data.GetLocation(1, d => key = d.location_key1 + "," + d.location_key2);
+		Assert.Equal("101,0", key);
+	}
+
+	[Fact]
 	public void CompletingALevelSignedInStoresTheScoreOnTheServer()
 	{
-		SignedIn(0, "300");
-		Tap("level1");
-		Opened("MenuLevelDetails");
-		Tap("b_play");
-		Until(() => Ready());
+		Start();
+		FB.Account = Account("300");
+		Data.SetSocNetState(1);
+		Run("tap b_play");
+		Assert.True(Until(() => Ready()));
+		Assert.True(FB.IsLoggedIn);
 		PlayOut(1);
 		Assert.True(Opened("MenuComplete", 10));
 		int score = Data.GetScorePref(1);

@@ -1,21 +1,15 @@
-using System;
 using System.Globalization;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Rules of the board (Round.PossibleSwapCells, Combination) on levels built by the example: the
-/// reasons a swap is refused, and which bonus each match shape leaves and where. Boards are painted
-/// cell by cell with the game's own chip prefabs so that each case starts from a known layout
-/// (the job tests play on the seeded boards as dealt).
+/// Rules of the board (Round, Combination) on levels built by the example: the reasons a swap is
+/// refused, the bonus each match shape leaves and where, walls, cascades, the deal and the shuffle,
+/// the cell layout. Boards are painted cell by cell with the game's own chip prefabs so that each
+/// case starts from a known layout (the job tests play on the seeded boards as dealt).
 /// </summary>
 public class RulesBoard
 {
-	static Round Level(int n)
-	{
-		return RulesSetup.Level(n);
-	}
-
 	/// <summary>Repaints layer 1 from rows given top first, one char a cell: a digit is that colour of
 	/// GameController.chips (4 is in no level, so it matches only where painted), '*' keeps the
 	/// level's own chip, '.' the base pattern, which has no line of three anywhere.</summary>
@@ -113,6 +107,76 @@ public class RulesBoard
 		Assert.Equal(moves - 1, Base.hudRound().GetCountMoves());
 		Assert.Equal(bonus, made);
 		Assert.Equal(bonus == TypeChip.None ? -1 : brow * r.countColumns + bcol, at);
+	}
+
+	/// <summary>A wall stands midway between its two cells, and a match on one side of it only
+	/// leaves it whole (one over both sides cracks it: the job test).</summary>
+	[Fact]
+	public void WallStandsWhenAMatchIsOnOneSideOnly()
+	{
+		Round r = RulesSetup.Level(5);
+		Paint(r, "....../....../.4..../..4.../..4.../......");
+		GameObject[] walls = new GameObject[r.walls.Length];
+		for (int i = 0; i < walls.Length; i++)
+		{
+			walls[i] = r.walls[i].wallcur;
+			Assert.Equal((r.cells[r.walls[i].cell1].cellx + r.cells[r.walls[i].cell2].cellx) / 2, walls[i].transform.position.x, 3);
+			Assert.Equal(r.cells[r.walls[i].cell1].celly, walls[i].transform.position.y, 3);
+		}
+		int moves = Base.hudRound().GetCountMoves();
+		Game.Run("drag " + At(C(r, 3, 1)) + " " + At(C(r, 3, 2)));
+		Game.Run("wait 1");
+		Assert.Equal(moves - 1, Base.hudRound().GetCountMoves());
+		for (int i = 0; i < walls.Length; i++)
+			Assert.Same(walls[i], r.walls[i].wallcur);
+	}
+
+	/// <summary>A level is dealt with a possible move and no ready line; the level's own chips
+	/// (the hard ones of level 9) stay where it sets them.</summary>
+	[Theory]
+	[InlineData(3)]
+	[InlineData(9)]
+	public void DealtBoardHasAMoveAndNoLine(int level)
+	{
+		Round r = RulesSetup.Level(level);
+		Assert.True(r.MatchesExists());
+		Assert.Equal(0, Base.hudRound().GetScore());
+		int n = r.countColumns;
+		for (int i = 0; i < r.cells.Length; i++)
+		{
+			int t = r.GetSubTypeChip(i, 1);
+			bool row = i % n < n - 2 && r.GetSubTypeChip(i + 1, 1) == t && r.GetSubTypeChip(i + 2, 1) == t;
+			bool col = i + 2 * n < r.cells.Length && r.GetSubTypeChip(i + n, 1) == t && r.GetSubTypeChip(i + 2 * n, 1) == t;
+			Assert.False(t > 0 && (row || col), "a line at cell " + i);
+			GameObject set = Base.gameController().rounds[level - 1].GetComponent<Round>().cells[i].setObjLayers[1];
+			if (set != null)
+				Assert.Equal(set.name + "(Clone)", r.cells[i].curObjLayers[1].name);
+		}
+	}
+
+	/// <summary>A board without a possible move (the base pattern) is shuffled, the same chips,
+	/// into one with a move and no ready line, and play goes on without a match or a move spent.</summary>
+	[Fact]
+	public void BoardWithoutAMoveIsShuffled()
+	{
+		Round r = RulesSetup.Level(1);
+		Paint(r, "...../...../...../...../.....");
+		Assert.False(r.MatchesExists());
+		int moves = Base.hudRound().GetCountMoves();
+		int[] colours = new int[8];
+		for (int i = 0; i < r.cells.Length; i++)
+			colours[r.GetSubTypeChip(i, 1)]++;
+		r.CheckNoMatches();
+		Assert.Equal(Phases.Nomatches, Base.GamePhase);
+		for (int f = 0; f < 300 && Base.GamePhase != Phases.WaitUser; f++)
+			Game.Frames(1);
+		Assert.Equal(Phases.WaitUser, Base.GamePhase);
+		Assert.True(r.MatchesExists());
+		Assert.Equal(0, Base.hudRound().GetScore());
+		Assert.Equal(moves, Base.hudRound().GetCountMoves());
+		for (int i = 0; i < r.cells.Length; i++)
+			colours[r.GetSubTypeChip(i, 1)]--;
+		Assert.All(colours, n => Assert.Equal(0, n));
 	}
 
 	/// <summary>A line that the fall of a match makes is cleared too, in the same move: the chip of

@@ -181,7 +181,7 @@ public class RulesData
 	/// first, and closes once its hours are over, not when a day of them is.</summary>
 	[Theory]
 	[InlineData(47 * 3600, true, "^0d:00:[0-5][0-9]:[0-5][0-9]$")]
-	[InlineData(24 * 3600 - 0.9, true, "^1d:00:00:00$")]
+	[InlineData(24 * 3600 - 0.95, true, "^(1d:00:00:00|0d:23:59:5[0-9])$")]
 	[InlineData(49 * 3600, false, null)]
 	public void OpenOfferLastsItsHours(double secondsAgo, bool active, string left)
 	{
@@ -189,9 +189,11 @@ public class RulesData
 		{
 			d.SetStateOffer(true);
 			d.SetNumOffer(1);
-			d.SetPref("offer_date", RulesSetup.Ago(secondsAgo / 60));
 		});
 		HudMapOffer offer = GameObject.Find("b_offer").GetComponent<HudMapOffer>();
+		Base.dataController().SetPref("offer_date", RulesSetup.Ago(secondsAgo / 60));
+		offer.InitOffer(); // as the map does; its clock is checked every second
+		Game.Frames(31);
 		if (active)
 			Assert.Matches(left, Base.getChildObjectByName(offer.gameObject, "textTime").GetComponent<TextMeshPro>().text);
 		Assert.Equal(active, offer.active);
@@ -210,11 +212,7 @@ public class RulesData
 			d.SetCountVideoCoins(4);
 			d.SetPref("videocoins_date", RulesSetup.Ago(minutesAgo));
 		});
-		GameObject hud = new GameObject("hud_videocoins");
-		hud.AddComponent<HudMapVideoCoins>();
-		GameObject box = new GameObject("box_pivot");
-		box.transform.SetParent(hud.transform);
-		Game.Frames(1);
+		GameObject box = Base.getChildObjectByName(GameObject.Find("HudMapVideoCoins"), "box_pivot");
 		Assert.Equal(offered, box.activeSelf);
 		Assert.Equal(count, Base.dataController().GetCountVideoCoins());
 	}

@@ -34,6 +34,41 @@ public class RulesMenus
 		Assert.Equal(r.grid.star3 * 5 / 4, hud.GetScore());
 	}
 
+	/// <summary>A Manual round (level 8, four goals of 6) splits each goal over two cards, the
+	/// larger first (6 gives 4 and 2); two are handed out and the rest wait in the pool.</summary>
+	[Fact]
+	public void ManualRoundSplitsEachGoalOverTwoCards()
+	{
+		RulesSetup.Level(8);
+		Dictionary<int, List<string>> cards = new Dictionary<int, List<string>>();
+		List<GameObject> all = new List<GameObject>();
+		foreach (GameObject g in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+			Walk(g, all);
+		foreach (GameObject g in all)
+		{
+			ChipTask t = g.GetComponent<ChipTask>();
+			if (t == null)
+				continue;
+			if (!cards.ContainsKey(t.subtypeChip))
+				cards[t.subtypeChip] = new List<string>();
+			cards[t.subtypeChip].Add(Base.getChildObjectByName(g, "text").GetComponent<TMPro.TextMeshPro>().text);
+		}
+		Assert.Equal(4, cards.Count);
+		foreach (List<string> c in cards.Values)
+		{
+			c.Sort();
+			Assert.Equal("2,4", string.Join(",", c));
+		}
+		Assert.Equal("6", GameObject.Find("boxestext").GetComponent<TMPro.TextMeshPro>().text);
+	}
+
+	static void Walk(GameObject g, List<GameObject> all)
+	{
+		all.Add(g);
+		foreach (Transform t in g.transform)
+			Walk(t.gameObject, all);
+	}
+
 	/// <summary>The phases b_next of MenuComplete leaves (top first): a new level opens on the map
 	/// only the first time a level that is not the last is won; before a location that is not
 	/// open (three keys) the map waits for the player, and a location never started opens itself.

@@ -17,11 +17,16 @@ public static class TestGame
 	/// <summary>Everything the game and the commands printed since Start.</summary>
 	public static StringBuilder Log = new StringBuilder();
 
+	static string dir;
+
 	public static string Start(int seed = 1)
 	{
 		Host.Reset();
+		if (dir != null)
+			Directory.Delete(dir, true);
+		dir = Directory.CreateTempSubdirectory("game").FullName;
 		Host.Errors.Clear();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		Environment.SetEnvironmentVariable("GAME_SEED", seed.ToString());
 		Host.ReloadPrefs();
 		Quiet(() => { if (FB.IsLoggedIn) FB.LogOut(); });
@@ -272,7 +277,7 @@ public static class TestGame
 				Swap s = new Swap { a = a, b = b };
 				foreach (int x in new int[] { a, b })
 				{
-					List<int> h = Run(r, x, a, b, r.CellLeft, r.CellRight), v = Run(r, x, a, b, r.CellDown, r.CellUp);
+					List<int> h = Line(r, x, a, b, r.CellLeft, r.CellRight), v = Line(r, x, a, b, r.CellDown, r.CellUp);
 					foreach (List<int> line in new List<int>[] { h, v })
 						if (line.Count >= 3)
 						{
@@ -288,7 +293,7 @@ public static class TestGame
 	}
 
 	/// <summary>The cells of x's colour in a row through x (both ways) after swapping a and b.</summary>
-	static List<int> Run(Round r, int x, int a, int b, Func<int, int> back, Func<int, int> fwd)
+	static List<int> Line(Round r, int x, int a, int b, Func<int, int> back, Func<int, int> fwd)
 	{
 		List<int> l = new List<int> { x };
 		int s = Sub(r, x, a, b);
@@ -399,5 +404,15 @@ public static class TestGame
 			if (r.cells[c].curObjLayers[layer] != null && r.cells[c].curObjLayers[layer].GetComponent<T>() != null)
 				l.Add(c);
 		return l;
+	}
+}
+
+/// <summary>Base of the job tests: a test also fails when the engine logged an error while it ran
+/// (an exception in a game callback, a message nobody received).</summary>
+public abstract class JobTest : IDisposable
+{
+	public void Dispose()
+	{
+		Assert.Empty(Host.Errors);
 	}
 }
