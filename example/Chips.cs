@@ -22,7 +22,7 @@ static class Chips
 			B.Spr(w);
 			w.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipWrap;
 			ChipWrap cw = w.AddComponent<ChipWrap>();
-			cw.subtypeChip = i + 1;
+			cw.subtypeChip = i + 7; // a kind of its own (7-12): wraps match only wraps of their colour, no goal takes them
 			cw.isMovableChip = true;
 			cw.chipnext = Prefabs.chips[i];
 			cw.particle = Prefabs.particle;
@@ -162,8 +162,11 @@ static class Chips
 					break;
 				case 7: // wraps; rainbow from 7, mania time after 6
 					r = Ordinary(n, 6, 6, 20 + more, 12 + more);
-					for (int c = 0; c < 4; c++)
-						r.cells[7 + c * 2 + (c / 2) * 6].setObjLayers[1] = wraps[c];
+					// blue wraps at (1,1), (2,2), (3,1): swapping the middle one left lines them up, they
+					// wrap into one blue chip; a yellow wrap at (1,3)
+					foreach (int c in new int[] { 7, 14, 19 })
+						r.cells[c].setObjLayers[1] = wraps[0];
+					r.cells[9].setObjLayers[1] = wraps[1];
 					// bottom row red red yellow red red, a red above the yellow: one swap makes 5 in a line
 					foreach (int c in new int[] { 0, 1, 3, 4, 8 })
 						r.cells[c].setObjLayers[1] = Prefabs.chips[0];

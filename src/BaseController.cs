@@ -18,8 +18,9 @@ public static class BaseController
 			return;
 		frame = Time.frameCount;
 		bool touchable = Base.isTouchable();
-		bool down = touchable ? Input.touchCount > 0 : Input.GetMouseButton(0);
-		Vector3 newpos = touchable && down ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+		bool touched = touchable && Input.touchCount > 0;
+		bool down = touchable ? touched && Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled : Input.GetMouseButton(0);
+		Vector3 newpos = touched ? (Vector3)Input.GetTouch(0).position : touchable ? pos : Input.mousePosition;
 		began = down && !pressed;
 		ended = !down && pressed;
 		delta = down && pressed ? newpos - pos : Vector3.zero;

@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Rules of a round's HUD (moves, score bar), of the win window (MenuComplete: which phases b_next
+/// Rules of a round's HUD (moves, score bar, the cards of a Manual round), of the win window (MenuComplete: which phases b_next
 /// leaves for the map, by the level's earlier score, the last level and the next location), and of
-/// the map (GameController's phases, the level markers).
+/// the map (GameController's phases, the level markers) and of a friend's row (the name shown).
 /// </summary>
 public class RulesMenus
 {
@@ -133,5 +133,27 @@ public class RulesMenus
 			GameObject marker = Base.map().GetMapRound(int.Parse(a[0]));
 			Assert.Equal(a[1], Base.getChildObjectByName(marker, "type_round").GetComponent<SpriteRenderer>().sprite.name);
 		}
+	}
+
+	/// <summary>A friend's row (invite, send lives) shows the first word of the name, cut to 10
+	/// letters past 20, the Cyrillic "і" and "ё" swapped for look-alikes; a name that starts with
+	/// a space stays whole.</summary>
+	[Theory]
+	[InlineData("Сёмін Ivan", "Семiн")]
+	[InlineData(" Ann Lee", " Ann Lee")]
+	[InlineData("Abcdefghijklmnopqrstu X", "Abcdefghij")]
+	public void FriendRowShowsAShortName(string name, string shown)
+	{
+		RulesSetup.Menu(d => { });
+		Base.friendId.Clear();
+		Base.friendName.Clear();
+		Base.friendId.Add("7");
+		Base.friendName.Add(name);
+		GameObject row = Object.Instantiate(Base.interfaceController().fbSendLivesMenu.GetComponent<FBMenuSendLives>().friendRow);
+		row.GetComponent<FBFriendRow>().numRow = 0;
+		Game.Frames(1);
+		Assert.Equal(shown, Base.getChildObjectByName(row, "name").GetComponent<TMPro.TextMeshPro>().text);
+		Base.friendId.Clear();
+		Base.friendName.Clear();
 	}
 }
