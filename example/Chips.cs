@@ -162,11 +162,11 @@ static class Chips
 					break;
 				case 7: // wraps; rainbow from 7, mania time after 6
 					r = Ordinary(n, 6, 6, 20 + more, 12 + more);
-					// blue wraps at (1,1), (2,2), (3,1): swapping the middle one left lines them up, they
-					// wrap into one blue chip; a yellow wrap at (1,3)
+					// yellow wraps at (row 1, col 1), (2, 2), (3, 1): swapping the middle one left lines them
+					// up and they wrap into one yellow chip; a blue wrap at (1, 3)
 					foreach (int c in new int[] { 7, 14, 19 })
-						r.cells[c].setObjLayers[1] = wraps[0];
-					r.cells[9].setObjLayers[1] = wraps[1];
+						r.cells[c].setObjLayers[1] = wraps[1];
+					r.cells[9].setObjLayers[1] = wraps[3];
 					// bottom row red red yellow red red, a red above the yellow: one swap makes 5 in a line
 					foreach (int c in new int[] { 0, 1, 3, 4, 8 })
 						r.cells[c].setObjLayers[1] = Prefabs.chips[0];

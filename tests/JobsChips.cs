@@ -75,19 +75,18 @@ public class JobsSpecialChips : JobTest
 	}
 
 	[Fact]
-	public void WrapChipsUnwrapIntoPlainChipsOfTheirColourByBooster5()
+	public void LineOfWrapChipsWrapsIntoOnePlainChip()
 	{
-		Map(6);
-		Round r = Play(7);
-		System.Collections.Generic.List<int> wraps = CellsWith<ChipWrap>();
-		Assert.Equal(4, wraps.Count);
-		int[] colours = wraps.ConvertAll(c => r.cells[c].curObjLayers[1].GetComponent<ChipWrap>().subtypeChip).ToArray();
-		Tap("booster5");
-		Assert.True(Until(() => Ready(), 5));
-		Assert.Empty(CellsWith<ChipWrap>());
-		for (int i = 0; i < wraps.Count; i++)
-			Assert.Equal(colours[i], r.cells[wraps[i]].curObjLayers[1].GetComponent<ChipSimple>().subtypeChip);
-		Assert.Equal(0, Boosters(5));
+		Round r = PlayWith(7, s => s.cells.Count >= 3 && s.cells.TrueForAll(c => Has<ChipWrap>(c) || c == s.a || c == s.b));
+		Assert.NotNull(r);
+		Swap w = FindSwap(true, s => s.cells.TrueForAll(c => Has<ChipWrap>(c) || c == s.a || c == s.b) ? 100 : 0);
+		int colour = (w.colour - 1) % 6 + 1, wraps = CellsWith<ChipWrap>().Count;
+		bool merged = false;
+		Drag(w.a, w.b);
+		Until(() => (merged |= w.cells.FindAll(c => r.cells[c].curObjLayers[1] == null).Count == w.cells.Count - 1 &&
+			w.cells.Exists(c => Has<ChipSimple>(c) && !Has<ChipWrap>(c) && r.cells[c].curObjLayers[1].GetComponent<ChipSimple>().subtypeChip == colour)) && Ready());
+		Assert.True(merged, "the wraps gathered into one chip of their colour");
+		Assert.Equal(wraps - w.cells.Count, CellsWith<ChipWrap>().Count);
 	}
 
 	[Fact]
@@ -185,14 +184,16 @@ public class JobsRoundTypes : JobTest
 	}
 
 	[Fact]
-	public void BossLosesLifeIsStunnedAndBeaten()
+	public void BossLosesLifeThrowsChipsIsStunnedAndBeaten()
 	{
 		Map(11);
 		Play(12);
 		CharacterAnimBoss boss = Obj("character_boss").GetComponent<CharacterAnimBoss>();
 		Assert.Equal("100", Text("lifecount"));
-		bool stunned = false;
-		PlayUntil(() => (stunned |= boss.isStars) && Text("lifecount") == "0", s => s.len, 25);
+		Assert.Empty(CellsWith<ChipIce>(2));
+		bool stunned = false, thrown = false;
+		PlayUntil(() => (stunned |= boss.isStars) & (thrown |= CellsWith<ChipIce>(2).Count > 0) && Text("lifecount") == "0", s => s.len, 30);
+		Assert.True(thrown, "the boss threw ice on the board");
 		Assert.True(stunned);
 		Assert.Equal("0", Text("lifecount"));
 		Assert.True(Until(() => Obj("MenuComplete") != null, 60));

@@ -263,5 +263,6 @@ public class JobsMenus : JobTest
 		Assert.Equal("chest_open", Base.getChildObjectByName(Obj("chest1"), "sprite").GetComponent<SpriteRenderer>().sprite.name);
 		Tap("b_ok");
 		Assert.True(Until(() => Obj("MenuChestBooster1") == null, 2));
+		Assert.Equal(Phases.WaitUser, Base.GamePhase);
 	}
 }
