@@ -237,13 +237,13 @@ public class FBFriendRow : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the renderer of the checkbox is turned on or off. The friendBox value is not touched
-	/// here.
+	/// The checkbox is turned on or off, and friendBox with it.
 	/// </summary>
 	public void CheckBoxOnOff (bool on)
 	{
 		SpriteRenderer checkBox = Base.getChildObjectByName(this.gameObject, "b_checkbox_on").GetComponent<SpriteRenderer> ();
 		checkBox.GetComponent<Renderer>().enabled = on;
+		Base.friendBox[numRow] = on ? 1 : 0;
 	}
 
 	// возвращает тру/фалс если включен / выключен
@@ -766,8 +766,8 @@ public class FBMenuAskFriends : MonoBehaviour
 	{
 		foreach (GameObject obj in friendRows)
 		{
-			// Only the checkbox picture changes here. friendBox is left as it was, so the
-			// selection that gets sent may not match what the player sees.
+			// The row keeps friendBox in step with its checkbox, so what gets sent is what the
+			// player sees.
 			obj.GetComponent<FBFriendRow>().CheckBoxOnOff(on);
 		}
 	}

@@ -96,7 +96,7 @@ public class JobsSocial : JobTest
 		Tap("b_sendlives");
 		Assert.True(Opened("FBMenuSendLives"));
 		Assert.Equal(3, All<FBFriendRow>().Count);
-		All<FBFriendRow>().ForEach(r => TapAt(r.gameObject));
+		TapIn("FBMenuSendLives", "b_select_all");
 		TapIn("FBMenuSendLives", "b_send");
 		Assert.Contains(a.sent, r => r.to.Count == 3 && r.data == "1");
 		Until(() => Obj("FBMenuSendLives") == null && Phase(Phases.WaitUser), 2);
