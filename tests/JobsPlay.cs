@@ -124,6 +124,11 @@ public class JobsPlay : JobTest
 		Tap("b_pause");
 		Assert.True(Opened("MenuPause"));
 		Assert.Equal(Phases.Pause, Base.GamePhase);
+		Transform pause = Obj("MenuPause").transform;
+		pause.position = new Vector3(3, 3, pause.position.z);
+		Host.SetScreen(1280, 720); // the device turns: the open window is laid out again
+		Game.Frames(2);
+		Assert.Equal(Camera.main.transform.position.x, pause.position.x);
 		Tap("b_back_to_game");
 		Assert.Equal(Phases.WaitUser, Base.GamePhase);
 		Assert.Null(Obj("MenuPause"));
