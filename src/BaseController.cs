@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Input layer: presses, moves and releases of the mouse (or the first touch on a phone), read once a
@@ -37,13 +36,13 @@ public static class BaseController
 	{
 		if (Camera.main == null)
 			return null;
-		List<TouchHit> hits = new List<TouchHit>();
-		foreach (RaycastHit hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(pos)))
-			hits.Add(new TouchHit(hit, hit.collider.transform.position.z));
 		TouchHit front = null;
-		foreach (TouchHit th in hits)
+		foreach (RaycastHit hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(pos)))
+		{
+			TouchHit th = new TouchHit(hit, hit.collider.transform.position.z);
 			if (front == null || th.z < front.z)
 				front = th;
+		}
 		return front == null ? null : front.hit.collider.gameObject;
 	}
 

@@ -107,6 +107,7 @@ public class InterfaceController : MonoBehaviour {
 	static List<string> messageData = new List<string>();
 	static List<string> invited = new List<string>();
 	static string scoresSynced;
+	static readonly string[] readPermissions = { "public_profile", "user_friends" };
 
 	void OnEnable() { SceneManager.sceneLoaded += OnSceneLoaded; }
 	void OnDisable() { SceneManager.sceneLoaded -= OnSceneLoaded; }
@@ -204,19 +205,19 @@ public class InterfaceController : MonoBehaviour {
 		FB.Init(delegate {
 			fbInitPending = false;
 			int state = Base.dataController().GetSocNetState();
-			if (state == 1) FBLoginWith(new string[] { "public_profile", "user_friends" }, false);
+			if (state == 1) FBLoginWith(readPermissions, false);
 			if (state == 2) VKLoginShow(false);
 		});
 	}
 
 	public void CallFBInitShort() {
 		if (FB.IsLoggedIn) Base.SocialNet = SocNet.Facebook;
-		else if (FB.IsInitialized) FBLoginWith(new string[] { "public_profile", "user_friends" }, false);
+		else if (FB.IsInitialized) FBLoginWith(readPermissions, false);
 	}
 
 	void CallFBLogin() {
 		connecting = OpenMenu(fbConnectingMenu);
-		FBLoginWith(new string[] { "public_profile", "user_friends" }, true);
+		FBLoginWith(readPermissions, true);
 	}
 
 	void CallFBReAskPermissions() { FBLoginWith(new string[] { "user_friends" }, false); }
@@ -487,6 +488,10 @@ public class InterfaceController : MonoBehaviour {
 			Base.messageBox.Add(0);
 			messageData.Add(data);
 		}
+		ShowCountMail();
+	}
+
+	void ShowCountMail() {
 		GameObject hud = GameObject.Find("hud_social");
 		if (hud != null) hud.GetComponent<HudMap>().SetCountMail(Base.messageId.Count);
 	}
@@ -517,16 +522,7 @@ public class InterfaceController : MonoBehaviour {
 			Base.messageId.RemoveAt(i); Base.messageType.RemoveAt(i); Base.messageFromId.RemoveAt(i);
 			Base.messageFromName.RemoveAt(i); Base.messageBox.RemoveAt(i); messageData.RemoveAt(i);
 		}
-		SetMessages(MessagesLeft());
-	}
-
-	List<Dictionary<string, object>> MessagesLeft() {
-		List<Dictionary<string, object>> left = new List<Dictionary<string, object>>();
-		for (int i = 0; i < Base.messageId.Count; i++) {
-			left.Add(new Dictionary<string, object> { { "id", Base.messageId[i] }, { "data", messageData[i] },
-				{ "from", new Dictionary<string, object> { { "id", Base.messageFromId[i] }, { "name", Base.messageFromName[i] } } } });
-		}
-		return left;
+		ShowCountMail();
 	}
 
 	// A friend's key fills the first missing key of the location with the friend's id.
