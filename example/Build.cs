@@ -25,12 +25,11 @@ static class B
 		return g;
 	}
 
-	public static SpriteRenderer Spr(GameObject g, string sprite = null, bool on = true)
+	public static void Spr(GameObject g, string sprite = null, bool on = true)
 	{
 		SpriteRenderer r = g.AddComponent<SpriteRenderer>();
 		r.sprite = new Sprite(sprite ?? g.name);
 		r.enabled = on;
-		return r;
 	}
 
 	/// <summary>An object with a placeholder sprite.</summary>
@@ -60,11 +59,9 @@ static class B
 		return g;
 	}
 
-	public static BoxCollider Box(GameObject g, float w, float h)
+	public static void Box(GameObject g, float w, float h)
 	{
-		BoxCollider c = g.AddComponent<BoxCollider>();
-		c.size = new Vector3(w, h, 0.1f);
-		return c;
+		g.AddComponent<BoxCollider>().size = new Vector3(w, h, 0.1f);
 	}
 
 	/// <summary>An animated "play" button as the menus use it: name (collider) with child name_pivot
@@ -79,11 +76,9 @@ static class B
 	}
 
 	/// <summary>An audio source child (music_*, sound_*).</summary>
-	public static GameObject Audio(string name, GameObject parent)
+	public static void Audio(string name, GameObject parent)
 	{
-		GameObject g = O(name, parent);
-		g.AddComponent<AudioSource>();
-		return g;
+		O(name, parent).AddComponent<AudioSource>();
 	}
 
 	public static Camera Cam(string name, float size)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TMPro;
 
 /// <summary>
 /// Special chips, the other round kinds and the levels after the first three: wrap, surprise, hard,
@@ -10,29 +9,18 @@ static class Chips
 {
 	public static GameObject[] wraps = new GameObject[6], hards, characters_girl, characters_boss;
 	public static GameObject movesParticle, transporter, taptoset, taskManual, taskClaw, surprise, ice, cannon,
-		wall, hardBox, hardStone, tutorial;
-	/// <summary>The goal of hard chips: the gem inside a hard box flies to it.</summary>
-	public static GameObject taskGem;
+		wall, hardBox, hardStone, tutorial, taskGem;
 
 	public static void Build()
 	{
 		for (int i = 0; i < 6; i++)
 		{
-			GameObject w = wraps[i] = B.P("wrap_" + Prefabs.Colours[i]);
-			B.Spr(w);
-			w.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipWrap;
-			ChipWrap cw = w.AddComponent<ChipWrap>();
-			cw.subtypeChip = i + 7; // a kind of its own (7-12): wraps match only wraps of their colour, no goal takes them
-			cw.isMovableChip = true;
+			ChipWrap cw = Prefabs.Chip<ChipWrap>("wrap_" + Prefabs.Colours[i], TypeChip.ChipWrap);
 			cw.chipnext = Prefabs.chips[i];
-			cw.particle = Prefabs.particle;
-			Prefabs.ChipParts(w);
-			B.Box(w, 0.7f, 0.7f);
+			// a kind of its own (7-12): wraps match only wraps of their colour, no goal takes them
+			wraps[i] = Prefabs.Movable(cw, i + 7);
 		}
-		surprise = B.P("surprise");
-		B.Spr(surprise);
-		surprise.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipSurprise;
-		surprise.AddComponent<ChipSurprise>();
+		surprise = Prefabs.Chip<ChipSurprise>("surprise", TypeChip.ChipSurprise).gameObject;
 		Prefabs.ChipParts(surprise);
 
 		// surprise and cannon stay put (isMovableChip false): a bonus put under one would never fire
@@ -41,24 +29,20 @@ static class Chips
 		hardBox = Hard("hard_box", 1, gem);
 		hardStone = Hard("hard_stone", 2, Hard("hard_stone_cracked", 3, Hard("hard_empty", 4, null)));
 		hards = new GameObject[] { hardBox, hardStone };
-		taskGem = Prefabs.Task("task_gem", TypeChip.ChipHard, 5);
+		taskGem = Prefabs.Task("task_gem", TypeChip.ChipHard, 5); // the goal of hard chips: the gem inside a box flies to it
 
-		ice = B.P("ice");
-		B.Spr(ice);
-		ice.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipIce;
-		ice.AddComponent<ChipIce>().crackparticle = Prefabs.Fading("ice_crack", 0.3f);
+		ChipIce ci = Prefabs.Chip<ChipIce>("ice", TypeChip.ChipIce);
+		ci.crackparticle = Prefabs.Fading("ice_crack", 0.3f);
+		ice = ci.gameObject;
 
 		GameObject bullet = Prefabs.Fading("bullet", 3f);
-		bullet.GetComponent<RemoveObjectDelay>().timeRemove = 3;
 		B.Box(bullet, 0.2f, 0.2f);
 		bullet.AddComponent<Rigidbody>();
 		bullet.AddComponent<ChipBullet>().blastparticle = Prefabs.Fading("bullet_blast", 0.3f);
-		cannon = B.P("cannon");
-		B.Spr(cannon);
-		cannon.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipCannon;
-		ChipCannon cc = cannon.AddComponent<ChipCannon>();
+		ChipCannon cc = Prefabs.Chip<ChipCannon>("cannon", TypeChip.ChipCannon);
 		cc.bullet = bullet;
 		cc.direct = CellDirect.CellUp;
+		cannon = cc.gameObject;
 
 		GameObject cracked = Wall("wall_cracked", null);
 		wall = Wall("wall", cracked);
@@ -112,14 +96,11 @@ static class Chips
 
 	static GameObject Hard(string name, int subtype, GameObject next)
 	{
-		GameObject h = B.P(name);
-		B.Spr(h);
-		h.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipHard;
-		ChipHard ch = h.AddComponent<ChipHard>();
+		ChipHard ch = Prefabs.Chip<ChipHard>(name, TypeChip.ChipHard);
 		ch.subtypeChip = subtype;
 		ch.chipnext = next;
 		ch.crackparticle = Prefabs.Fading("hard_crack", 0.3f);
-		return h;
+		return ch.gameObject;
 	}
 
 	static GameObject Wall(string name, GameObject next)
@@ -129,15 +110,6 @@ static class Chips
 		B.Box(w, 0.3f, 0.3f);
 		w.AddComponent<ChipWall>().chipnext = next;
 		return w;
-	}
-
-	/// <summary>Extra map HUD under the camera: the video-coins box (HudMapVideoCoins, its box_pivot
-	/// tapped to open MenuVideoCoins).</summary>
-	public static void MenuExtras(GameObject cam)
-	{
-		GameObject video = B.O("HudMapVideoCoins", cam, -2.6f, 4.4f, 8);
-		video.AddComponent<HudMapVideoCoins>().coinsprefab = Prefabs.Fading("coins_fly", 1);
-		B.S("box", B.Btn("box_pivot", video, 0, 0, 1, 1, -0.1f), 0, 0, -0.01f, "video_coins");
 	}
 
 	/// <summary>Levels 4..45: every kind of chip and round, boosters from level 4, a tutorial on 4;
@@ -151,17 +123,18 @@ static class Chips
 			switch (k)
 			{
 				case 5: // walls; cross bonus from 5
-					r = Ordinary(n, 6, 6, 18 + more, 10 + more);
+					r = Ordinary(n, 18 + more, 10 + more);
+					r.walls = new Wall[4];
 					for (int row = 1; row < 5; row++)
-						r.walls = Add(r.walls, new Wall { wall = wall, cell1 = row * 6 + 2, cell2 = row * 6 + 3 });
+						r.walls[row - 1] = new Wall { wall = wall, cell1 = row * 6 + 2, cell2 = row * 6 + 3 };
 					break;
 				case 6: // ice
-					r = Ordinary(n, 6, 6, 18 + more, 10 + more);
+					r = Ordinary(n, 18 + more, 10 + more);
 					foreach (int c in new int[] { 7, 8, 9, 10, 13, 16 })
 						r.cells[c].setObjLayers[2] = ice;
 					break;
 				case 7: // wraps; rainbow from 7, mania time after 6
-					r = Ordinary(n, 6, 6, 20 + more, 12 + more);
+					r = Ordinary(n, 20 + more, 12 + more);
 					// yellow wraps at (row 1, col 1), (2, 2), (3, 1): swapping the middle one left lines them
 					// up and they wrap into one yellow chip; a blue wrap at (1, 3)
 					foreach (int c in new int[] { 7, 14, 19 })
@@ -186,7 +159,7 @@ static class Chips
 					r = Kind(n, RoundType.Claw, 22 + more, 6 + more);
 					break;
 				case 11: // surprise chips
-					r = Ordinary(n, 6, 6, 20 + more, 10 + more);
+					r = Ordinary(n, 20 + more, 10 + more);
 					foreach (int c in new int[] { 8, 15, 21 })
 						r.cells[c].setObjLayers[1] = surprise;
 					break;
@@ -197,12 +170,12 @@ static class Chips
 					r.boosters = new GameObject[] { Prefabs.boosters[0], Prefabs.boosters[2], Prefabs.boosters[5], Prefabs.boosters[7] };
 					break;
 				case 13: // cannons shoot up each turn
-					r = Ordinary(n, 6, 6, 20 + more, 10 + more);
+					r = Ordinary(n, 20 + more, 10 + more);
 					r.cells[1].setObjLayers[1] = cannon;
 					r.cells[4].setObjLayers[1] = cannon;
 					break;
 				default: // 4 (with a tutorial) and its repeats
-					r = Ordinary(n, 6, 6, 18 + more, 10 + more);
+					r = Ordinary(n, 18 + more, 10 + more);
 					if (n == 4)
 						r.tutorial = tutorial;
 					break;
@@ -211,28 +184,20 @@ static class Chips
 		}
 	}
 
-	/// <summary>An ordinary 4-colour level, every colour a goal, boosters 1-6.</summary>
-	static Round Ordinary(int n, int rows, int cols, int moves, int count)
+	/// <summary>An ordinary 4-colour level on a 6x6 board, every colour a goal, boosters 1-6.</summary>
+	static Round Ordinary(int n, int moves, int count)
 	{
-		Round r = Levels.L(n, rows, cols, moves, 4, 300 * count, 600 * count, 900 * count, Levels.T(0, count), Levels.T(1, count), Levels.T(2, count), Levels.T(3, count));
+		Round r = Levels.L(n, 6, 6, moves, 4, 300 * count, 600 * count, 900 * count, Levels.T(0, count), Levels.T(1, count), Levels.T(2, count), Levels.T(3, count));
 		r.boosters = new GameObject[6];
 		System.Array.Copy(Prefabs.boosters, r.boosters, 6);
 		return r;
 	}
 
-	/// <summary>A Manual, Claw or Boss level on a 6x6 board.</summary>
+	/// <summary>A Manual, Claw or Boss level.</summary>
 	static Round Kind(int n, RoundType type, int moves, int count)
 	{
-		Round r = Ordinary(n, 6, 6, moves, count);
+		Round r = Ordinary(n, moves, count);
 		r.typround = type;
 		return r;
-	}
-
-	static Wall[] Add(Wall[] a, Wall w)
-	{
-		Wall[] b = new Wall[a.Length + 1];
-		a.CopyTo(b, 0);
-		b[a.Length] = w;
-		return b;
 	}
 }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Net.Http;
 using System.Text;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
@@ -17,8 +19,8 @@ public static class Game
 	public const float Step = 1f / 30f;
 	static bool built;
 
-	/// <summary>Reads GAME_DATA_DIR, GAME_SEED, GAME_API_URL, builds the prefabs and scenes once,
-	/// loads "Load" and runs a few frames; returns what was printed.</summary>
+	/// <summary>Reads GAME_DATA_DIR, GAME_SEED, GAME_API_URL, builds the prefabs and scenes once (and
+	/// seeds the game server stand-in when it runs it), loads "Load" and runs a few frames; returns what was printed.</summary>
 	public static string Start()
 	{
 		return Capture(() =>
@@ -35,7 +37,7 @@ public static class Game
 			Base.APIurl = string.IsNullOrEmpty(api) ? GameServer.Start() + "api/gserv" : api;
 			Base.APIurlar = Base.APIurl + "ar";
 			if (GameServer.Games.Count == 0)
-				GameServer.Games.AddRange(System.Text.Json.JsonSerializer.Deserialize<List<Dictionary<string, string>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "games.json"))));
+				GameServer.Games.AddRange(JsonSerializer.Deserialize<List<Dictionary<string, string>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "games.json"))));
 			Application.isMobilePlatform = true; // the phone the game is made for: touch input, ads
 			Host.SetScreen(720, 1280);
 			Host.RegisterSprites("atlas_menu02", "map_round_on", "map_round_off", "round_simple", "round_manual", "round_claw", "round_boss", "fb_heart_off");
@@ -51,6 +53,11 @@ public static class Game
 				Windows.Build();
 				Scenes.Register();
 				built = true;
+				if (string.IsNullOrEmpty(api))
+				{
+					Seed("FB_ACCOUNT", 1);
+					Seed("VK_ACCOUNT", 3);
+				}
 			}
 			// a new process starts from the game's initial state; so does a restart in-process
 			Base.GamePhase = Phases.None;
@@ -63,6 +70,36 @@ public static class Game
 			SceneManager.LoadScene("Load");
 			Frames(3);
 		});
+	}
+
+	/// <summary>Posts to the game server stand-in the friends' own best scores, as their games would have
+	/// (op 2 under the network's game id, 1 Facebook, 3 VK): "scores" of the account file named by the
+	/// variable (friend id: scores of levels 1, 2...).</summary>
+	static void Seed(string variable, int game)
+	{
+		string file = Environment.GetEnvironmentVariable(variable);
+		if (string.IsNullOrEmpty(file) || !File.Exists(file))
+			return;
+		JsonElement scores;
+		try
+		{
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+			using (HttpClient client = new HttpClient())
+				if (doc.RootElement.TryGetProperty("scores", out scores))
+					foreach (JsonProperty friend in scores.EnumerateObject())
+					{
+						int level = 0;
+						foreach (JsonElement score in friend.Value.EnumerateArray())
+						{
+							string par = "2," + game + "," + friend.Name + "," + ++level + "," + score.GetInt32();
+							client.PostAsync(Base.APIurl, new FormUrlEncodedContent(new Dictionary<string, string> { { "paramstr", par } })).Result.Dispose();
+						}
+					}
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine("friends' scores of " + file + " not posted: " + e.Message);
+		}
 	}
 
 	/// <summary>Runs one command line and a few settling frames; returns all that was printed.</summary>

@@ -13,14 +13,12 @@ static class Locations
 
 	public static void Build()
 	{
-		menu = B.P("MenuLocation", 0, 0, -6);
-		B.Spr(menu, "window_back");
-		menu.AddComponent<MenuLocation>();
+		menu = Windows.W<MenuLocation>("MenuLocation", -6);
 		GameObject m = B.O("m_location", menu);
 		m.tag = "m_location";
 		B.O("textTime", m, 0, 2.6f, -0.1f).AddComponent<TextMesh>();
 		B.O("textRecharge", m, 0, 2.2f, -0.1f).AddComponent<TextMesh>();
-		B.Btn("b_close", menu, 2.6f, 3.6f, 0.8f, 0.8f);
+		Windows.Close(menu);
 		B.O("price", B.Btn("b_buy", menu, 0, -1.6f, 2.4f, 1), 0.6f, 0, -0.02f).AddComponent<TextMesh>();
 		B.Btn("b_askfriends", menu, 0, -2.8f, 2.4f, 1);
 		GameObject search = B.Btn("b_search", menu, 0, -0.4f, 2.4f, 1);

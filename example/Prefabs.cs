@@ -12,19 +12,42 @@ static class Prefabs
 	public static GameObject[] chips = new GameObject[6], tasks = new GameObject[6], boosters = new GameObject[8];
 	public static GameObject[] cellbacks, bonusLayer, characters_good;
 	public static GameObject particle, chipsMask, comboCount, comboText, nomatches, movesleft, maniatime,
-		taskComplete, taskFailed, boosterLock, roundsun, portraitMe, taskDone, toplistOff, movesParticle;
+		taskComplete, taskFailed, boosterLock, roundsun, portraitMe, taskDone, toplistOff;
 
 	public static void Build()
 	{
 		particle = Fading("particle", 0.5f);
+		taskDone = B.P("task_done");
+		B.Spr(taskDone);
 		for (int i = 0; i < 6; i++)
 		{
-			chips[i] = Chip("chip_" + Colours[i], i + 1);
+			chips[i] = Movable(Chip<ChipSimple>("chip_" + Colours[i], TypeChip.ChipSimple), i + 1);
 			tasks[i] = Task("task_" + Colours[i], TypeChip.ChipSimple, i + 1);
 		}
 		cellbacks = new GameObject[] { CellBack("cell_light"), CellBack("cell_dark") };
 		chipsMask = B.P("chips_mask");
-		bonusLayer = new GameObject[] { Bonus("bonus_plus", TypeChip.ChipPlus), Bonus("bonus_rainbow", TypeChip.ChipRainbow), Bonus("bonus_cross", TypeChip.ChipCross) };
+		// the bonuses under a chip (layer 0): plus sends ChipPlusParticles, rainbow ChipRainbowParticles,
+		// cross a cross_splash trigger that cracks walls
+		ChipPlus plus = Chip<ChipPlus>("bonus_plus", TypeChip.ChipPlus);
+		GameObject p = B.P("plus_particle");
+		B.Spr(p);
+		ChipPlusParticle pp = p.AddComponent<ChipPlusParticle>();
+		pp.particleDestination = Fading("plus_hit", 0.3f);
+		pp.chipSpeed = 2f;
+		pp.chipAcelerate = 0.2f;
+		plus.particle = p;
+		ChipRainbow rainbow = Chip<ChipRainbow>("bonus_rainbow", TypeChip.ChipRainbow);
+		p = B.P("rainbow_particle");
+		B.Spr(p);
+		ChipRainbowParticle rp = p.AddComponent<ChipRainbowParticle>();
+		rp.chipSpeed = 2f;
+		rp.chipAcelerate = 0.2f;
+		rainbow.particle = p;
+		ChipCross cross = Chip<ChipCross>("bonus_cross", TypeChip.ChipCross);
+		cross.splash = Fading("cross_splash", 0.3f);
+		B.Box(cross.splash, 0.6f, 0.6f);
+		cross.splash.AddComponent<Rigidbody>();
+		bonusLayer = new GameObject[] { plus.gameObject, rainbow.gameObject, cross.gameObject };
 
 		comboCount = Fading("combo_count", 1.5f);
 		comboCount.AddComponent<ComboCountChips>();
@@ -78,22 +101,27 @@ static class Prefabs
 		B.Btn("b_invite", toplistOff, 1, 0, 2, 0.8f);
 	}
 
-	/// <summary>A plain chip of colour subtype 1..6: ChipBehaviour + ChipSimple, the Animation of
-	/// delete_scale/hint, child sprite ("fall"), textPivot ("number") with the count text.</summary>
-	static GameObject Chip(string name, int subtype)
+	/// <summary>A chip prefab: its sprite, ChipBehaviour of the type and the kind's own component.</summary>
+	public static T Chip<T>(string name, TypeChip type) where T : Component
 	{
 		GameObject c = B.P(name);
 		B.Spr(c);
-		c.AddComponent<ChipBehaviour>().typeChip = TypeChip.ChipSimple;
-		ChipSimple s = c.AddComponent<ChipSimple>();
+		c.AddComponent<ChipBehaviour>().typeChip = type;
+		return c.AddComponent<T>();
+	}
+
+	/// <summary>A chip that moves and matches (plain colour 1..6, or a wrap): its parts and a collider.</summary>
+	public static GameObject Movable(ChipSimple s, int subtype)
+	{
 		s.subtypeChip = subtype;
 		s.isMovableChip = true;
 		s.particle = particle;
-		ChipParts(c);
-		B.Box(c, 0.7f, 0.7f);
-		return c;
+		ChipParts(s.gameObject);
+		B.Box(s.gameObject, 0.7f, 0.7f);
+		return s.gameObject;
 	}
 
+	/// <summary>The Animation of delete_scale/hint, child sprite ("fall"), textPivot ("number") with the count text.</summary>
 	public static void ChipParts(GameObject c)
 	{
 		c.AddComponent<Animation>();
@@ -106,11 +134,6 @@ static class Prefabs
 	/// <summary>A goal card: ChipTask with sprite, box_open, box_close and textPivot/text.</summary>
 	public static GameObject Task(string name, TypeChip type, int subtype)
 	{
-		if (taskDone == null)
-		{
-			taskDone = B.P("task_done");
-			B.Spr(taskDone);
-		}
 		GameObject t = B.P(name);
 		ChipTask ct = t.AddComponent<ChipTask>();
 		ct.typeChip = type;
@@ -133,42 +156,6 @@ static class Prefabs
 		B.S("cell_back", c, 0, 0, 0.01f);
 		B.O("chipsMask", c).AddComponent<MeshRenderer>().enabled = false;
 		return c;
-	}
-
-	/// <summary>A bonus under a chip (layer 0): plus sends ChipPlusParticles, rainbow ChipRainbowParticles,
-	/// cross a cross_splash trigger that cracks walls.</summary>
-	static GameObject Bonus(string name, TypeChip type)
-	{
-		GameObject b = B.P(name);
-		B.Spr(b);
-		b.AddComponent<ChipBehaviour>().typeChip = type;
-		if (type == TypeChip.ChipPlus)
-		{
-			GameObject p = B.P("plus_particle");
-			B.Spr(p);
-			ChipPlusParticle pp = p.AddComponent<ChipPlusParticle>();
-			pp.particleDestination = Fading("plus_hit", 0.3f);
-			pp.chipSpeed = 2f;
-			pp.chipAcelerate = 0.2f;
-			b.AddComponent<ChipPlus>().particle = p;
-		}
-		if (type == TypeChip.ChipRainbow)
-		{
-			GameObject p = B.P("rainbow_particle");
-			B.Spr(p);
-			ChipRainbowParticle rp = p.AddComponent<ChipRainbowParticle>();
-			rp.chipSpeed = 2f;
-			rp.chipAcelerate = 0.2f;
-			b.AddComponent<ChipRainbow>().particle = p;
-		}
-		if (type == TypeChip.ChipCross)
-		{
-			GameObject s = Fading("cross_splash", 0.3f);
-			B.Box(s, 0.6f, 0.6f);
-			s.AddComponent<Rigidbody>();
-			b.AddComponent<ChipCross>().splash = s;
-		}
-		return b;
 	}
 
 	/// <summary>A good character: Animator (int State), CharacterAnim, TransporterComp for the mania run.</summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TMPro;
 
 /// <summary>
 /// Builders of the three scenes "Load" (title), "Menu" (map) and "Round" (a level's board and HUD).
@@ -113,12 +112,10 @@ static class Scenes
 		// the HUD rides on the camera, in front of the map
 		GameObject coins = B.O("HudMapCoins", cam.gameObject, -2.4f, 5.8f, 8);
 		coins.AddComponent<HudMapCoins>();
-		B.S("coin", coins, -0.6f, 0);
 		B.T("textCoins", coins, 0, 0, "");
 		B.Btn("b_map_plus_coins", coins, 0.7f, 0, 0.6f, 0.6f, -0.1f, "b_map_plus_coins");
 		GameObject energy = B.O("HudMapEnergy", cam.gameObject, 0, 5.8f, 8);
 		energy.AddComponent<HudMapEnergy>();
-		B.S("heart", energy, -0.8f, 0);
 		B.T("textEnergy", energy, -0.8f, 0, "");
 		B.T("textTimerEnergy", energy, 0.1f, 0, "");
 		B.Btn("b_map_plus_lives", energy, 0.9f, 0, 0.6f, 0.6f, -0.1f, "b_map_plus_lives");
@@ -147,7 +144,10 @@ static class Scenes
 		B.S("box", local, 0, 0, -0.01f, "offer_box", false);
 		B.S("sale", local, 0.3f, 0.3f, -0.02f, null, false);
 		B.Box(B.O("box_pivot", offer, 0, 0, -0.1f), 1, 1);
-		Chips.MenuExtras(cam.gameObject);
+		// the video-coins box: its box_pivot tapped opens MenuVideoCoins
+		GameObject video = B.O("HudMapVideoCoins", cam.gameObject, -2.6f, 4.4f, 8);
+		video.AddComponent<HudMapVideoCoins>().coinsprefab = Prefabs.Fading("coins_fly", 1);
+		B.S("box", B.Btn("box_pivot", video, 0, 0, 1, 1, -0.1f), 0, 0, -0.01f, "video_coins");
 	}
 
 	/// <summary>A level: pivots for the board, the HUD tree Hud_round (tasks on the conveyor, score
@@ -166,8 +166,7 @@ static class Scenes
 
 		GameObject hud = B.O("Hud_round", null, 0, 0, -1);
 		HudRound hr = hud.AddComponent<HudRound>();
-		hr.taptosetPortrait = Chips.taptoset;
-		hr.taptosetLandscape = Chips.taptoset;
+		hr.taptosetPortrait = hr.taptosetLandscape = Chips.taptoset;
 		hr.taskmanual_transporter = Chips.taskManual;
 		hr.taskclaw_transporter = Chips.taskClaw;
 

@@ -1,16 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
-using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
 /// The social windows and rows: the friends top list in the level windows, the invite, send-lives,
 /// ask-lives, ask-key and mail windows (and their signed-out forms), the connect results, the
-/// wall-post overlay, friends' portraits on the map. When the start runs the game server stand-in,
-/// Build also posts there the friends' own best scores, as their games would have: "scores" of the
-/// account files named by FB_ACCOUNT and VK_ACCOUNT (friend id: scores of levels 1, 2...).
+/// loading window, friends' portraits on the map.
 /// </summary>
 static class Social
 {
@@ -81,62 +74,20 @@ static class Social
 		askKeyOff = Off<FBMenuAskKeyFriendsOff>("FBMenuAskKeyFriendsOff");
 		permissionsOff = Off<FBMenuPermissionsFriendsOff>("FBMenuPermissionsFriendsOff");
 
-		connecting = W<FBMenuConnecting>("FBMenuConnecting", -8);
+		connecting = Windows.W<FBMenuConnecting>("FBMenuConnecting", -8);
 		B.T("text", connecting, 0, 0, "Connecting...");
-		connected = W<FBMenuConnected>("FBMenuConnected", -8);
+		connected = Windows.W<FBMenuConnected>("FBMenuConnected", -8);
 		B.Btn("b_ok", connected, 0, -1.5f, 2.4f, 1, -0.1f, "b_ok");
-		disconnected = W<FBMenuDisconnected>("FBMenuDisconnected", -8);
+		disconnected = Windows.W<FBMenuDisconnected>("FBMenuDisconnected", -8);
 		B.Btn("b_ok", disconnected, 0, -1.5f, 2.4f, 1, -0.1f, "b_ok");
-		loading = W<MenuLoading>("MenuLoading", -8);
+		loading = Windows.W<MenuLoading>("MenuLoading", -8);
 		B.S("back", loading, 0, 0, -0.05f, "loading");
-
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_API_URL")))
-		{
-			Seed(Environment.GetEnvironmentVariable("FB_ACCOUNT"), 1);
-			Seed(Environment.GetEnvironmentVariable("VK_ACCOUNT"), 3);
-		}
-	}
-
-	/// <summary>Posts the "scores" of an account file to the game server (op 2, as each friend's own
-	/// game sends it) under the network's game id (1 Facebook, 3 VK).</summary>
-	public static void Seed(string file, int game)
-	{
-		if (string.IsNullOrEmpty(file) || !File.Exists(file))
-			return;
-		JsonElement scores;
-		try
-		{
-			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-			using (HttpClient client = new HttpClient())
-				if (doc.RootElement.TryGetProperty("scores", out scores))
-					foreach (JsonProperty friend in scores.EnumerateObject())
-					{
-						int level = 0;
-						foreach (JsonElement score in friend.Value.EnumerateArray())
-						{
-							string par = "2," + game + "," + friend.Name + "," + ++level + "," + score.GetInt32();
-							client.PostAsync(Base.APIurl, new FormUrlEncodedContent(new Dictionary<string, string> { { "paramstr", par } })).Result.Dispose();
-						}
-					}
-		}
-		catch (Exception e)
-		{
-			Console.WriteLine("friends' scores of " + file + " not posted: " + e.Message);
-		}
-	}
-
-	static GameObject W<T>(string name, float z) where T : Component
-	{
-		GameObject w = B.P(name, 0, 0, z);
-		B.Spr(w, "window_back");
-		w.AddComponent<T>();
-		return w;
 	}
 
 	static GameObject Win<T>(string name) where T : Component
 	{
-		GameObject w = W<T>(name, -6);
-		B.Btn("b_close", w, 2.6f, 3.6f, 0.8f, 0.8f);
+		GameObject w = Windows.W<T>(name, -6);
+		Windows.Close(w);
 		return w;
 	}
 

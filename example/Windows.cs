@@ -1,5 +1,4 @@
 using UnityEngine;
-using TMPro;
 
 /// <summary>
 /// The window prefabs that InterfaceController opens (and AdsController's in-house ad), with the
@@ -14,7 +13,7 @@ static class Windows
 	public static GameObject adsOur;
 
 	/// <summary>A window root: the menu's component on a back sprite at depth z.</summary>
-	static GameObject W<T>(string name, float z) where T : Component
+	public static GameObject W<T>(string name, float z) where T : Component
 	{
 		GameObject w = B.P(name, 0, 0, z);
 		B.Spr(w, "window_back");
@@ -22,9 +21,9 @@ static class Windows
 		return w;
 	}
 
-	static GameObject Close(GameObject w, string tag = null)
+	public static void Close(GameObject w, string tag = null)
 	{
-		return B.Btn("b_close", w, 2.6f, 3.6f, 0.8f, 0.8f, -0.1f, tag);
+		B.Btn("b_close", w, 2.6f, 3.6f, 0.8f, 0.8f, -0.1f, tag);
 	}
 
 	/// <summary>Goal pivots pivot_task_{n}_{i} for n goals (1..4), each with a pivot_task_count below.</summary>
@@ -68,7 +67,6 @@ static class Windows
 		md.toplistpermissionoff = Social.topPermissionOff;
 
 		catWin = W<MenuBeforeComplete>("MenuBeforeComplete", -5);
-		B.S("cat", catWin, 0, 0, -0.1f, "cat_win");
 
 		complete = W<MenuComplete>("MenuComplete", -5);
 		Lang(complete, new GameObject[] { B.T("ctitle_en", complete, 0, 3.4f) }, new GameObject[] { B.T("ctitle_ru", complete, 0, 3.4f) });
@@ -85,7 +83,6 @@ static class Windows
 		mc.toplistpermissionoff = Social.topPermissionOff;
 
 		outOfMoves = W<MenuOutOfMoves>("MenuOutOfMoves", -5);
-		B.T("title", outOfMoves, 0, 3.4f, "Out of moves");
 		B.T("price", B.Btn("b_buy5moves", outOfMoves, 0, -1.5f, 2.4f, 1), 0.6f, 0, "30", -0.02f);
 		Close(outOfMoves);
 		B.Btn("b_watchvideo", outOfMoves, 0, -3, 2.4f, 1);

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>Bonuses made by matches and fired by the chip above them; the special chips; mania time.</summary>
+/// <summary>Bonuses made by matches and fired by the chip above them; mania time.</summary>
 public class JobsChips : JobTest
 {
 	/// <summary>Makes the bonus by a swap that want accepts, then plays on, matching over the bonus,
@@ -68,12 +68,6 @@ public class JobsChips : JobTest
 /// <summary>The special chips: wrap, surprise, hard, ice, cannon, walls.</summary>
 public class JobsSpecialChips : JobTest
 {
-	static bool Has<T>(int c, int layer = 1) where T : Component
-	{
-		Round r = Board();
-		return c >= 0 && r.cells[c].curObjLayers[layer] != null && r.cells[c].curObjLayers[layer].GetComponent<T>() != null;
-	}
-
 	[Fact]
 	public void LineOfWrapChipsWrapsIntoOnePlainChip()
 	{
@@ -139,7 +133,7 @@ public class JobsSpecialChips : JobTest
 		Play(13);
 		Assert.Equal(2, CellsWith<ChipCannon>().Count);
 		Assert.Contains("bullet", Seen);
-		Assert.True(Until(() => CellsWith<ChipSimple>().Exists(c => Base.getChildObjectByName(Board().cells[c].curObjLayers[1], "text").GetComponent<TMPro.TextMeshPro>().text == "2"), 2));
+		Assert.True(Until(() => CellsWith<ChipSimple>().Exists(c => Text("text", Board().cells[c].curObjLayers[1]) == "2"), 2));
 	}
 
 	[Fact]

@@ -52,8 +52,7 @@ public class JobsMap : JobTest
 	{
 		Map(1);
 		Play(2);
-		for (int i = 0; i < 10 && Phase(Phases.WaitUser); i++)
-			Match(6);
+		PlayOut(6, 10);
 		Assert.True(Opened("MenuOutOfMoves"));
 		Assert.NotNull(Obj("b_watchvideo"));
 		Assert.Contains("Ads: rewarded video", Tap("b_watchvideo"));
@@ -86,7 +85,7 @@ public class JobsMap : JobTest
 		Assert.Equal(Phases.MenuGames, Base.GamePhase);
 		Assert.True(Until(() => All<GameRow>().Count >= 2, 3, true));
 		GameRow row = All<GameRow>()[1];
-		Assert.True(Until(() => Base.getChildObjectByName(row.gameObject, "name").GetComponent<TMPro.TextMeshPro>().text == row.gamename, 1));
+		Assert.True(Until(() => Text("name", row.gameObject) == row.gamename, 1));
 		Assert.Contains(All<GameRow>(), r => r.gamename == "Second game");
 		Assert.Contains("OpenURL: " + row.url_android_store, TapAt(row.gameObject));
 	}

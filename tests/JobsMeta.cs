@@ -4,8 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>Boosters, lives, coins and the store, the offer, ads, settings, tutorial and rate-us,
-/// chests and the windows after a round.</summary>
+/// <summary>Boosters, lives, coins and the store, the offer.</summary>
 public class JobsMeta : JobTest
 {
 	static bool Used(string booster) { return Base.getChildObjectByName(Obj(booster), "back_used").GetComponent<SpriteRenderer>().enabled; }
@@ -22,7 +21,7 @@ public class JobsMeta : JobTest
 		Assert.NotNull(Obj("taptoset"));
 		int c = CellsWith<ChipSimple>()[0];
 		GameObject chip = r.cells[c].curObjLayers[1];
-		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tapat {0} {1}", r.cells[c].cellx, r.cells[c].celly));
+		TapAt(r.cells[c].cellx, r.cells[c].celly);
 		Assert.True(Until(() => Ready()));
 		Assert.True(chip == null);
 		Assert.Equal(0, Boosters(1));
@@ -127,7 +126,7 @@ public class JobsMeta : JobTest
 		int n = Data.GetNumOffer();
 		Assert.InRange(n, 1, 7);
 		Assert.True(Until(() => Text("textTime") != "", 2));
-		Assert.Matches(@"^\d+d:\d\d:\d\d:\d\d$", Text("textTime", "b_offer"));
+		Assert.Matches(@"^\d+d:\d\d:\d\d:\d\d$", Text("textTime", Obj("b_offer")));
 		Tap("box_pivot");
 		Assert.True(Opened("MenuOffer" + n));
 		Assert.Equal(Phases.MenuOffer, Base.GamePhase);
@@ -147,6 +146,16 @@ public class JobsMeta : JobTest
 /// <summary>Ads, settings, tutorial, rate-us, chests.</summary>
 public class JobsMenus : JobTest
 {
+	/// <summary>From a round: pause, quit the level, exit; returns what the exit printed.</summary>
+	static string QuitLevel()
+	{
+		Tap("b_pause");
+		Opened("MenuPause");
+		Tap("b_quit_level");
+		Opened("MenuExit");
+		return Tap("b_exit");
+	}
+
 	[Fact]
 	public void BackOnTheMapAfterLevel4OrLaterAnInterstitialOrTheHouseAdShows()
 	{
@@ -155,11 +164,7 @@ public class JobsMenus : JobTest
 		{
 			Map(4, seed);
 			Play(5);
-			Tap("b_pause");
-			Opened("MenuPause");
-			Tap("b_quit_level");
-			Opened("MenuExit");
-			interstitial |= (Tap("b_exit") + Run("wait 1")).Contains("Ads: interstitial");
+			interstitial |= (QuitLevel() + Run("wait 1")).Contains("Ads: interstitial");
 			if (Opened("MenuAdsOur", 1))
 			{
 				ours = true;
@@ -179,11 +184,7 @@ public class JobsMenus : JobTest
 	{
 		Map(2);
 		Play(3);
-		Tap("b_pause");
-		Opened("MenuPause");
-		Tap("b_quit_level");
-		Opened("MenuExit");
-		Tap("b_exit");
+		QuitLevel();
 		Assert.False(Opened("MenuAdsOur", 1));
 		Assert.DoesNotContain("Ads: interstitial", Log.ToString());
 	}

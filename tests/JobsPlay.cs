@@ -99,9 +99,8 @@ public class JobsPlay : JobTest
 	{
 		Map(1);
 		int lives = Lives;
-		Round r = Play(2);
-		for (int i = 0; i < 10 && Phase(Phases.WaitUser); i++)
-			Match(6);
+		Play(2);
+		PlayOut(6, 10);
 		Assert.True(Opened("MenuOutOfMoves"));
 		Assert.Equal(0, Moves);
 		Tap("b_close");

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Facebook.Unity;
 using UnityEngine;
@@ -8,6 +9,25 @@ using static TestGame;
 /// map, requests, mail, score upload.</summary>
 public class JobsSocial : JobTest
 {
+	/// <summary>In the social window: net_connect (fb, vk) signs in to net, shown by net_disconnect
+	/// and stored as state, connected checks more while signed in; then net_disconnect signs out.</summary>
+	static void SignInAndOut(string net, Func<bool> signedIn, SocNet sn, int state, Action connected = null)
+	{
+		Tap(net + "_connect");
+		Assert.True(Opened("FBMenuConnected"));
+		Assert.True(signedIn());
+		Assert.Equal(sn, Base.SocialNet);
+		Assert.Equal(state, Data.GetSocNetState());
+		Assert.NotNull(Obj(net + "_disconnect"));
+		connected?.Invoke();
+		Tap("b_ok");
+		Tap(net + "_disconnect");
+		Assert.True(Opened("FBMenuDisconnected"));
+		Assert.False(signedIn());
+		Assert.Equal(SocNet.None, Base.SocialNet);
+		Assert.Equal(0, Data.GetSocNetState());
+	}
+
 	[Fact]
 	public void FacebookSignInFromTheSocialWindowAndSignOut()
 	{
@@ -18,19 +38,7 @@ public class JobsSocial : JobTest
 		Assert.False(FB.IsLoggedIn);
 		Assert.Equal(0, Data.GetSocNetState());
 		FB.Account = Account();
-		Tap("fb_connect");
-		Assert.True(Opened("FBMenuConnected"));
-		Assert.True(FB.IsLoggedIn);
-		Assert.Equal(SocNet.Facebook, Base.SocialNet);
-		Assert.Equal(1, Data.GetSocNetState());
-		Assert.NotNull(Obj("fb_disconnect"));
-		Assert.Null(Obj("fb_connect"));
-		Tap("b_ok");
-		Tap("fb_disconnect");
-		Assert.True(Opened("FBMenuDisconnected"));
-		Assert.False(FB.IsLoggedIn);
-		Assert.Equal(SocNet.None, Base.SocialNet);
-		Assert.Equal(0, Data.GetSocNetState());
+		SignInAndOut("fb", () => FB.IsLoggedIn, SocNet.Facebook, 1, () => Assert.Null(Obj("fb_connect")));
 		Assert.NotNull(Obj("fb_connect"));
 	}
 
@@ -42,18 +50,7 @@ public class JobsSocial : JobTest
 		Run("tap b_connect");
 		Assert.True(Opened("MenuSocialNetwork"));
 		Tap("b_vk");
-		Tap("vk_connect");
-		Assert.True(Opened("FBMenuConnected"));
-		Assert.True(Base.isVKLoggedIn);
-		Assert.Equal(SocNet.Vkontakte, Base.SocialNet);
-		Assert.Equal(2, Data.GetSocNetState());
-		Assert.NotNull(Obj("vk_disconnect"));
-		Tap("b_ok");
-		Tap("vk_disconnect");
-		Assert.True(Opened("FBMenuDisconnected"));
-		Assert.False(Base.isVKLoggedIn);
-		Assert.Equal(SocNet.None, Base.SocialNet);
-		Assert.Equal(0, Data.GetSocNetState());
+		SignInAndOut("vk", () => Base.isVKLoggedIn, SocNet.Vkontakte, 2);
 	}
 
 	[Fact]
@@ -64,8 +61,7 @@ public class JobsSocial : JobTest
 		Tap("level3");
 		Assert.True(Opened("MenuLevelDetails"));
 		List<string> rows = null;
-		Assert.True(Until(() => (rows = All<FBFriendTopRow>().ConvertAll(r => Base.getChildObjectByName(r.gameObject, "name").GetComponent<TMPro.TextMeshPro>().text + " " +
-			Base.getChildObjectByName(r.gameObject, "scores").GetComponent<TMPro.TextMeshPro>().text)).Exists(r => r.Contains("3100")), 3, true));
+		Assert.True(Until(() => (rows = All<FBFriendTopRow>().ConvertAll(r => Text("name", r.gameObject) + " " + Text("scores", r.gameObject))).Exists(r => r.Contains("3100")), 3, true));
 		Assert.Contains(rows, r => r.Contains("Carla") && r.Contains("3100"));
 		Assert.Contains(rows, r => r.Contains("Anna") && r.Contains("2500"));
 		Assert.DoesNotContain(rows, r => r.Contains("Boris"));

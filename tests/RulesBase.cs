@@ -30,6 +30,20 @@ public class RulesBase
 		return g;
 	}
 
+	/// <summary>A fresh engine on a portrait screen, with the main camera (orthographic, size 5) at x, y.</summary>
+	static Camera Cam(float x, float y)
+	{
+		Host.Reset();
+		Host.SetScreen(720, 1280);
+		GameObject o = O("Main Camera");
+		o.tag = "MainCamera";
+		o.transform.position = new Vector3(x, y, -10);
+		Camera cam = o.AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = 5;
+		return cam;
+	}
+
 	/// <summary>The first unplayed level counts in; with every level scored it is their number.</summary>
 	[Theory]
 	[InlineData("500,300,0,0", 3)]
@@ -85,14 +99,7 @@ public class RulesBase
 	[Fact]
 	public void CameraSharesBoxScaleAndRandomExcept()
 	{
-		Host.Reset();
-		Host.SetScreen(720, 1280);
-		GameObject camo = O("Main Camera");
-		camo.tag = "MainCamera";
-		camo.transform.position = new Vector3(1, 2, -10);
-		Camera cam = camo.AddComponent<Camera>();
-		cam.orthographic = true;
-		cam.orthographicSize = 5;
+		Cam(1, 2);
 		GameObject g = O("g");
 		g.transform.position = new Vector3(0, 0, 3);
 		float w = 10 * 720f / 1280f;
@@ -185,15 +192,8 @@ public class RulesBase
 	[Fact]
 	public void PressHitsTheFrontMostColliderOncePerPress()
 	{
-		Host.Reset();
-		Host.SetScreen(720, 1280);
+		Camera cam = Cam(0, 0);
 		Application.isMobilePlatform = true; // touch, as the game runs
-		GameObject camo = O("Main Camera");
-		camo.tag = "MainCamera";
-		camo.transform.position = new Vector3(0, 0, -10);
-		Camera cam = camo.AddComponent<Camera>();
-		cam.orthographic = true;
-		cam.orthographicSize = 5;
 		GameObject panel = O("panel"), back = O("back", panel), front = O("front", panel);
 		panel.tag = "b_panel";
 		back.AddComponent<BoxCollider>().size = new Vector3(3, 3, 0.1f);

@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -32,19 +31,20 @@ public class RulesBoard
 		Game.Frames(2);
 	}
 
-	static string P(float v)
-	{
-		return v.ToString(CultureInfo.InvariantCulture);
-	}
-
-	static string At(Cell c)
-	{
-		return P(c.cellx) + " " + P(c.celly);
-	}
-
 	static Cell C(Round r, int row, int col)
 	{
 		return r.cells[row * r.countColumns + col];
+	}
+
+	static void TapAt(Cell c)
+	{
+		TestGame.TapAt(c.cellx, c.celly);
+	}
+
+	/// <summary>Drags the chip at (row, col) onto (row2, col2), as the console's drag.</summary>
+	static void Drag(Round r, int row, int col, int row2, int col2)
+	{
+		TestGame.Drag(row * r.countColumns + col, row2 * r.countColumns + col2);
 	}
 
 	/// <summary>Each row a reason a swap that would make a line of three is refused: a wall between
@@ -58,16 +58,16 @@ public class RulesBoard
 	[InlineData(1, "...../...../...../...../44..4", "tap", 0, 4, 0, 2)]
 	public void SwapIsRefused(int level, string board, string how, int row, int col, int row2, int col2)
 	{
-		Round r = RulesSetup.Level(level);
+		Round r = TestGame.LoadLevel(level);
 		Paint(r, board);
 		GameObject a = C(r, row, col).curObjLayers[1], b = C(r, row2, col2).curObjLayers[1];
 		int moves = Base.hudRound().GetCountMoves();
 		if (how == "drag")
-			Game.Run("drag " + At(C(r, row, col)) + " " + At(C(r, row2, col2)));
+			Drag(r, row, col, row2, col2);
 		else
 		{
-			Game.Run("tapat " + At(C(r, row, col)));
-			Game.Run("tapat " + At(C(r, row2, col2)));
+			TapAt(C(r, row, col));
+			TapAt(C(r, row2, col2));
 		}
 		Game.Run("wait 1");
 		Assert.Equal(moves, Base.hudRound().GetCountMoves());
@@ -88,10 +88,10 @@ public class RulesBoard
 	[InlineData(7, "....../..4.../..4.../...4../..4.../..4...", 2, 3, 2, 2, TypeChip.ChipRainbow, 2, 2)]
 	public void MatchShapeLeavesItsBonus(int level, string board, int row, int col, int row2, int col2, TypeChip bonus, int brow, int bcol)
 	{
-		Round r = RulesSetup.Level(level);
+		Round r = TestGame.LoadLevel(level);
 		Paint(r, board);
 		int moves = Base.hudRound().GetCountMoves();
-		Game.Run("drag " + At(C(r, row, col)) + " " + At(C(r, row2, col2)));
+		Drag(r, row, col, row2, col2);
 		TypeChip made = TypeChip.None;
 		int at = -1;
 		for (int f = 0; f < 60 && at < 0; f++)
@@ -114,7 +114,7 @@ public class RulesBoard
 	[Fact]
 	public void WallStandsWhenAMatchIsOnOneSideOnly()
 	{
-		Round r = RulesSetup.Level(5);
+		Round r = TestGame.LoadLevel(5);
 		Paint(r, "....../....../.4..../..4.../..4.../......");
 		GameObject[] walls = new GameObject[r.walls.Length];
 		for (int i = 0; i < walls.Length; i++)
@@ -124,7 +124,7 @@ public class RulesBoard
 			Assert.Equal(r.cells[r.walls[i].cell1].celly, walls[i].transform.position.y, 3);
 		}
 		int moves = Base.hudRound().GetCountMoves();
-		Game.Run("drag " + At(C(r, 3, 1)) + " " + At(C(r, 3, 2)));
+		Drag(r, 3, 1, 3, 2);
 		Game.Run("wait 1");
 		Assert.Equal(moves - 1, Base.hudRound().GetCountMoves());
 		for (int i = 0; i < walls.Length; i++)
@@ -138,7 +138,7 @@ public class RulesBoard
 	[InlineData(9)]
 	public void DealtBoardHasAMoveAndNoLine(int level)
 	{
-		Round r = RulesSetup.Level(level);
+		Round r = TestGame.LoadLevel(level);
 		Assert.True(r.MatchesExists());
 		Assert.Equal(0, Base.hudRound().GetScore());
 		int n = r.countColumns;
@@ -159,7 +159,7 @@ public class RulesBoard
 	[Fact]
 	public void BoardWithoutAMoveIsShuffled()
 	{
-		Round r = RulesSetup.Level(1);
+		Round r = TestGame.LoadLevel(1);
 		Paint(r, "...../...../...../...../.....");
 		Assert.False(r.MatchesExists());
 		int moves = Base.hudRound().GetCountMoves();
@@ -168,8 +168,7 @@ public class RulesBoard
 			colours[r.GetSubTypeChip(i, 1)]++;
 		r.CheckNoMatches();
 		Assert.Equal(Phases.Nomatches, Base.GamePhase);
-		for (int f = 0; f < 300 && Base.GamePhase != Phases.WaitUser; f++)
-			Game.Frames(1);
+		TestGame.Until(() => TestGame.Phase(Phases.WaitUser), 10);
 		Assert.Equal(Phases.WaitUser, Base.GamePhase);
 		Assert.True(r.MatchesExists());
 		Assert.Equal(0, Base.hudRound().GetScore());
@@ -184,13 +183,12 @@ public class RulesBoard
 	[Fact]
 	public void CascadeIsClearedWithinTheSameMove()
 	{
-		Round r = RulesSetup.Level(1);
+		Round r = TestGame.LoadLevel(1);
 		Paint(r, "...../..5../..4../..4../55.4.");
 		GameObject[] fives = { C(r, 0, 0).curObjLayers[1], C(r, 0, 1).curObjLayers[1], C(r, 3, 2).curObjLayers[1] };
 		int moves = Base.hudRound().GetCountMoves();
-		Game.Run("drag " + At(C(r, 0, 3)) + " " + At(C(r, 0, 2)));
-		for (int f = 0; f < 300 && Base.GamePhase != Phases.WaitUser; f++)
-			Game.Frames(1);
+		Drag(r, 0, 3, 0, 2);
+		TestGame.Until(() => TestGame.Phase(Phases.WaitUser), 10);
 		Assert.Equal(moves - 1, Base.hudRound().GetCountMoves());
 		foreach (GameObject c in fives)
 			Assert.Equal(-1, r.ChipInCell(c));
@@ -204,7 +202,7 @@ public class RulesBoard
 	[InlineData(5)]
 	public void CellsAreCentredAndFoundWithinHalfACell(int level)
 	{
-		Round r = RulesSetup.Level(level);
+		Round r = TestGame.LoadLevel(level);
 		int n = r.countColumns, last = r.cells.Length - 1;
 		float w = r.cellWidthx() / 100, x = r.transform.position.x;
 		Assert.Equal(x, (r.cells[0].cellx + r.cells[n - 1].cellx) / 2, 3);

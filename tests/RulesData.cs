@@ -11,10 +11,12 @@ using Xunit;
 /// </summary>
 public class RulesData
 {
+	/// <summary>A DataController on a new, empty prefs folder.</summary>
 	static DataController Data()
 	{
 		Host.Reset();
 		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+		Host.ReloadPrefs();
 		return new GameObject("DataController").AddComponent<DataController>();
 	}
 
@@ -57,6 +59,17 @@ public class RulesData
 		Assert.Equal(5, Lives(d));
 		Assert.NotEqual(old, Base.date_energy); // adding below full restarts it
 		Assert.Equal(sent, AndroidLocalNotification.Sent.Count); // full: no reminder
+	}
+
+	[Fact]
+	public void BestScoreIsKeptAndReadBackAfterPrefsReload()
+	{
+		DataController data = Data();
+		data.SetScorePref(3, 120);
+		data.SetScorePref(3, 80);
+		Host.ReloadPrefs();
+		Assert.Equal(120, data.GetScorePref(3));
+		Assert.Equal(0, data.GetScorePref(4));
 	}
 
 	[Fact]
@@ -157,7 +170,7 @@ public class RulesData
 	[InlineData(5, 100, "^Full$")]
 	public void LivesTimerOnTheMap(int lives, int minutesAgo, string timer)
 	{
-		RulesSetup.Menu(d => d.SetPref("energy", lives + ";" + RulesSetup.Ago(minutesAgo)));
+		TestGame.LoadMenu(d => d.SetPref("energy", lives + ";" + TestGame.Ago(minutesAgo)));
 		Assert.Equal(lives, Base.count_energy);
 		Assert.Equal(lives.ToString(), GameObject.Find("textEnergy").GetComponent<TextMeshPro>().text);
 		Assert.Matches(timer, GameObject.Find("textTimerEnergy").GetComponent<TextMeshPro>().text);
@@ -167,7 +180,7 @@ public class RulesData
 	[Fact]
 	public void UsedBoosterStaysUsedBeforeItsHours()
 	{
-		RulesSetup.Level(5, d => d.SetPref("booster1", "0;" + RulesSetup.Ago(23 * 60 + 50)));
+		TestGame.LoadLevel(5, d => d.SetPref("booster1", "0;" + TestGame.Ago(23 * 60 + 50)));
 		Game.Run("wait 2");
 		Booster b = null;
 		foreach (GameObject g in Base.hudRound().boosterscur)
@@ -185,13 +198,13 @@ public class RulesData
 	[InlineData(49 * 3600, false, null)]
 	public void OpenOfferLastsItsHours(double secondsAgo, bool active, string left)
 	{
-		RulesSetup.Menu(d =>
+		TestGame.LoadMenu(d =>
 		{
 			d.SetStateOffer(true);
 			d.SetNumOffer(1);
 		});
 		HudMapOffer offer = GameObject.Find("b_offer").GetComponent<HudMapOffer>();
-		Base.dataController().SetPref("offer_date", RulesSetup.Ago(secondsAgo / 60));
+		Base.dataController().SetPref("offer_date", TestGame.Ago(secondsAgo / 60));
 		offer.InitOffer(); // as the map does; its clock is checked every second
 		Game.Frames(31);
 		if (active)
@@ -207,10 +220,10 @@ public class RulesData
 	[InlineData(60, false, 4)]
 	public void VideoCoinsFourADay(int minutesAgo, bool offered, int count)
 	{
-		RulesSetup.Menu(d =>
+		TestGame.LoadMenu(d =>
 		{
 			d.SetCountVideoCoins(4);
-			d.SetPref("videocoins_date", RulesSetup.Ago(minutesAgo));
+			d.SetPref("videocoins_date", TestGame.Ago(minutesAgo));
 		});
 		GameObject box = Base.getChildObjectByName(GameObject.Find("HudMapVideoCoins"), "box_pivot");
 		Assert.Equal(offered, box.activeSelf);

@@ -14,7 +14,7 @@ public class RulesMenus
 	[Fact]
 	public void HudMovesStopAtZeroAndTheScoreBarFills()
 	{
-		RulesSetup.Level(1);
+		TestGame.LoadLevel(1);
 		HudRound hud = Base.hudRound();
 		Round r = Base.currentRound();
 		Assert.False(hud.IsMovesDone());
@@ -39,19 +39,13 @@ public class RulesMenus
 	[Fact]
 	public void ManualRoundSplitsEachGoalOverTwoCards()
 	{
-		RulesSetup.Level(8);
+		TestGame.LoadLevel(8);
 		Dictionary<int, List<string>> cards = new Dictionary<int, List<string>>();
-		List<GameObject> all = new List<GameObject>();
-		foreach (GameObject g in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
-			Walk(g, all);
-		foreach (GameObject g in all)
+		foreach (ChipTask t in TestGame.All<ChipTask>())
 		{
-			ChipTask t = g.GetComponent<ChipTask>();
-			if (t == null)
-				continue;
 			if (!cards.ContainsKey(t.subtypeChip))
 				cards[t.subtypeChip] = new List<string>();
-			cards[t.subtypeChip].Add(Base.getChildObjectByName(g, "text").GetComponent<TMPro.TextMeshPro>().text);
+			cards[t.subtypeChip].Add(TestGame.Text("text", t.gameObject));
 		}
 		Assert.Equal(4, cards.Count);
 		foreach (List<string> c in cards.Values)
@@ -60,13 +54,6 @@ public class RulesMenus
 			Assert.Equal("2,4", string.Join(",", c));
 		}
 		Assert.Equal("6", GameObject.Find("boxestext").GetComponent<TMPro.TextMeshPro>().text);
-	}
-
-	static void Walk(GameObject g, List<GameObject> all)
-	{
-		all.Add(g);
-		foreach (Transform t in g.transform)
-			Walk(t.gameObject, all);
 	}
 
 	/// <summary>The phases b_next of MenuComplete leaves (top first): a new level opens on the map
@@ -81,11 +68,11 @@ public class RulesMenus
 	[InlineData(15, 0, "1,1,1", "OpenNewLevel,NextLevel")]
 	public void NextAfterAWinLeavesThesePhases(int level, int before, string keys, string phases)
 	{
-		RulesSetup.Level(level, d =>
+		TestGame.LoadLevel(level, d =>
 		{
 			string[] k = keys == null ? null : keys.Split(',');
 			if (keys != null)
-				d.SetLocation(1, "false", RulesSetup.Ago(60), k[0], k[1], k[2], r => { });
+				d.SetLocation(1, "false", TestGame.Ago(60), k[0], k[1], k[2], r => { });
 		}, true);
 		Base.levScoresBefore = before;
 		Base.PhasesStack.Clear();
@@ -108,7 +95,7 @@ public class RulesMenus
 	[Fact]
 	public void MapTakesStackedPhasesFirstOneAtATime()
 	{
-		RulesSetup.Menu(d => { });
+		TestGame.LoadMenu();
 		Base.PhasesStack.Clear();
 		Base.TasksPhasesQueue.Clear();
 		Base.SubGamePhase = SubPhases.None;
@@ -126,7 +113,7 @@ public class RulesMenus
 	[Fact]
 	public void MapMarkersShowTheKindOfEachLevel()
 	{
-		RulesSetup.Menu(d => { });
+		TestGame.LoadMenu();
 		foreach (string k in new string[] { "1:round_simple", "8:round_manual", "10:round_claw", "12:round_boss" })
 		{
 			string[] a = k.Split(':');
@@ -144,7 +131,7 @@ public class RulesMenus
 	[InlineData("Abcdefghijklmnopqrstu X", "Abcdefghij")]
 	public void FriendRowShowsAShortName(string name, string shown)
 	{
-		RulesSetup.Menu(d => { });
+		TestGame.LoadMenu();
 		Base.friendId.Clear();
 		Base.friendName.Clear();
 		Base.friendId.Add("7");

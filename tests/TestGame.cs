@@ -6,11 +6,14 @@ using System.Text;
 using Facebook.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
-/// Drives the example's game in-process for the job tests: a fresh start (own prefs dir, fixed seed,
-/// engine reset), the console's commands, frames until a condition, and reading the board.
+/// Drives the example's game in-process for the job and rule tests: a fresh start (own prefs dir,
+/// fixed seed, engine reset), the console's commands, frames until a condition, and reading the board.
 /// </summary>
 public static class TestGame
 {
@@ -100,8 +103,7 @@ public static class TestGame
 		Start(seed);
 		for (int n = 1; n <= won; n++)
 			Data.SetScorePref(n, 5000);
-		if (setup != null)
-			setup();
+		setup?.Invoke();
 		Run("tap b_play");
 		Until(() => Phase(Phases.WaitUser) && Scene == "Menu", 5);
 		Until(() => false, 0.5f);
@@ -125,7 +127,34 @@ public static class TestGame
 		return ok && Obj(name) != null;
 	}
 
-	public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+	public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+	/// <summary>For the rule tests: the map loaded as the game loads it (not through the title) after
+	/// prefs that before stores on the Load scene's DataController, and 2 s of play.</summary>
+	public static void LoadMenu(Action<DataController> before = null)
+	{
+		Start(5);
+		before?.Invoke(Base.dataController());
+		SceneManager.LoadScene("Menu");
+		Run("wait 2");
+	}
+
+	/// <summary>For the rule tests: level n loaded straight (after the map when viaMap), waiting for a move.</summary>
+	public static Round LoadLevel(int n, Action<DataController> before = null, bool viaMap = false)
+	{
+		if (viaMap)
+			LoadMenu(before);
+		else
+		{
+			Start(5);
+			before?.Invoke(Base.dataController());
+		}
+		Base.curRound = n;
+		SceneManager.LoadScene("Round");
+		Until(() => Phase(Phases.WaitUser));
+		Assert.Equal(Phases.WaitUser, Base.GamePhase);
+		return Board();
+	}
 
 	/// <summary>Level n on the first board (seed 1, 2, ...) that offers a swap that want accepts; null when none does.</summary>
 	public static Round PlayWith(int n, Func<Swap, bool> want, int seeds = 30)
@@ -146,11 +175,9 @@ public static class TestGame
 	/// <summary>Taps the child name of the object parent (at its place on the screen).</summary>
 	public static string TapIn(string parent, string name) { return TapAt(Base.getChildObjectByName(Obj(parent), name)); }
 
-	public static string TapAt(GameObject g)
-	{
-		Vector3 p = g.transform.position;
-		return Run(string.Format(CultureInfo.InvariantCulture, "tapat {0} {1}", p.x, p.y));
-	}
+	public static string TapAt(GameObject g) { return TapAt(g.transform.position.x, g.transform.position.y); }
+
+	public static string TapAt(float x, float y) { return Run(string.Format(CultureInfo.InvariantCulture, "tapat {0} {1}", x, y)); }
 
 	public static DataController Data { get { return GameObject.Find("DataController").GetComponent<DataController>(); } }
 
@@ -179,7 +206,7 @@ public static class TestGame
 	public static FBAccount SignedIn(int won = 1, string me = "100", Action setup = null)
 	{
 		FBAccount a = Account(me);
-		Map(won, 1, () => { FB.Account = a; Data.SetSocNetState(1); if (setup != null) setup(); });
+		Map(won, 1, () => { FB.Account = a; Data.SetSocNetState(1); setup?.Invoke(); });
 		return a;
 	}
 
@@ -215,7 +242,7 @@ public static class TestGame
 	public static List<T> All<T>() where T : Component
 	{
 		List<T> l = new List<T>();
-		foreach (GameObject g in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+		foreach (GameObject g in SceneManager.GetActiveScene().GetRootGameObjects())
 			Collect(g, l);
 		return l;
 	}
@@ -232,9 +259,9 @@ public static class TestGame
 	}
 
 	/// <summary>The text of a TextMeshPro (or TextMesh) named name, under parent when given.</summary>
-	public static string Text(string name, string parent = null)
+	public static string Text(string name, GameObject parent = null)
 	{
-		GameObject g = parent == null ? Obj(name) : Base.getChildObjectByName(Obj(parent), name);
+		GameObject g = parent == null ? Obj(name) : Base.getChildObjectByName(parent, name);
 		if (g == null)
 			return null;
 		TextMeshPro t = g.GetComponent<TextMeshPro>();
@@ -395,13 +422,19 @@ public static class TestGame
 	/// <summary>Names of objects (without "(Clone)") looked for in every frame that Until runs.</summary>
 	public static HashSet<string> Watched = new HashSet<string>(), Seen = new HashSet<string>();
 
+	/// <summary>Whether the object of cell c on layer has the chip component T.</summary>
+	public static bool Has<T>(int c, int layer = 1) where T : Component
+	{
+		GameObject g = c < 0 ? null : Board().cells[c].curObjLayers[layer];
+		return g != null && g.GetComponent<T>() != null;
+	}
+
 	/// <summary>Cells whose chip is the given kind of chip component.</summary>
 	public static List<int> CellsWith<T>(int layer = 1) where T : Component
 	{
-		Round r = Board();
 		List<int> l = new List<int>();
-		for (int c = 0; c < r.cells.Length; c++)
-			if (r.cells[c].curObjLayers[layer] != null && r.cells[c].curObjLayers[layer].GetComponent<T>() != null)
+		for (int c = 0; c < Board().cells.Length; c++)
+			if (Has<T>(c, layer))
 				l.Add(c);
 		return l;
 	}

@@ -21,7 +21,7 @@ namespace Assets.Scripts.Services
 
 		public void InitBillingService(string[] inAppSkus)
 		{
-			lock (purchases) { skus.Clear(); skus.AddRange(inAppSkus); }
+			skus.Clear(); skus.AddRange(inAppSkus);
 			if (OnInitSucceeded != null) OnInitSucceeded();
 		}
 
@@ -31,15 +31,15 @@ namespace Assets.Scripts.Services
 			Console.WriteLine("Billing: purchase of " + sku + (skus.Contains(sku) ? "" : " (unknown product)") + " started; not paid, nothing bought");
 		}
 
-		public IEnumerable<PurchaseInfo> GetPurchases() { lock (purchases) return purchases.ToArray(); }
+		public IEnumerable<PurchaseInfo> GetPurchases() { return purchases.ToArray(); }
 
-		public void ConsumePurchase(string token) { lock (purchases) purchases.RemoveAll(p => p.Token == token); }
+		public void ConsumePurchase(string token) { purchases.RemoveAll(p => p.Token == token); }
 
 		// Test hook only: a paid, unacknowledged purchase as the store would list it after the purchase screen.
 		public static PurchaseInfo AddTestPurchase(string sku)
 		{
 			var p = new PurchaseInfo { Sku = sku, Token = Guid.NewGuid().ToString("N"), IsAcknowledged = false };
-			lock (purchases) purchases.Add(p);
+			purchases.Add(p);
 			return p;
 		}
 	}

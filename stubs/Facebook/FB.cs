@@ -9,26 +9,19 @@ using Facebook.MiniJSON;
 namespace Facebook.Unity
 {
 	public delegate void InitDelegate();
-	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 	public enum HttpMethod { GET, POST, DELETE }
 
-	public interface IResult { string Error { get; } IDictionary<string, object> ResultDictionary { get; } string RawResult { get; } bool Cancelled { get; } }
-	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+	public interface IResult { string Error { get; } string RawResult { get; } }
+	public interface ILoginResult : IResult { }
 	public interface IGraphResult : IResult { }
-	public interface IAppRequestResult : IResult { string RequestID { get; } IEnumerable<string> To { get; } }
-	public interface IShareResult : IResult { string PostId { get; } }
+	public interface IAppRequestResult : IResult { }
+	public interface IShareResult : IResult { }
 
 	class FBResult : ILoginResult, IGraphResult, IAppRequestResult, IShareResult
 	{
 		public string Error { get; set; }
 		public string RawResult { get; set; }
-		public bool Cancelled { get; set; }
-		public IDictionary<string, object> ResultDictionary { get { return Json.Deserialize(RawResult) as Dictionary<string, object>; } }
-		public AccessToken AccessToken { get; set; }
-		public string RequestID { get; set; }
-		public IEnumerable<string> To { get; set; }
-		public string PostId { get; set; }
 	}
 
 	public class AccessToken
@@ -37,11 +30,7 @@ namespace Facebook.Unity
 		public string TokenString { get; private set; }
 		public string UserId { get; private set; }
 		public IEnumerable<string> Permissions { get; private set; }
-		public DateTime ExpirationTime { get; private set; }
-		internal AccessToken(string token, string userId, IEnumerable<string> permissions)
-		{
-			TokenString = token; UserId = userId; Permissions = permissions.ToList(); ExpirationTime = DateTime.Now.AddDays(60);
-		}
+		internal AccessToken(string token, string userId, IEnumerable<string> permissions) { TokenString = token; UserId = userId; Permissions = permissions.ToList(); }
 	}
 
 	// The local account (JSON with these lower-case names): the user, friends who play, friends to invite,
@@ -58,10 +47,17 @@ namespace Facebook.Unity
 		public List<FBAppRequest> apprequests = new List<FBAppRequest>();
 		public List<FBAppRequest> sent = new List<FBAppRequest>();
 		public List<string> posts = new List<string>();
+	}
 
-		public static FBAccount Load(string path)
+	// The local account of a sign-in stand-in (FB, VK): the JSON file named by the environment variable, or null.
+	internal static class AccountFile
+	{
+		internal static T Read<T>(string variable, string who) where T : class
 		{
-			return JsonSerializer.Deserialize<FBAccount>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true });
+			string file = Environment.GetEnvironmentVariable(variable);
+			if (string.IsNullOrEmpty(file)) return null;
+			try { return JsonSerializer.Deserialize<T>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true }); }
+			catch (Exception e) { Console.Error.WriteLine(who + ": cannot read account " + file + ": " + e.Message); return null; }
 		}
 	}
 
@@ -74,20 +70,7 @@ namespace Facebook.Unity
 		// The account that signs in: the JSON file named by FB_ACCOUNT, unless a test set one (null: none, login is cancelled).
 		public static FBAccount Account
 		{
-			get
-			{
-				if (!accountSet)
-				{
-					accountSet = true;
-					string file = Environment.GetEnvironmentVariable("FB_ACCOUNT");
-					if (!string.IsNullOrEmpty(file))
-					{
-						try { account = FBAccount.Load(file); }
-						catch (Exception e) { Console.Error.WriteLine("FB: cannot read account " + file + ": " + e.Message); }
-					}
-				}
-				return account;
-			}
+			get { if (!accountSet) { accountSet = true; account = AccountFile.Read<FBAccount>("FB_ACCOUNT", "FB"); } return account; }
 			set { accountSet = true; account = value; }
 		}
 
@@ -97,12 +80,12 @@ namespace Facebook.Unity
 		static void Print(string s) { Console.WriteLine("FB: " + s); }
 		static FBResult Ok(object o) { return new FBResult { RawResult = Json.Serialize(o) }; }
 		static FBResult Fail(string error) { Print("error: " + error); return new FBResult { Error = error, RawResult = Json.Serialize(new Dictionary<string, object> { { "error", error } }) }; }
-		static FBResult Cancel(string why) { Print(why + ": cancelled"); return new FBResult { Cancelled = true, RawResult = "{\"cancelled\":true}" }; }
+		static FBResult Cancel(string why) { Print(why + ": cancelled"); return new FBResult { RawResult = "{\"cancelled\":true}" }; }
 		static Dictionary<string, object> User(FBUser u) { return new Dictionary<string, object> { { "id", u.id }, { "name", u.name } }; }
 		static Dictionary<string, object> Data(IEnumerable<object> items) { return new Dictionary<string, object> { { "data", items.ToList() } }; }
 		static string NewId() { return (++lastId).ToString(); }
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		public static void Init(InitDelegate onInitComplete = null)
 		{
 			if (!IsInitialized) Print("initialized");
 			IsInitialized = true;
@@ -130,7 +113,6 @@ namespace Facebook.Unity
 				AccessToken.CurrentAccessToken = token;
 				Print("logged in as " + a.name + " (" + a.id + "), granted " + string.Join(",", granted) + (declined.Count > 0 ? ", declined " + string.Join(",", declined) : ""));
 				r = Ok(new Dictionary<string, object> { { "access_token", token.TokenString }, { "user_id", a.id }, { "granted_permissions", granted }, { "declined_permissions", declined } });
-				r.AccessToken = token;
 			}
 			if (callback != null) callback(r);
 		}
@@ -141,7 +123,7 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 		}
 
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
 		{
 			FBResult r = Graph(query, method);
 			if (callback != null) callback(r);
@@ -164,11 +146,6 @@ namespace Facebook.Unity
 			string[] seg = query.Split('?')[0].Trim('/').Split('/');
 			if (seg[0] == "me") seg[0] = me;
 			bool friendsOk = t.Permissions.Contains("user_friends");
-			if (method == HttpMethod.GET && seg.Length == 1)
-			{
-				FBUser u = seg[0] == me ? new FBUser { id = me, name = a.name } : a.friends.Concat(a.invitable).FirstOrDefault(f => f.id == seg[0]);
-				if (u != null) return Ok(User(u));
-			}
 			if (method == HttpMethod.GET && seg.Length == 2 && seg[0] == me)
 			{
 				switch (seg[1])
@@ -179,8 +156,6 @@ namespace Facebook.Unity
 						return Ok(d);
 					case "invitable_friends":
 						return Ok(Data(friendsOk ? a.invitable.Select(User) : new Dictionary<string, object>[0]));
-					case "permissions":
-						return Ok(Data(t.Permissions.Select(p => new Dictionary<string, object> { { "permission", p }, { "status", "granted" } })));
 					case "apprequests":
 						return Ok(Data(a.apprequests.Select(q =>
 						{
@@ -207,14 +182,13 @@ namespace Facebook.Unity
 		{
 			FBResult r;
 			FBAccount a = Account;
-			List<string> ids = (to ?? new string[0]).Except(excludeIds ?? new string[0]).ToList();
+			List<string> ids = (to ?? new string[0]).ToList();
 			string unknown = a == null ? null : ids.FirstOrDefault(id => !a.friends.Concat(a.invitable).Any(f => f.id == id));
 			if (!IsInitialized) r = Fail("FB.Init() has not been called");
 			else if (a == null) r = Cancel("app request (no account)");
 			else if (!IsLoggedIn) r = Fail("app request: not logged in");
 			else if (ids.Count == 0) r = Cancel("app request with no recipients (no friend selector here)");
 			else if (unknown != null) r = Fail("app request: " + unknown + " is not a friend");
-			else if (maxRecipients.HasValue && ids.Count > maxRecipients.Value) r = Fail("app request: more than " + maxRecipients + " recipients");
 			else if (string.IsNullOrEmpty(message)) r = Fail("app request: message is empty");
 			else
 			{
@@ -222,23 +196,13 @@ namespace Facebook.Unity
 				a.sent.Add(q);
 				Print("app request " + q.id + " to " + string.Join(",", ids) + ": \"" + message + "\"" + (string.IsNullOrEmpty(data) ? "" : " data=" + data));
 				r = Ok(new Dictionary<string, object> { { "request", q.id }, { "to", string.Join(",", ids) } });
-				r.RequestID = q.id; r.To = ids;
 			}
 			if (callback != null) callback(r);
 		}
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			Share("link " + contentURL + " \"" + contentTitle + "\" " + contentDescription, callback);
-		}
-
-		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
-		{
-			Share("feed " + link + " \"" + linkName + "\" " + linkCaption + " " + linkDescription, callback);
-		}
-
-		static void Share(string what, FacebookDelegate<IShareResult> callback)
-		{
+			string what = "link " + contentURL + " \"" + contentTitle + "\" " + contentDescription;
 			FBResult r;
 			FBAccount a = Account;
 			if (!IsInitialized) r = Fail("FB.Init() has not been called");
@@ -249,7 +213,6 @@ namespace Facebook.Unity
 				string id = a.id + "_" + NewId();
 				Print("shared " + what + " as post " + id);
 				r = Ok(new Dictionary<string, object> { { "postId", id } });
-				r.PostId = id;
 			}
 			if (callback != null) callback(r);
 		}

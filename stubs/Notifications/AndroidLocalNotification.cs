@@ -7,18 +7,14 @@ public static class AndroidLocalNotification
 {
 	public enum NotificationExecuteMode { Inexact, Exact, ExactAndAllowWhileIdle }
 
-	public class Notification
-	{
-		public int Id; public long DelaySeconds; public string Title, Message, BigIcon;
-		public Color32 BgColor; public bool Sound, Vibrate, Lights; public NotificationExecuteMode ExecuteMode;
-	}
+	public class Notification { public int Id; public long DelaySeconds; public string Title, Message; }
 
 	// Every notification sent, oldest first (a later one with the same id replaces the earlier one on a device).
 	public static readonly List<Notification> Sent = new List<Notification>();
 
 	public static void SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound = true, bool vibrate = true, bool lights = true, string bigIcon = "", NotificationExecuteMode executeMode = NotificationExecuteMode.Inexact)
 	{
-		lock (Sent) Sent.Add(new Notification { Id = id, DelaySeconds = delay, Title = title, Message = message, BgColor = bgColor, Sound = sound, Vibrate = vibrate, Lights = lights, BigIcon = bigIcon, ExecuteMode = executeMode });
+		Sent.Add(new Notification { Id = id, DelaySeconds = delay, Title = title, Message = message });
 		Console.WriteLine("Notification " + id + " in " + delay + " s: " + title + ": " + message);
 	}
 }

@@ -1,12 +1,10 @@
 // Stand-in for the Unity engine: Animator and Animation keep the state the code set and fire the animation events from their data.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>Event data on an Animator/Animation: when "when" happens, after delay seconds the function is sent to the object (and the Animator's state becomes state, if given).</summary>
-	[Serializable]
-	public class AnimEvent
+	internal class AnimEvent
 	{
 		public string when, function, state;
 		public float delay;
@@ -14,7 +12,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public List<AnimEvent> events = new List<AnimEvent>();
+		internal List<AnimEvent> events = new List<AnimEvent>();
 		Dictionary<string, int> ints = new Dictionary<string, int>();
 		internal string state = "";
 
@@ -39,8 +37,7 @@ namespace UnityEngine
 		internal override Component CloneEngine()
 		{
 			var a = (Animator)base.CloneEngine();
-			a.events = events.ConvertAll(e => new AnimEvent { when = e.when, function = e.function, state = e.state, delay = e.delay });
-			a.ints = new Dictionary<string, int>(); a.state = "";
+			a.events = new List<AnimEvent>(events); a.ints = new Dictionary<string, int>(); a.state = "";
 			return a;
 		}
 
@@ -63,7 +60,7 @@ namespace UnityEngine
 	{
 		/// <summary>The default clip's name (Play()); the first event's clip when null.</summary>
 		public string clip;
-		public List<AnimEvent> events = new List<AnimEvent>();
+		internal List<AnimEvent> events = new List<AnimEvent>();
 		string playing;
 
 		public void AddEvent(string clip, string function, float delay = 0) { events.Add(new AnimEvent { when = clip, function = function, delay = delay }); }
@@ -83,8 +80,7 @@ namespace UnityEngine
 		internal override Component CloneEngine()
 		{
 			var a = (Animation)base.CloneEngine();
-			a.events = events.ConvertAll(e => new AnimEvent { when = e.when, function = e.function, delay = e.delay });
-			a.playing = null;
+			a.events = new List<AnimEvent>(events); a.playing = null;
 			return a;
 		}
 	}

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
@@ -14,7 +12,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			transform = new Transform();
@@ -37,29 +34,26 @@ namespace UnityEngine
 			Engine.RefreshTree(this);
 		}
 
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type)
+		public T AddComponent<T>() where T : Component
 		{
-			var c = (Component)Activator.CreateInstance(type, true);
+			var c = (T)Activator.CreateInstance(typeof(T), true);
 			Engine.Attach(this, c, true);
 			return c;
 		}
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default(T); }
-		public T GetComponentInChildren<T>(bool includeInactive = false)
+		public T GetComponentInChildren<T>()
 		{
-			if (!includeInactive && !activeInHierarchy) return default(T);
+			if (!activeInHierarchy) return default(T);
 			T t = GetComponent<T>();
 			if (t != null) return t;
 			foreach (var ch in transform.children)
-				if ((t = ch.gameObject.GetComponentInChildren<T>(includeInactive)) != null) return t;
+				if ((t = ch.gameObject.GetComponentInChildren<T>()) != null) return t;
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options); }
+		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false); }
+		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true); }
 
 		/// <summary>The first active object in the scene with that name (no path), or null.</summary>
 		public static GameObject Find(string name) { return Engine.FindIn(Engine.byName, name); }

@@ -228,7 +228,7 @@ namespace UnityEngine
 		}
 
 		// ---- Instantiate: deep copy of the tree with Unity's serialization rules ----
-		internal static T Instantiate<T>(T original, Vector3? pos, Quaternion? rot, Transform parent, bool worldSpace) where T : Object
+		internal static T Instantiate<T>(T original, Vector3? pos, Quaternion? rot) where T : Object
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -238,20 +238,8 @@ namespace UnityEngine
 			var root = CloneTree(src, map, pairs);
 			root.name = src.name + "(Clone)";
 			foreach (var (s, d) in pairs) if (!IsEngine(s.GetType())) CopyFields(s, d, map);
-			Transform rt = root.transform, st = src.transform;
-			if (parent == null)
-			{
-				rt.localPosition = pos ?? st.position; rt.localRotation = rot ?? st.rotation;
-				RefreshTree(root);
-			}
-			else
-			{
-				if (parent.gameObject.isAsset) Walk(root, x => x.isAsset = true);
-				rt.Link(parent);
-				if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot.Value; }
-				else if (worldSpace) { rt.position = st.position; rt.rotation = st.rotation; }
-				RefreshTree(root);
-			}
+			root.transform.localPosition = pos ?? src.transform.position; root.transform.localRotation = rot ?? src.transform.rotation;
+			RefreshTree(root);
 			return (T)map[original];
 		}
 		static bool IsEngine(Type t) { return t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace == "TMPro"); }
@@ -326,7 +314,7 @@ namespace UnityEngine
 		}
 
 		// ---- messages, Invoke, coroutines, animation events ----
-		internal static void Send(GameObject g, string name, object value, bool hasValue, SendMessageOptions options)
+		internal static void Send(GameObject g, string name, object value, bool hasValue)
 		{
 			bool received = false;
 			if (!g.destroyed && !g.isAsset && g.activeInHierarchy)
@@ -344,7 +332,7 @@ namespace UnityEngine
 					received = true;
 					Call(m, pick, pick.GetParameters().Length == 0 ? null : new[] { value });
 				}
-			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver! (" + g.name + ")");
+			if (!received) Debug.LogError("SendMessage " + name + " has no receiver! (" + g.name + ")");
 		}
 
 		internal static void AddInvoke(MonoBehaviour m, string name, float delay) { invokes.Add(new Pending { owner = m, name = name, due = Time.time + delay, seq = seq++ }); }
@@ -357,9 +345,8 @@ namespace UnityEngine
 
 		static List<Pending> TakeDue(List<Pending> l)
 		{
-			if (l.Count == 0) return null;
 			var due = l.Where(p => p.due <= Time.time).OrderBy(p => p.due).ThenBy(p => p.seq).ToList();
-			if (due.Count > 0) l.RemoveAll(p => p.due <= Time.time);
+			l.RemoveAll(p => p.due <= Time.time);
 			return due;
 		}
 
@@ -419,15 +406,13 @@ namespace UnityEngine
 				}
 				pendingStart.RemoveAll(m => m.started || m.destroyed);
 				Run(updaters, m => m.msgs.Update);
-				var due = TakeDue(invokes);
-				if (due != null)
-					foreach (var p in due)
-					{
-						if (p.owner.destroyed) continue;
-						var mi = Method0(p.owner.GetType(), p.name);
-						if (mi == null) Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.name + " couldn't be called.");
-						else Call(p.owner, mi);
-					}
+				foreach (var p in TakeDue(invokes))
+				{
+					if (p.owner.destroyed) continue;
+					var mi = Method0(p.owner.GetType(), p.name);
+					if (mi == null) Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.name + " couldn't be called.");
+					else Call(p.owner, mi);
+				}
 				int n = coroutines.Count;
 				for (int i = 0; i < n; i++)
 				{
@@ -437,14 +422,12 @@ namespace UnityEngine
 					else if (Ready(co)) Step(co);
 				}
 				coroutines.RemoveAll(c => c.done);
-				due = TakeDue(events);
-				if (due != null)
-					foreach (var p in due)
-					{
-						if (!Live(p.owner)) continue;
-						if (p.state != null && p.owner is Animator a) a.state = p.state;
-						if (!string.IsNullOrEmpty(p.name)) p.owner.gameObject.SendMessage(p.name);
-					}
+				foreach (var p in TakeDue(events))
+				{
+					if (!Live(p.owner)) continue;
+					if (p.state != null && p.owner is Animator a) a.state = p.state;
+					if (!string.IsNullOrEmpty(p.name)) p.owner.gameObject.SendMessage(p.name);
+				}
 				Run(lateUpdaters, m => m.msgs.LateUpdate);
 				while (toDestroy.Count > 0)
 				{
@@ -490,11 +473,7 @@ namespace UnityEngine
 		}
 
 		// ---- scenes ----
-		internal static void LoadScene(string name)
-		{
-			if (inFrame || loading) pendingScene = name;
-			else { pendingScene = name; RunPendingScene(); }
-		}
+		internal static void LoadScene(string name) { pendingScene = name; RunPendingScene(); }
 		static void RunPendingScene()
 		{
 			while (pendingScene != null && !inFrame && !loading)
@@ -507,7 +486,7 @@ namespace UnityEngine
 				{
 					foreach (var g in Roots()) Kill(g);
 					Compact();
-					activeScene = new Scene(name, sc.index);
+					activeScene = new Scene(name);
 					deferring = true;
 					try { sc.build(); }
 					catch (Exception e) { Debug.LogException(e); }

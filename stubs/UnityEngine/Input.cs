@@ -23,8 +23,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return pos; } }
 		public static bool GetMouseButton(int button) { return button == 0 && down; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !prevDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && prevDown; }
 		public static int touchCount { get { return Application.isMobilePlatform && (down || prevDown) ? 1 : 0; } }
 		public static Touch GetTouch(int index)
 		{

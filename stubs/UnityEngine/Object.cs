@@ -22,10 +22,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
 		public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
 
-		public static T Instantiate<T>(T original) where T : Object { return Engine.Instantiate(original, null, null, null, false); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Engine.Instantiate(original, null, null, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return Engine.Instantiate(original, null, null, parent, instantiateInWorldSpace); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Engine.Instantiate(original, position, rotation, null, false); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Engine.Instantiate(original, position, rotation, parent, false); }
+		public static T Instantiate<T>(T original) where T : Object { return Engine.Instantiate(original, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Engine.Instantiate(original, position, rotation); }
 	}
 }

@@ -40,36 +40,28 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
 	public static class Physics
 	{
 		/// <summary>Hits on the active box colliders whose x/y extent the ray crosses at the box's z, nearest first.</summary>
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
+		public static RaycastHit[] RaycastAll(Ray ray)
 		{
 			var hits = new List<RaycastHit>();
-			var d = ray.direction.normalized;
+			var d = ray.direction;
 			if (d.z == 0) return hits.ToArray();
 			foreach (var c in Engine.colliders)
 			{
 				if (!(c is BoxCollider b) || !Engine.Live(b)) continue;
 				b.Bounds(out var center, out var ext);
 				float t = (center.z - ray.origin.z) / d.z;
-				if (t < 0 || t > maxDistance) continue;
 				var p = ray.origin + d * t;
-				if (Math.Abs(p.x - center.x) <= ext.x && Math.Abs(p.y - center.y) <= ext.y)
-					hits.Add(new RaycastHit { collider = b, point = p, distance = t });
+				if (t >= 0 && Math.Abs(p.x - center.x) <= ext.x && Math.Abs(p.y - center.y) <= ext.y)
+					hits.Add(new RaycastHit { collider = b, distance = t });
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits.ToArray();
-		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
-		{
-			var all = RaycastAll(ray, maxDistance);
-			hitInfo = all.Length > 0 ? all[0] : default(RaycastHit);
-			return all.Length > 0;
 		}
 	}
 

@@ -49,8 +49,7 @@ namespace UnityEngine
 			}
 		}
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Data.TryGetValue(key, out var v) ? v : defaultValue; }
+		public static string GetString(string key) { return Data.TryGetValue(key, out var v) ? v : ""; }
 		public static void SetString(string key, string value) { Data[key] = value; }
 		public static void Save() { System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Data)); }
 	}

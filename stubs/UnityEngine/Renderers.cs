@@ -23,8 +23,8 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; }
 	}
-	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { public Texture2D(int width, int height) { this.width = width; this.height = height; } }
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 
 	/// <summary>A blank placeholder sprite with a name.</summary>
 	public class Sprite : Object { public Sprite(string name) { this.name = name; } }

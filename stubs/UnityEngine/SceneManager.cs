@@ -8,9 +8,8 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		readonly string sceneName;
-		internal Scene(string name, int index) { sceneName = name; buildIndex = index; }
+		internal Scene(string name) { sceneName = name; }
 		public string name { get { return sceneName ?? ""; } }
-		public int buildIndex { get; }
 		/// <summary>The scene's live root objects, inactive ones included.</summary>
 		public GameObject[] GetRootGameObjects() { return Engine.Roots(); }
 	}

@@ -14,7 +14,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>GET, or a form POST with a WWWForm; a failed request (network or HTTP status) sets error, as in Unity.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
@@ -22,7 +22,7 @@ namespace UnityEngine
 		string err;
 		byte[] data = new byte[0];
 		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-		public string url { get; private set; }
+		readonly string url;
 
 		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
@@ -54,8 +54,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		/// <summary>A blank placeholder texture (no image decoding).</summary>
-		public Texture2D texture { get { return new Texture2D(8, 8) { name = url }; } }
+		public Texture2D texture { get { return new Texture2D { name = url }; } }
 		public Dictionary<string, string> responseHeaders { get { return done ? headers : new Dictionary<string, string>(); } }
-		public void Dispose() { }
 	}
 }

@@ -1,8 +1,6 @@
 // Stands in for VK (VKontakte) sign-in and the two VK calls the game makes: login, logout, the friends list and a wall post, on a small local account.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
 
 namespace VK
 {
@@ -26,20 +24,7 @@ namespace VK
 		// The account that signs in: the JSON file named by VK_ACCOUNT, unless a test set one (null: none, login is cancelled).
 		public static VKAccount Account
 		{
-			get
-			{
-				if (!accountSet)
-				{
-					accountSet = true;
-					string file = Environment.GetEnvironmentVariable("VK_ACCOUNT");
-					if (!string.IsNullOrEmpty(file))
-					{
-						try { account = JsonSerializer.Deserialize<VKAccount>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true }); }
-						catch (Exception e) { Console.Error.WriteLine("VK: cannot read account " + file + ": " + e.Message); }
-					}
-				}
-				return account;
-			}
+			get { if (!accountSet) { accountSet = true; account = Facebook.Unity.AccountFile.Read<VKAccount>("VK_ACCOUNT", "VK"); } return account; }
 			set { accountSet = true; account = value; UserId = null; AuthKey = null; }
 		}
 
