@@ -9,7 +9,7 @@ static class Levels
 {
 	public static GameObject[] rounds;
 	/// <summary>startRound of each map chest, chest n at index n-1.</summary>
-	public static int[] chests = { 4, 9, 16, 24, 33, 42 };
+	public static int[] chests = { 4, 9, 18, 24, 33, 42 };
 
 	public static Vector3 MapPos(int n)
 	{

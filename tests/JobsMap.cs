@@ -48,6 +48,20 @@ public class JobsMap : JobTest
 	}
 
 	[Fact]
+	public void WinningTheLevelBeforeALocationOpensItsWindowAloneAndItsCloseReturnsToTheMap()
+	{
+		Map(14, 3);
+		Play(15);
+		PlayOut(0);
+		Assert.True(Opened("MenuComplete", 10));
+		Tap("b_next");
+		Assert.True(Opened("MenuLocation", 20));
+		Assert.Null(Obj("MenuChestBooster3"));
+		Tap("b_close");
+		Assert.True(Until(() => Phase(Phases.WaitUser) && Base.PhasesStack.Count == 0, 3));
+	}
+
+	[Fact]
 	public void OutOfMovesVideoGivesTwoMoves()
 	{
 		Map(1);
