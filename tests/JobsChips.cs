@@ -130,10 +130,17 @@ public class JobsSpecialChips : JobTest
 	{
 		Map(12);
 		Watched.Add("bullet");
-		Play(13);
+		Round r = Play(13);
 		Assert.Equal(2, CellsWith<ChipCannon>().Count);
 		Assert.Contains("bullet", Seen);
-		Assert.True(Until(() => CellsWith<ChipSimple>().Exists(c => Text("text", Board().cells[c].curObjLayers[1]) == "2"), 2));
+		// the settled start's shot: +1 to every chip above each cannon, the top row's too
+		Assert.True(Until(() => CellsWith<ChipCannon>().TrueForAll(c =>
+		{
+			for (c = r.CellUp(c); c >= 0; c = r.CellUp(c))
+				if (Text("text", r.cells[c].curObjLayers[1]) != "2")
+					return false;
+			return true;
+		}), 2));
 	}
 
 	[Fact]

@@ -74,6 +74,7 @@ namespace UnityEngine
 		static bool deferring, inFrame, loading, dirty;
 		static string pendingScene;
 		static long seq;
+		static double fixedTime; // the time up to which fixed steps of Unity's Time.fixedDeltaTime (0.02 s) have run
 
 		// ---- registry ----
 		internal static void RegisterObject(GameObject g) { objects.Add(g); Index(byName, g.name, g, true); Index(byTag, g.tag, g, true); }
@@ -394,11 +395,15 @@ namespace UnityEngine
 			inFrame = true;
 			try
 			{
-				Time.frameCount++; Time.deltaTime = dt; Time.now += dt;
+				Time.frameCount++; Time.now += dt;
 				Input.NextFrame();
-				Run(fixedUpdaters, m => m.msgs.FixedUpdate);
-				foreach (var b in bodies) if (Live(b)) b.transform.position += b.velocity * dt;
-				Triggers();
+				for (Time.deltaTime = 0.02f; fixedTime + Time.deltaTime <= Time.now; fixedTime += Time.deltaTime)
+				{
+					Run(fixedUpdaters, m => m.msgs.FixedUpdate);
+					foreach (var b in bodies) if (Live(b)) b.transform.position += b.velocity * Time.deltaTime;
+					Triggers();
+				}
+				Time.deltaTime = dt;
 				for (int i = 0; i < pendingStart.Count; i++)
 				{
 					var m = pendingStart[i];
@@ -508,7 +513,7 @@ namespace UnityEngine
 			toDestroy.Clear(); invokes.Clear(); events.Clear(); coroutines.Clear(); touching.Clear(); pendingStart.Clear();
 			pendingScene = null;
 			activeScene = default(Scene);
-			Time.now = 0; Time.deltaTime = 0;
+			Time.now = 0; Time.deltaTime = 0; fixedTime = 0;
 			Input.Reset();
 			Compact();
 		}
