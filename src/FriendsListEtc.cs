@@ -129,6 +129,12 @@ public class FBFriendRow : MonoBehaviour
 		if (BaseController.touchEventBeganByObject(this.gameObject, "b_send")) {
 			if(!isInviteSend)
 			{
+				// On VK a row sends its window's request (as that window's send does on Facebook) to its
+				// own friend alone, once: friendBox is set to this row only before the send reads it.
+				isInviteSend = true;
+				for (int i = 0; i < Base.friendBox.Count; i++) Base.friendBox[i] = (i == numRow) ? 1 : 0;
+				GameObject menu = this.transform.parent.parent.gameObject;
+				Base.sendMessageToObject("InterfaceController", menu.GetComponent<FBMenuInviteFriends>() != null ? "SendInviteReguests" : menu.GetComponent<FBMenuSendLives>() != null ? "SendLivesReguests" : menu.GetComponent<FBMenuAskKeyFriends>() != null ? "SendAskKeyReguests" : "SendAskReguests");
 			}
 		}
 

@@ -426,6 +426,7 @@ public class InterfaceController : MonoBehaviour {
 	// ---------------------------------------------------------------- requests and mail
 
 	void Request(List<string> to, string message, string data) {
+		if (Base.SocialNet == SocNet.Vkontakte && Base.isVKLoggedIn) foreach (string id in to) VKApi.SendRequest(id, message, data);
 		if (to.Count == 0 || !FB.IsLoggedIn) return;
 		FB.AppRequest(message, to, null, null, null, data, Base.nameGame_en, null);
 	}

@@ -39,9 +39,9 @@ public class MenuEnergy : MonoBehaviour {
 		texttimer = Base.getChildObjectByName (this.gameObject, "textTimerEnergy").GetComponent<TextMeshPro> ();
 		string s = Base.getChildObjectByName (Base.getChildObjectByName (this.gameObject, "map_m_buylives"), "price").GetComponent<TextMeshPro> ().text;
 		price = int.Parse(s);
-		// The ask-friends button is hidden when no one is logged into Facebook.
+		// The ask-friends button is hidden when no one is logged into Facebook or VK.
 		GameObject fb_b = Base.getChildObjectByName(this.gameObject, "fb_b_askfriends");
-		if (!FB.IsLoggedIn) fb_b.SetActive(false);
+		if (!FB.IsLoggedIn && !Base.isVKLoggedIn) fb_b.SetActive(false);
 		else fb_b.SetActive(true);
 	}
 	
@@ -56,7 +56,7 @@ public class MenuEnergy : MonoBehaviour {
 			datacontroller.GetCoinsCount(GetCoinsCountCallback);
 		}
 		
-		if (BaseController.touchEventBeganByObject (this.gameObject, "fb_b_askfriends") && Base.GamePhase == Phases.Energy && FB.IsLoggedIn) {
+		if (BaseController.touchEventBeganByObject (this.gameObject, "fb_b_askfriends") && Base.GamePhase == Phases.Energy && (FB.IsLoggedIn || Base.isVKLoggedIn)) {
 			Base.sendMessageToObject ("InterfaceController", "OpenAskFriends");
 			Base.GamePhase = prevPhase;
 			Destroy (gameObject);

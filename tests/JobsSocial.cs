@@ -105,6 +105,41 @@ public class JobsSocial : JobTest
 		Assert.Contains(a.sent, r => r.to.Count == 3 && r.data == "0");
 	}
 
+	/// <summary>On VK each friend row has its own send: in the invite, send-lives and ask-lives windows it
+	/// sends that window's request to the row's friend alone, once.</summary>
+	[Fact]
+	public void OnVKARowsSendSendsItsWindowsRequestToThatFriendOnce()
+	{
+		Map(1, 1, () =>
+		{
+			VK.VKApi.Account = new VK.VKAccount { id = "700", name = "Ivan Petrov", friends = { new VK.VKUser { id = "701", name = "Olga Smirnova" }, new VK.VKUser { id = "702", name = "Pavel Orlov" } } };
+			AddLives(-2);
+			Run("tap b_connect", "wait 1", "tap b_vk", "tap vk_connect", "wait 1", "tap b_ok", "wait 1");
+		});
+		Assert.True(Base.isVKLoggedIn);
+		foreach (string[] w in new[] {
+			new[] { "b_invitefriends", "FBMenuInviteFriends", "\"Join to " + Base.nameGame_en + " adventures with me\"" },
+			new[] { "b_sendlives", "FBMenuSendLives", "\"I send you a life\" data 1" },
+			new[] { "fb_b_askfriends", "FBMenuAskFriends", "\"Please send me a life\" data 0" } })
+		{
+			if (w[0] == "fb_b_askfriends")
+			{
+				Tap("b_map_plus_lives");
+				Assert.True(Opened("MenuEnergy"));
+			}
+			Tap(w[0]);
+			Assert.True(Opened(w[1]));
+			foreach (string id in new[] { "701", "702" })
+			{
+				GameObject send = Base.getChildObjectByName(All<FBFriendRow>().Find(r => Base.friendId[r.numRow] == id).gameObject, "b_send");
+				Assert.Equal(new[] { "VK: request to " + id + " " + w[2] }, Array.FindAll(TapAt(send).Split('\n'), l => l.StartsWith("VK: request")));
+				Assert.DoesNotContain("VK: request", TapAt(send));
+			}
+			TapIn(w[1], "b_close");
+			Assert.True(Until(() => Obj(w[1]) == null && Phase(Phases.WaitUser), 2));
+		}
+	}
+
 	[Fact]
 	public void MailListsTheLifeRequestAndAcceptingItAddsALife()
 	{

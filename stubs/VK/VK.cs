@@ -1,4 +1,4 @@
-// Stands in for VK (VKontakte) sign-in and the two VK calls the game makes: login, logout, the friends list and a wall post, on a small local account.
+// Stands in for VK (VKontakte) sign-in and the VK calls the game makes: login, logout, the friends list, a wall post and a request to a friend, on a small local account.
 using System;
 using System.Collections.Generic;
 
@@ -69,6 +69,13 @@ namespace VK
 			}
 			else Console.WriteLine("VK: wall post while signed out: refused");
 			callback(IsLoggedIn);
+		}
+
+		// Sends a request (message and data, as the game's app requests) to one friend; refused when signed out.
+		public static void SendRequest(string to, string message, string data)
+		{
+			if (IsLoggedIn) Console.WriteLine("VK: request to " + to + " \"" + message + "\"" + (data != null ? " data " + data : ""));
+			else Console.WriteLine("VK: request while signed out: refused");
 		}
 	}
 }
