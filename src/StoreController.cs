@@ -121,11 +121,13 @@ public class StoreController : MonoBehaviour
         if (billingInitialized)
         {
             billingBridge.StartBillingFlow(sku);
+            Base.analyticsController().InitiatedCheckoutEvent(priceProduct(sku));
         }
     }
 
     private void FinalizePurchase(Assets.Scripts.Services.PurchaseInfo purchase)
     {
+        Base.analyticsController().PurchaseEvent(purchase.Sku, priceProduct(purchase.Sku));
         if (purchase.Sku == "coins1")
         {
             datacontroller.SetCoinsCount(countCoins1, SetCoinsCountCallback);

@@ -102,14 +102,16 @@ public class JobsMeta : JobTest
 	[Fact]
 	public void StoreStartsBillingAndGrantsATestPurchaseOnResume()
 	{
-		Map(1);
+		SignedIn();
 		Tap("b_map_plus_coins");
 		Assert.True(Opened("MenuStore"));
 		Assert.Equal(Phases.Store, Base.GamePhase);
-		Assert.Contains("Billing: purchase of coins1 started", Tap("b_buy1"));
+		string buy = Tap("b_buy1");
+		Assert.Contains("Billing: purchase of coins1 started", buy);
+		Assert.Contains("FB: app event fb_mobile_initiated_checkout 0.99", buy);
 		Assert.Equal(5, Coins);
 		BillingBridge.AddTestPurchase("coins2");
-		Run("pause", "resume");
+		Assert.Contains("FB: purchase 3.99 USD {\"com.example.game\":\"coins2\"}", Run("pause", "resume"));
 		Assert.True(Opened("MenuPurchaseComplete"));
 		Assert.Equal(125, Coins);
 		Assert.Contains("120", Text("text_earned"));
