@@ -6,8 +6,6 @@ using TMPro;
 /// </summary>
 public class TextFade : MonoBehaviour
 {
-	public float timeShow = 1f;
-
 	public void SetText(string text)
 	{
 		GetComponent<TextMeshPro>().text = text;
@@ -16,7 +14,7 @@ public class TextFade : MonoBehaviour
 	public void FadeTextInOut()
 	{
 		GetComponent<TextMeshPro>().enabled = true;
-		Invoke("FadeOut", timeShow);
+		Invoke("FadeOut", 1f);
 	}
 
 	void FadeOut()

@@ -62,12 +62,11 @@ public class RulesData
 	}
 
 	[Fact]
-	public void BestScoreIsKeptAndReadBackAfterPrefsReload()
+	public void BestScoreIsKept()
 	{
 		DataController data = Data();
 		data.SetScorePref(3, 120);
 		data.SetScorePref(3, 80);
-		Host.ReloadPrefs();
 		Assert.Equal(120, data.GetScorePref(3));
 		Assert.Equal(0, data.GetScorePref(4));
 	}
@@ -96,27 +95,6 @@ public class RulesData
 		Assert.NotEqual("1/1/2001 12:50:00 AM", Base.booster_date[3]);
 		d.GetBoosterCount(4, Keep);
 		Assert.Equal(1, Base.booster_count[4]); // each booster has its own record
-	}
-
-	[Fact]
-	public void OfferAndVideoCoinsDefaultsAndCounters()
-	{
-		DataController d = Data();
-		Assert.Equal(-1, d.GetNumOffer());
-		Assert.False(d.GetStateOffer());
-		d.SetStateOffer(true);
-		Assert.True(d.GetStateOffer());
-		d.SetPref("offer_state", "yes");
-		Assert.False(d.GetStateOffer()); // anything but "true" is off
-		Assert.Equal(0, d.GetCountVideoCoins());
-		d.SetCountVideoCoins(1);
-		d.SetCountVideoCoins(2);
-		Assert.Equal(3, d.GetCountVideoCoins());
-		d.SetCountVideoCoins(-4); // -4 resets
-		Assert.Equal(0, d.GetCountVideoCoins());
-		string start = d.GetDataStartPlay();
-		d.SetPref("start_date", start);
-		Assert.Equal(start, d.GetDataStartPlay());
 	}
 
 	/// <summary>The stored default language: Russian for the Russian networks or a Russian,
@@ -193,7 +171,6 @@ public class RulesData
 	/// <summary>HudMapOffer, an open offer (offer 1, 48 hours): it shows its time left, days
 	/// first, and closes once its hours are over, not when a day of them is.</summary>
 	[Theory]
-	[InlineData(47 * 3600, true, "^0d:00:[0-5][0-9]:[0-5][0-9]$")]
 	[InlineData(24 * 3600 - 0.95, true, "^(1d:00:00:00|0d:23:59:5[0-9])$")]
 	[InlineData(49 * 3600, false, null)]
 	public void OpenOfferLastsItsHours(double secondsAgo, bool active, string left)

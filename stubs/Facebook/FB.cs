@@ -10,7 +10,7 @@ namespace Facebook.Unity
 {
 	public delegate void InitDelegate();
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, DELETE }
 
 	public interface IResult { string Error { get; } string RawResult { get; } }
 	public interface ILoginResult : IResult { }
@@ -34,9 +34,9 @@ namespace Facebook.Unity
 	}
 
 	// The local account (JSON with these lower-case names): the user, friends who play, friends to invite,
-	// the permissions the user grants when asked, app requests received; sent requests and posts are recorded here.
+	// the permissions the user grants when asked, app requests received; sent requests are recorded here.
 	public class FBUser { public string id; public string name; }
-	public class FBAppRequest { public string id; public FBUser from; public List<string> to; public string message; public string data; public string title; }
+	public class FBAppRequest { public string id; public FBUser from; public List<string> to; public string message; public string data; }
 	public class FBAccount
 	{
 		public string id;
@@ -46,7 +46,6 @@ namespace Facebook.Unity
 		public List<FBUser> invitable = new List<FBUser>();
 		public List<FBAppRequest> apprequests = new List<FBAppRequest>();
 		public List<FBAppRequest> sent = new List<FBAppRequest>();
-		public List<string> posts = new List<string>();
 	}
 
 	// The local account of a sign-in stand-in (FB, VK): the JSON file named by the environment variable, or null.
@@ -112,7 +111,7 @@ namespace Facebook.Unity
 				var token = new AccessToken("EAA" + Guid.NewGuid().ToString("N"), a.id, granted);
 				AccessToken.CurrentAccessToken = token;
 				Print("logged in as " + a.name + " (" + a.id + "), granted " + string.Join(",", granted) + (declined.Count > 0 ? ", declined " + string.Join(",", declined) : ""));
-				r = Ok(new Dictionary<string, object> { { "access_token", token.TokenString }, { "user_id", a.id }, { "granted_permissions", granted }, { "declined_permissions", declined } });
+				r = Ok(new Dictionary<string, object> { { "access_token", token.TokenString }, { "user_id", a.id } });
 			}
 			if (callback != null) callback(r);
 		}
@@ -151,9 +150,7 @@ namespace Facebook.Unity
 				switch (seg[1])
 				{
 					case "friends":
-						var d = Data(friendsOk ? a.friends.Select(User) : new Dictionary<string, object>[0]);
-						d["summary"] = new Dictionary<string, object> { { "total_count", a.friends.Count } };
-						return Ok(d);
+						return Ok(Data(friendsOk ? a.friends.Select(User) : new Dictionary<string, object>[0]));
 					case "invitable_friends":
 						return Ok(Data(friendsOk ? a.invitable.Select(User) : new Dictionary<string, object>[0]));
 					case "apprequests":
@@ -192,7 +189,7 @@ namespace Facebook.Unity
 			else if (string.IsNullOrEmpty(message)) r = Fail("app request: message is empty");
 			else
 			{
-				var q = new FBAppRequest { id = NewId(), from = new FBUser { id = a.id, name = a.name }, to = ids, message = message, data = data, title = title };
+				var q = new FBAppRequest { id = NewId(), from = new FBUser { id = a.id, name = a.name }, to = ids, message = message, data = data };
 				a.sent.Add(q);
 				Print("app request " + q.id + " to " + string.Join(",", ids) + ": \"" + message + "\"" + (string.IsNullOrEmpty(data) ? "" : " data=" + data));
 				r = Ok(new Dictionary<string, object> { { "request", q.id }, { "to", string.Join(",", ids) } });
@@ -209,7 +206,6 @@ namespace Facebook.Unity
 			else if (a == null) r = Cancel("share (no account)");
 			else
 			{
-				a.posts.Add(what);
 				string id = a.id + "_" + NewId();
 				Print("shared " + what + " as post " + id);
 				r = Ok(new Dictionary<string, object> { { "postId", id } });

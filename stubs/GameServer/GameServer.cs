@@ -15,9 +15,6 @@ public static class GameServer
 	static string url;
 	static readonly object gate = new object();
 	static readonly Dictionary<string, int> scores = new Dictionary<string, int>();      // game,user,level -> best score
-	static readonly Dictionary<string, int> coins = new Dictionary<string, int>();       // game,user -> coins
-	static readonly Dictionary<string, string> boosters = new Dictionary<string, string>(); // game,user,booster -> "count,date"
-	static readonly Dictionary<string, string> locations = new Dictionary<string, string>(); // game,user,location -> "active,date,key1,key2,key3"
 	// The games list served at a path ending in "ar" (Base.APIurlar): rows of MenuGames' keys plus "id"; set by the host.
 	public static readonly List<Dictionary<string, string>> Games = new List<Dictionary<string, string>>();
 
@@ -35,7 +32,7 @@ public static class GameServer
 			listener = new HttpListener();
 			listener.Prefixes.Add(url);
 			listener.Start();
-			scores.Clear(); coins.Clear(); boosters.Clear(); locations.Clear();
+			scores.Clear();
 			HttpListener l = listener;
 			new Thread(() => Serve(l)) { IsBackground = true }.Start();
 			return url;
@@ -111,42 +108,17 @@ public static class GameServer
 	static string Op(string[] p)
 	{
 		string game = p[1], key = game + "," + p[2];
-		int n;
-		string s;
 		switch (p[0])
 		{
 			case "2": // 2,game,user,level,score: keep the best score
 				if (int.Parse(p[4]) > Score(game, p[2], p[3])) scores[key + "," + p[3]] = int.Parse(p[4]);
 				return "true";
-			case "3": // 3,game,user,level
-				return Score(game, p[2], p[3]).ToString();
 			case "5": // 5,game,level,friend ids...,user: those with a score at the level, best first: ids, then scores
 				string level = p[2];
 				List<string> top = p.Skip(3).Where(id => id != "").Distinct()
 					.Where(id => scores.ContainsKey(game + "," + id + "," + level))
 					.OrderByDescending(id => Score(game, id, level)).ToList();
 				return string.Join(",", top.Concat(top.Select(id => Score(game, id, level).ToString())));
-			case "10": // 10,game,user: coins, 5 at first as in the game
-				return (coins.TryGetValue(key, out n) ? n : 5).ToString();
-			case "11": // 11,game,user,delta
-				coins[key] = (coins.TryGetValue(key, out n) ? n : 5) + int.Parse(p[3]);
-				return "true";
-			case "16": // 16,game,user,booster,date: "count,date", 1 at first as in the game
-				if (!boosters.TryGetValue(key + "," + p[3], out s)) boosters[key + "," + p[3]] = s = "1," + p[4];
-				return s;
-			case "17": // 17,game,user,booster,delta,date
-				n = boosters.TryGetValue(key + "," + p[3], out s) ? int.Parse(s.Split(',')[0]) : 1;
-				boosters[key + "," + p[3]] = (n + int.Parse(p[4])) + "," + p[5];
-				return "true";
-			case "21": // 21,game,user,location,active,date,key1,key2,key3
-				locations[key + "," + p[3]] = string.Join(",", p.Skip(4).Take(5));
-				return "true";
-			case "22": // 22,game,user,location: "active,date,key1,key2,key3", or "" when never stored
-				return locations.TryGetValue(key + "," + p[3], out s) ? s : "";
-			case "25": // 25,game,user: best scores from level 1 up to the highest stored level
-				string pre = key + ",";
-				int max = scores.Keys.Where(k => k.StartsWith(pre)).Select(k => int.Parse(k.Substring(pre.Length))).DefaultIfEmpty(0).Max();
-				return string.Join(",", Enumerable.Range(1, max).Select(l => Score(game, p[2], l.ToString()).ToString()));
 		}
 		return null;
 	}

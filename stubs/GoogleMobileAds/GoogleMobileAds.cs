@@ -3,7 +3,7 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-	public enum Gender { Unknown, Male, Female }
+	public enum Gender { Female }
 
 	// Every request loads an ad here, so its keywords and gender are not kept.
 	public class AdRequest

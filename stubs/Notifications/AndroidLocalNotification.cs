@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class AndroidLocalNotification
 {
-	public enum NotificationExecuteMode { Inexact, Exact, ExactAndAllowWhileIdle }
+	public enum NotificationExecuteMode { Inexact }
 
 	public class Notification { public int Id; public long DelaySeconds; public string Title, Message; }
 

@@ -6,8 +6,8 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum SystemLanguage { English, Russian, Ukrainian, Belarusian, Unknown }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { English, Russian, Ukrainian, Belarusian }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{

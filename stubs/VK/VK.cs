@@ -13,7 +13,6 @@ namespace VK
 		public string name;
 		public string photo;
 		public List<VKUser> friends = new List<VKUser>();
-		public List<string> posts = new List<string>();
 	}
 
 	public static class VKApi
@@ -62,11 +61,7 @@ namespace VK
 		// Posts to the user's wall; false when signed out.
 		public static void WallPost(string message, Action<bool> callback)
 		{
-			if (IsLoggedIn)
-			{
-				Account.posts.Add(message);
-				Console.WriteLine("VK: wall post \"" + message + "\"");
-			}
+			if (IsLoggedIn) Console.WriteLine("VK: wall post \"" + message + "\"");
 			else Console.WriteLine("VK: wall post while signed out: refused");
 			callback(IsLoggedIn);
 		}
