@@ -50,11 +50,13 @@ public class JobsMap : JobTest
 	[Fact]
 	public void WinningTheLevelBeforeALocationOpensItsWindowAloneAndItsCloseReturnsToTheMap()
 	{
-		Map(14, 3);
+		Map(14, 4); // on this board a cross splash breaks a wall and the cracked wall that replaces it
 		Play(15);
 		PlayOut(0);
 		Assert.True(Opened("MenuComplete", 10));
 		Tap("b_next");
+		Assert.True(Opened("MenuAdsOur"));
+		Tap("b_close");
 		Assert.True(Opened("MenuLocation", 20));
 		Assert.Null(Obj("MenuChestBooster3"));
 		Tap("b_close");

@@ -399,17 +399,13 @@ namespace UnityEngine
 				Input.NextFrame();
 				for (Time.deltaTime = 0.02f; fixedTime + Time.deltaTime <= Time.now; fixedTime += Time.deltaTime)
 				{
+					Starts();
 					Run(fixedUpdaters, m => m.msgs.FixedUpdate);
 					foreach (var b in bodies) if (Live(b)) b.transform.position += b.velocity * Time.deltaTime;
 					Triggers();
 				}
 				Time.deltaTime = dt;
-				for (int i = 0; i < pendingStart.Count; i++)
-				{
-					var m = pendingStart[i];
-					if (m.live && !m.started && !m.destroyed) { m.started = true; Call(m, m.msgs.Start); }
-				}
-				pendingStart.RemoveAll(m => m.started || m.destroyed);
+				Starts();
 				Run(updaters, m => m.msgs.Update);
 				foreach (var p in TakeDue(invokes))
 				{
@@ -445,6 +441,16 @@ namespace UnityEngine
 			Compact();
 			RunPendingScene();
 		}
+		// Start, as Unity calls it, before the first fixed step or Update that follows an object's creation.
+		static void Starts()
+		{
+			for (int i = 0; i < pendingStart.Count; i++)
+			{
+				var m = pendingStart[i];
+				if (m.live && !m.started && !m.destroyed) { m.started = true; Call(m, m.msgs.Start); }
+			}
+			pendingStart.RemoveAll(m => m.started || m.destroyed);
+		}
 		static void Run(List<MonoBehaviour> l, Func<MonoBehaviour, MethodInfo> pick)
 		{
 			int n = l.Count;
@@ -454,13 +460,14 @@ namespace UnityEngine
 		{
 			if (bodies.Count == 0 && touching.Count == 0) return;
 			var now = new HashSet<(Collider, Collider)>();
+			var all = colliders.ToArray(); // those of this step: what a trigger creates takes part in the next
 			foreach (var b in bodies.ToArray())
 			{
 				if (!Live(b)) continue;
 				foreach (var c in b.gameObject.components.ToArray())
 				{
 					if (!(c is BoxCollider a) || !Live(a)) continue;
-					foreach (var o in colliders.ToArray())
+					foreach (var o in all)
 					{
 						if (o.gameObject == a.gameObject || !(o is BoxCollider ob) || !Live(o) || !a.Overlaps(ob)) continue;
 						var key = RuntimeHelpers.GetHashCode(a) < RuntimeHelpers.GetHashCode(o) ? ((Collider)a, o) : (o, (Collider)a);
