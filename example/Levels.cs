@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level prefabs (GameController.rounds, Round components tagged "round") and their places on
-/// the map. Small boards; every colour of a level from 3 on is a goal, or a hard chip is, since the
-/// plus bonus looks for a goal of the colour it was fired by.
+/// the map. Small boards; every level from 3 on has colour goals, which the plus bonus needs: it counts
+/// up the chips of the colour that fired it, or of a random colour goal when that colour is none.
 /// </summary>
 static class Levels
 {
