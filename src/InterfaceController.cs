@@ -252,8 +252,11 @@ public class InterfaceController : MonoBehaviour {
 		Base.SocialNet = SocNet.None;
 		Base.dataController().SetSocNetState(0);
 		SetFriends(new List<string[]>());
-		Base.topfriendId.Clear(); Base.topfriendName.Clear(); Base.topfriendScore.Clear(); Base.topfriendBox.Clear();
-		Base.InviteFriendId.Clear(); Base.InviteFriendName.Clear(); Base.InviteFriendPhoto.Clear(); Base.InviteFriendBox.Clear();
+		Base.topfriendId.Clear();
+		Base.topfriendName.Clear();
+		Base.topfriendScore.Clear();
+		Base.topfriendBox.Clear();
+		CacheInviteFriends();
 		SetMessages(new List<Dictionary<string, object>>());
 	}
 
@@ -323,7 +326,11 @@ public class InterfaceController : MonoBehaviour {
 
 	// Fills the friend lists, which the rows read by index, all together.
 	void SetFriends(List<string[]> users) {
-		Base.friendId.Clear(); Base.friendName.Clear(); Base.friendPhoto.Clear(); Base.friendBox.Clear(); Base.friendInvite.Clear();
+		Base.friendId.Clear();
+		Base.friendName.Clear();
+		Base.friendPhoto.Clear();
+		Base.friendBox.Clear();
+		Base.friendInvite.Clear();
 		foreach (string[] u in users) {
 			Base.friendId.Add(u[0]);
 			Base.friendName.Add(u[1]);
@@ -338,7 +345,10 @@ public class InterfaceController : MonoBehaviour {
 	void OpenFriendsMenu(GameObject on, GameObject off, string graph) {
 		if (!SignedIn()) OpenMenu(off);
 		else if (Base.SocialNet != SocNet.Vkontakte && !IsPermissions("user_friends")) OpenMenu(fbPermissionsOffMenu);
-		else GetFriends(graph, delegate(List<string[]> users) { SetFriends(users); OpenMenu(on); });
+		else GetFriends(graph, delegate(List<string[]> users) {
+			SetFriends(users);
+			OpenMenu(on);
+		});
 	}
 
 	void OpenInviteFriends() { OpenFriendsMenu(fbInviteFriendsMenu, fbInviteFriendsOffMenu, "/me/invitable_friends"); }
@@ -358,7 +368,10 @@ public class InterfaceController : MonoBehaviour {
 	}
 
 	public void CacheInviteFriends() {
-		Base.InviteFriendId.Clear(); Base.InviteFriendName.Clear(); Base.InviteFriendPhoto.Clear(); Base.InviteFriendBox.Clear();
+		Base.InviteFriendId.Clear();
+		Base.InviteFriendName.Clear();
+		Base.InviteFriendPhoto.Clear();
+		Base.InviteFriendBox.Clear();
 		if (Base.SocialNet != SocNet.Facebook || !IsPermissions("user_friends")) return;
 		GetFriends("/me/invitable_friends", delegate(List<string[]> users) {
 			foreach (string[] u in users) {
@@ -392,7 +405,11 @@ public class InterfaceController : MonoBehaviour {
 		for (int i = 0; i < asks.Count; i++) {
 			yield return asks[i];
 			string[] top;
-			try { top = Base.respDeserialize(asks[i]).Split(','); } catch { continue; }
+			try {
+				top = Base.respDeserialize(asks[i]).Split(',');
+			} catch {
+				continue;
+			}
 			for (int j = 0; j < top.Length / 2; j++) {
 				if (top[j] != me) reached[top[j]] = Mathf.Min(i + 2, asks.Count);
 			}
@@ -426,7 +443,8 @@ public class InterfaceController : MonoBehaviour {
 	// ---------------------------------------------------------------- requests and mail
 
 	void Request(List<string> to, string message, string data) {
-		if (Base.SocialNet == SocNet.Vkontakte && Base.isVKLoggedIn) foreach (string id in to) VKApi.SendRequest(id, message, data);
+		if (Base.SocialNet == SocNet.Vkontakte && Base.isVKLoggedIn)
+			foreach (string id in to) VKApi.SendRequest(id, message, data);
 		if (to.Count == 0 || !FB.IsLoggedIn) return;
 		FB.AppRequest(message, to, null, null, null, data, Base.nameGame_en, null);
 	}
@@ -471,12 +489,20 @@ public class InterfaceController : MonoBehaviour {
 
 	// The app requests received: the four mail kinds, with the HUD's mail count.
 	public void CheckMail() {
-		if (!FB.IsLoggedIn) { SetMessages(new List<Dictionary<string, object>>()); return; }
+		if (!FB.IsLoggedIn) {
+			SetMessages(new List<Dictionary<string, object>>());
+			return;
+		}
 		FB.API("/me/apprequests", HttpMethod.GET, delegate(IGraphResult result) { SetMessages(GraphData(result)); });
 	}
 
 	void SetMessages(List<Dictionary<string, object>> requests) {
-		Base.messageId.Clear(); Base.messageType.Clear(); Base.messageFromId.Clear(); Base.messageFromName.Clear(); Base.messageBox.Clear(); messageData.Clear();
+		Base.messageId.Clear();
+		Base.messageType.Clear();
+		Base.messageFromId.Clear();
+		Base.messageFromName.Clear();
+		Base.messageBox.Clear();
+		messageData.Clear();
 		foreach (Dictionary<string, object> r in requests) {
 			int type;
 			string data = r.ContainsKey("data") ? (string)r["data"] : string.Empty;
@@ -499,7 +525,10 @@ public class InterfaceController : MonoBehaviour {
 
 	// The mail window lists the senders through the friend lists.
 	void OpenMail() {
-		if (!SignedIn()) { OpenMenu(fbMailOffMenu); return; }
+		if (!SignedIn()) {
+			OpenMenu(fbMailOffMenu);
+			return;
+		}
 		List<string[]> users = new List<string[]>();
 		for (int i = 0; i < Base.messageId.Count; i++) users.Add(new string[] { Base.messageFromId[i], Base.messageFromName[i], string.Empty });
 		SetFriends(users);
@@ -520,8 +549,12 @@ public class InterfaceController : MonoBehaviour {
 			if (Base.messageType[i] == 2) Request(from, "I send you a key", "3," + location);
 			if (Base.messageType[i] == 3 && location > 0) AddKey(location, Base.messageFromId[i]);
 			FB.API("/" + Base.messageId[i], HttpMethod.DELETE, null);
-			Base.messageId.RemoveAt(i); Base.messageType.RemoveAt(i); Base.messageFromId.RemoveAt(i);
-			Base.messageFromName.RemoveAt(i); Base.messageBox.RemoveAt(i); messageData.RemoveAt(i);
+			Base.messageId.RemoveAt(i);
+			Base.messageType.RemoveAt(i);
+			Base.messageFromId.RemoveAt(i);
+			Base.messageFromName.RemoveAt(i);
+			Base.messageBox.RemoveAt(i);
+			messageData.RemoveAt(i);
 		}
 		ShowCountMail();
 	}
