@@ -49,7 +49,7 @@ public static class Game
 				Chips.Build();
 				Levels.Build();
 				Social.Build();
-				Locations.Build();
+				MapLocations.Build();
 				Windows.Build();
 				Scenes.Register();
 				built = true;

@@ -105,7 +105,7 @@ static class Scenes
 			mc.startRound = Levels.chests[i];
 			B.S("sprite", c, 0, 0, -0.01f, "chest_closed").AddComponent<Animator>();
 		}
-		Locations.Map(B.O("locations", map));
+		MapLocations.Map(B.O("locations", map));
 		B.O("map_begin", null, -3.6f, Levels.MapPos(1).y - 3);
 		B.O("map_end", null, 3.6f, Levels.MapPos(Levels.rounds.Length).y + 3);
 

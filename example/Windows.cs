@@ -237,7 +237,7 @@ static class Windows
 		ic.videoCoinsMenu = videoCoins;
 		ic.earnedCoinsMenu = earnedCoins;
 		ic.gamesMenu = games;
-		ic.locationMenu = Locations.menu;
+		ic.locationMenu = MapLocations.menu;
 		ic.portrait_me = Prefabs.portraitMe;
 		ic.boosterMenus = boosterMenus;
 		ic.offerMenus = offerMenus;

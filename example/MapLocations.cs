@@ -5,7 +5,7 @@ using UnityEngine;
 /// friends, or bought in MenuLocation) and clouds that go when the area opens; and the MenuLocation
 /// window (InterfaceController.locationMenu).
 /// </summary>
-static class Locations
+static class MapLocations
 {
 	/// <summary>startRound of location n at index n-1; each runs to the next one's start.</summary>
 	public static int[] starts = { 16, 31 };
