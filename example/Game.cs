@@ -252,23 +252,44 @@ public static class Game
 			Add(t.gameObject, list);
 	}
 
-	/// <summary>What a visible object shows: its sprite (and its Animator's State when set) or its text,
-	/// null when nothing shows.</summary>
+	/// <summary>What a visible object shows: its sprite (and its Animator's State when set, its Animation's
+	/// playing clip) or its text, null when nothing shows or a sprite beside it in front covers its text.</summary>
 	static string Looks(GameObject g)
 	{
 		if (!g.activeInHierarchy)
 			return null;
 		TextMeshPro tmp = g.GetComponent<TextMeshPro>();
 		if (tmp != null)
-			return tmp.enabled && !string.IsNullOrEmpty(tmp.text) ? "\"" + tmp.text + "\"" : null;
+			return tmp.enabled && !string.IsNullOrEmpty(tmp.text) && !Covered(g) ? "\"" + tmp.text + "\"" : null;
 		TextMesh tm = g.GetComponent<TextMesh>();
 		if (tm != null)
 			return !string.IsNullOrEmpty(tm.text) ? "\"" + tm.text + "\"" : null;
 		SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
 		Animator a = g.GetComponent<Animator>();
 		if (sr != null && sr.enabled && sr.sprite != null && g.transform.lossyScale.x != 0)
-			return "[" + sr.sprite.name + "]" + (a != null && a.GetInteger("State") != 0 ? " State=" + a.GetInteger("State") : "");
+			return "[" + sr.sprite.name + "]" + (a != null && a.GetInteger("State") != 0 ? " State=" + a.GetInteger("State") : "") + Clip(g);
 		return null;
+	}
+
+	/// <summary>The clip that g's Animation plays, as "(clip)"; "" when none.</summary>
+	static string Clip(GameObject g)
+	{
+		Animation an = g.GetComponent<Animation>();
+		return an != null && an.playing != null ? "(" + an.playing + ")" : "";
+	}
+
+	/// <summary>Whether a visible sprite beside g (same parent, same place) is in front of it.</summary>
+	static bool Covered(GameObject g)
+	{
+		if (g.transform.parent != null)
+			foreach (Transform t in g.transform.parent)
+			{
+				SpriteRenderer r = t.GetComponent<SpriteRenderer>();
+				Vector3 d = t.position - g.transform.position;
+				if (r != null && r.enabled && t.gameObject.activeInHierarchy && d.z < 0 && Math.Abs(d.x) < 0.01f && Math.Abs(d.y) < 0.01f)
+					return true;
+			}
+		return false;
 	}
 
 	/// <summary>Prints the screen: visible objects in the camera's view (name, position, sprite or
@@ -332,9 +353,9 @@ public static class Game
 		return p;
 	}
 
-	/// <summary>The board, top row first: each cell's chip (colour or kind), its bonus below (+plus,
-	/// +cross, +rainbow) and cover ([ice]); "." no chip, "#" a blocked or clear cell. The x of each
-	/// column and y of each row are the world positions for tapat and drag.</summary>
+	/// <summary>The board, top row first: each cell's chip (colour or kind, and the clip it plays, as
+	/// "red(hint)"), its bonus below (+plus, +cross, +rainbow) and cover ([ice]); "." no chip, "#" a
+	/// blocked or clear cell. The x of each column and y of each row are the world positions for tapat and drag.</summary>
 	static void Board(Round r)
 	{
 		if (r.cells == null || r.cells.Length == 0 || r.cells[0].field == null)
@@ -369,6 +390,7 @@ public static class Game
 		foreach (string p in new string[] { "chip_", "bonus_" })
 			if (n.StartsWith(p))
 				n = n.Substring(p.Length);
+		n += Clip(g);
 		ChipSimple cs = g.GetComponent<ChipSimple>();
 		if (cs != null)
 		{

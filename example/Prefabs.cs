@@ -81,7 +81,7 @@ static class Prefabs
 			bc.hoursRenew = 24;
 			B.T("count_text", b, 0.3f, -0.3f, "", -0.03f);
 			B.S("back_used", b, 0, 0, -0.01f, null, false);
-			B.S("plus_used", b, 0.3f, -0.3f, -0.02f, null, false);
+			B.S("plus_used", b, 0.3f, -0.3f, -0.04f, null, false);
 		}
 
 		roundsun = B.P("roundsun");

@@ -26,6 +26,15 @@ static class Windows
 		B.Btn("b_close", w, 2.6f, 3.6f, 0.8f, 0.8f, -0.1f, tag);
 	}
 
+	/// <summary>HudMenuCoins: the coin count (textCoins) and its plus (b_plus) to the store.</summary>
+	static void Coins(GameObject w)
+	{
+		GameObject c = B.O("HudMenuCoins", w, -2.2f, 3.6f, -0.1f);
+		c.AddComponent<HudMenuCoins>();
+		B.T("textCoins", c);
+		B.Btn("b_plus", c, 0.7f, 0, 0.6f, 0.6f, -0.01f);
+	}
+
 	/// <summary>Goal pivots pivot_task_{n}_{i} for n goals (1..4), each with a pivot_task_count below.</summary>
 	static void TaskPivots(GameObject w, float y)
 	{
@@ -85,6 +94,7 @@ static class Windows
 		outOfMoves = W<MenuOutOfMoves>("MenuOutOfMoves", -5);
 		B.T("price", B.Btn("b_buy5moves", outOfMoves, 0, -1.5f, 2.4f, 1), 0.6f, 0, "30", -0.02f);
 		Close(outOfMoves);
+		Coins(outOfMoves);
 		B.Btn("b_watchvideo", outOfMoves, 0, -3, 2.4f, 1);
 		B.T("text", B.O("counter", outOfMoves, 0, 1), 0, 0, "10");
 
@@ -112,6 +122,7 @@ static class Windows
 
 		store = W<MenuStore>("MenuStore", -7);
 		Close(store, "b_close");
+		Coins(store);
 		for (int i = 1; i <= 5; i++)
 			B.Btn("b_buy" + i, store, 0, 2.4f - 1.1f * i, 3, 0.9f, -0.1f, "b_buy" + i);
 
@@ -120,6 +131,7 @@ static class Windows
 		B.T("price", B.O("map_m_buylives", energy, 0, 0), 0.6f, 0, "50");
 		B.Btn("b_buy", energy, 0, -1.2f, 2.4f, 1);
 		Close(energy);
+		Coins(energy);
 		B.Btn("fb_b_askfriends", energy, 0, -2.6f, 2.4f, 1);
 		energyAdded = W<MenuEnergyAdded>("MenuEnergyAdded", -7);
 		B.Btn("b_close", energyAdded, 0, -1.5f, 2.4f, 1, -0.1f, "b_close");
@@ -188,6 +200,7 @@ static class Windows
 			B.T("textRecharge_ru", mbo, 0, -0.6f, "Восстановится через").SetActive(false);
 			B.T("price", B.Btn("b_buy", m, 0, -1.5f, 2.4f, 1), 0.6f, 0, prices[n - 1].ToString(), -0.02f);
 			Close(m);
+			Coins(m);
 		}
 		for (int n = 1; n <= 7; n++)
 		{

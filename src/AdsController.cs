@@ -167,6 +167,7 @@ public class AdsController : MonoBehaviour
 		// window 2 moves or the failed game, the video-coins window and the map box the coins.
 		static void HandleRewardBasedVideoClosed(object sender, System.EventArgs args)
 		{
+			Base.adsController().CacheRewardedVideo();
 			foreach (GameObject obj in SceneManager.GetActiveScene().GetRootGameObjects()) {
 				if (obj.GetComponent<MenuOutOfMoves>() != null) obj.SendMessage(isRewarded ? "ReturnToGame" : "FailedWatchVideo");
 				if (obj.GetComponent<MenuVideoCoins>() != null && isRewarded) {
@@ -175,7 +176,6 @@ public class AdsController : MonoBehaviour
 				}
 			}
 			isRewarded = false;
-			Base.adsController().CacheRewardedVideo();
 		}
 
 		public bool isRewardedVideoLoaded ()

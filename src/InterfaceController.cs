@@ -171,7 +171,7 @@ public class InterfaceController : MonoBehaviour {
 	void OpenStore() { OpenMenu(storeMenu); }
 	void OpenOffer() {
 		int offer = Base.dataController().GetNumOffer();
-		if (offer > 0) OpenMenu(offerMenus[offer - 1]);
+		if (offer > 0 && Base.dataController().GetStateOffer()) OpenMenu(offerMenus[offer - 1]);
 	}
 	void OpenEnergyPlus() { OpenMenu(energyMenu); }
 	void OpenEnergyAdded() { OpenMenu(energyAddedMenu); }

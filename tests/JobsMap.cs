@@ -68,6 +68,7 @@ public class JobsMap : JobTest
 		Play(2);
 		PlayOut(6, 10);
 		Assert.True(Opened("MenuOutOfMoves"));
+		Assert.Equal(Coins.ToString(), Text("textCoins", Obj("MenuOutOfMoves")));
 		Assert.NotNull(Obj("b_watchvideo"));
 		Assert.Contains("Ads: rewarded video", Tap("b_watchvideo"));
 		Assert.True(Until(() => Ready(), 3));
@@ -88,6 +89,14 @@ public class JobsMap : JobTest
 		Assert.True(Until(() => Obj("MenuEarnedCoins") == null, 2));
 		Assert.Equal(10, Coins);
 		Assert.Equal(1, Data.GetCountVideoCoins());
+		Tap("MenuVideoCoins/b_close");
+		Assert.True(Until(() => Phase(Phases.WaitUser), 2));
+		TapIn("HudMapVideoCoins", "box_pivot");
+		Assert.True(Opened("MenuVideoCoins"));
+		Assert.Contains("Ads: rewarded video", Tap("b_watch"));
+		Assert.True(Opened("MenuEarnedCoins"));
+		Tap("b_ok");
+		Assert.True(Until(() => Coins == 15, 2));
 	}
 
 	[Fact]

@@ -26,6 +26,9 @@ public class JobsMeta : JobTest
 		Assert.True(chip == null);
 		Assert.Equal(0, Boosters(1));
 		Assert.True(Used("booster1"));
+		string shown = Run("show booster1");
+		Assert.Contains("booster1/plus_used", shown);
+		Assert.DoesNotContain("count_text", shown);
 		int moves = Moves;
 		Tap("booster6");
 		Assert.True(Until(() => Ready(), 2));
@@ -42,6 +45,7 @@ public class JobsMeta : JobTest
 		Tap("booster1");
 		Assert.True(Opened("MenuBooster1"));
 		Assert.Equal(Phases.BoosterMenu, Base.GamePhase);
+		Assert.Equal("5", Text("textCoins", Obj("MenuBooster1")));
 		Tap("b_buy");
 		Assert.True(Opened("MenuStore"));
 		Tap("b_close");
@@ -78,6 +82,11 @@ public class JobsMeta : JobTest
 		Map(1, 1, () => { Data.SetPref("energy", "1;" + Ago(1)); AddCoins(95); });
 		Tap("b_map_plus_lives");
 		Assert.True(Opened("MenuEnergy"));
+		Assert.Equal("100", Text("textCoins", Obj("MenuEnergy")));
+		Tap("b_plus");
+		Assert.True(Opened("MenuStore"));
+		Tap("b_close");
+		Assert.True(Until(() => Phase(Phases.Energy), 2));
 		Tap("b_buy");
 		Assert.True(Opened("MenuEnergyAdded"));
 		Assert.Equal(5, Lives);
@@ -106,6 +115,8 @@ public class JobsMeta : JobTest
 		Tap("b_map_plus_coins");
 		Assert.True(Opened("MenuStore"));
 		Assert.Equal(Phases.Store, Base.GamePhase);
+		Assert.Equal("5", Text("textCoins", Obj("MenuStore")));
+		Assert.False(Base.getChildObjectByName(Obj("MenuStore"), "b_plus").activeSelf);
 		Assert.Contains("Billing: purchase of coins1 started", Tap("b_buy1"));
 		Assert.Equal(5, Coins);
 		BillingBridge.AddTestPurchase("coins2");
@@ -136,10 +147,14 @@ public class JobsMeta : JobTest
 	[Fact]
 	public void NoOfferBeforeThreeDays()
 	{
-		Map(5);
+		Map(5, 1, () => { Data.SetNumOffer(1); Data.SetPref("offer_date", Ago(25 * 60)); });
 		Until(() => false, 1.5f);
 		Assert.False(Shows("box"));
 		Assert.False(Data.GetStateOffer());
+		Tap("b_map_plus_coins");
+		Assert.True(Opened("MenuStore"));
+		Tap("b_close");
+		Assert.False(Opened("MenuOffer1", 1));
 	}
 }
 

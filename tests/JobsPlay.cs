@@ -60,6 +60,20 @@ public class JobsPlay : JobTest
 	}
 
 	[Fact]
+	public void AfterFourIdleSecondsThreeChipsOfAMoveShowTheHint()
+	{
+		Round r = Level1();
+		string show = Run("wait 5", "show");
+		System.Collections.Generic.List<int> hint = new System.Collections.Generic.List<int>();
+		for (int c = 0; c < r.cells.Length; c++)
+			if (r.cells[c].curObjLayers[1].GetComponent<Animation>().playing == "hint")
+				hint.Add(c);
+		Assert.Equal(3, hint.Count);
+		Assert.Equal(3, show.Split("(hint)").Length - 1);
+		Assert.Contains(Swaps(), s => hint.TrueForAll(c => s.cells.Contains(c == s.a ? s.b : c == s.b ? s.a : c)));
+	}
+
+	[Fact]
 	public void SwapThatMakesNoLineSwapsBackAndCostsNothing()
 	{
 		Round r = Level1();

@@ -61,7 +61,8 @@ namespace UnityEngine
 		/// <summary>The default clip's name (Play()); the first event's clip when null.</summary>
 		public string clip;
 		internal List<AnimEvent> events = new List<AnimEvent>();
-		string playing;
+		/// <summary>The clip playing (for the host), null when none.</summary>
+		public string playing { get; private set; }
 
 		public void AddEvent(string clip, string function, float delay = 0) { events.Add(new AnimEvent { when = clip, function = function, delay = delay }); }
 
