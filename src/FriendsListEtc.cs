@@ -134,7 +134,10 @@ public class FBFriendRow : MonoBehaviour
 				isInviteSend = true;
 				for (int i = 0; i < Base.friendBox.Count; i++) Base.friendBox[i] = (i == numRow) ? 1 : 0;
 				GameObject menu = this.transform.parent.parent.gameObject;
-				Base.sendMessageToObject("InterfaceController", menu.GetComponent<FBMenuInviteFriends>() != null ? "SendInviteReguests" : menu.GetComponent<FBMenuSendLives>() != null ? "SendLivesReguests" : menu.GetComponent<FBMenuAskKeyFriends>() != null ? "SendAskKeyReguests" : "SendAskReguests");
+				Base.sendMessageToObject("InterfaceController",
+					menu.GetComponent<FBMenuInviteFriends>() != null ? "SendInviteReguests" :
+					menu.GetComponent<FBMenuSendLives>() != null ? "SendLivesReguests" :
+					menu.GetComponent<FBMenuAskKeyFriends>() != null ? "SendAskKeyReguests" : "SendAskReguests");
 			}
 		}
 
