@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// Game phases driven by GameController (map) and Round (board); menus set their own phase while open.
 /// </summary>
