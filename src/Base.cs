@@ -658,7 +658,7 @@ public static class Base
 
     public static void DeserializeFromXmlFile<T>(string namefile, out T item)
     {
-        System.IO.FileStream fs = new System.IO.FileStream(Application.persistentDataPath+"/"+ namefile + ".xml", 
+        using System.IO.FileStream fs = new System.IO.FileStream(Application.persistentDataPath+"/"+ namefile + ".xml", 
             System.IO.FileMode.Open);
         XmlSerializer serializer = new XmlSerializer(typeof(T));
         item = (T)serializer.Deserialize(fs);
@@ -688,8 +688,8 @@ public static class Base
     {
         byte[] unicodeBytes = Encoding.Unicode.GetBytes(str);
         string val = string.Empty;
-        foreach (var b in unicodeBytes){
-            val += string.Format("{0}{1}", "\\u",b.ToString("X"));
+        for (int i = 0; i + 1 < unicodeBytes.Length; i += 2){
+            val += string.Format("{0}{1}", "\\u",(unicodeBytes[i] | unicodeBytes[i + 1] << 8).ToString("X4"));
         }
         return val;
     }

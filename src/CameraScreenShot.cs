@@ -7,9 +7,8 @@ public class CameraScreenShot : MonoBehaviour {
 
 	public void ScreenShot(){
 		
-		// The file name is joined straight to path, so path must end with a separator or the name
-		// merges into the folder name.
-		Application.CaptureScreenshot(path+filename+".png");
+		// The file goes inside the folder path, with or without a separator at its end.
+		Application.CaptureScreenshot(System.IO.Path.Combine(path, filename+".png"));
 		
 	}
 	

@@ -19,11 +19,10 @@ using System;
 
 		public int CompareTo(CellDate other)
 		{
-			// Any other with date 0 makes this compare as greater, so dateless entries go first;
-			// this is not symmetric when both are 0.
-			if (other.date == 0)
+			// Dateless entries (date 0) go first, and two of them are equal.
+			if (other.date == 0 || date == 0)
 			{
-				return 1;
+				return date == other.date ? 0 : (other.date == 0 ? 1 : -1);
 			}
 			return other.date.CompareTo(date);
 		}

@@ -278,9 +278,9 @@ public class CharacterAnimBoss : MonoBehaviour {
 			
 			GameObject chip = bt.chips[i];
 			
-			// Chips are placed only while free bonus cells remain; the loop redraws a cell until
-			// it gets one not chosen yet in this throw.
-			if(Base.currentRound().ExistFreeCellBonus()){
+			// Chips are placed only while free bonus cells not chosen yet in this throw remain; the
+			// loop redraws a cell until it gets one of them.
+			if(Base.currentRound().ExistFreeCellBonus(cells)){
 				
 				cell = currentRound.RandomCellBonus();
 				

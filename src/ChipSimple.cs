@@ -41,7 +41,7 @@ public class ChipSimple : MonoBehaviour {
 	/// </summary>
 	public List<int> cellmove = new List<int>();
 	/// <summary>
-	/// Whole path of the current fall; cleared only once cellmove is empty on arrival.
+	/// Whole path of the current fall; cleared on arrival at the last cell of cellmove.
 	/// </summary>
 	public List<int> cellmovefull = new List<int>();
 
@@ -166,7 +166,8 @@ public class ChipSimple : MonoBehaviour {
 			if (gameObject.transform.position == spriteDestination) {
 				speed = chipSpeed;
 				isMoving = 0;
-				if (cellmove.Count == 0) {
+				// The arriving cell is still queued here, so one left means the path is done.
+				if (cellmove.Count <= 1) {
 					cellmovefull.Clear();
 				}
 				// A piece flying to a goal box has no cell queue; arrival there ends in

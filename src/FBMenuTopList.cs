@@ -127,6 +127,14 @@ public class FBMenuTopList : MonoBehaviour {
 		// "a,b,5,7", a scores 5 and b scores 7.
 		string[] topfriends = resp.Split (new char[]{ ',' });
 		int count = topfriends.Length;
+		// A later update replaces the top lists and score rows of the earlier load.
+		Base.topfriendId.Clear ();
+		Base.topfriendName.Clear ();
+		Base.topfriendScore.Clear ();
+		Base.topfriendBox.Clear ();
+		foreach (Transform t in transform)
+			if (t.GetComponent<FBFriendTopRow> () != null)
+				Destroy (t.gameObject);
 		//table
 		float x = gameObject.transform.position.x-3f*gameObject.transform.lossyScale.x;
 		float y = gameObject.transform.position.y-0.3f*gameObject.transform.lossyScale.y;

@@ -202,12 +202,14 @@ public class FBFriendRow : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 		
-		Texture2D profilePic = www.texture;
-		this.portrait.GetComponent<Renderer>().material.mainTexture = profilePic;
+		if (www.error == null) {
+			Texture2D profilePic = www.texture;
+			this.portrait.GetComponent<Renderer>().material.mainTexture = profilePic;
 
-		// Only photos fetched from the Graph endpoint are put into the shared photo cache.
-		if (Base.friendPhoto[numRow] == String.Empty) {
-			Base.AddUserPhoto (iduser, profilePic);
+			// Only photos fetched from the Graph endpoint are put into the shared photo cache.
+			if (Base.friendPhoto[numRow] == String.Empty) {
+				Base.AddUserPhoto (iduser, profilePic);
+			}
 		}
 	}
 	

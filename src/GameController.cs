@@ -302,11 +302,11 @@ public class GameController : MonoBehaviour {
 
     void SetScreenOrient()
     {
-        // This is called on rotation. Only the position is updated here; the scale set when the
-        // level was loaded is kept.
+        // This is called on rotation. The level is placed and sized for the new orientation.
         if (SceneManager.GetActiveScene().name == "Round" && curRoundobj != null)
         {
            curRoundobj.transform.position = positonRound();
+           curRoundobj.transform.localScale = scaleRound();
         }
     }
 

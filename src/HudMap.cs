@@ -52,12 +52,12 @@ public class HudMap : MonoBehaviour
         if (Base.ScreenOrient() == GameOrient.Landscape)
         {
 
-            gameObject.transform.localScale = new Vector3(0.8f, 0.8f, gameObject.transform.position.z);
+            gameObject.transform.localScale = new Vector3(0.8f, 0.8f, gameObject.transform.localScale.z);
 
         }
         if (Base.ScreenOrient() == GameOrient.Portrait)
         {
-            gameObject.transform.localScale = new Vector3(1f, 1f, gameObject.transform.position.z);
+            gameObject.transform.localScale = new Vector3(1f, 1f, gameObject.transform.localScale.z);
 
         }
         transform.position = Base.objPositionCam(gameObject, posX, posY);

@@ -95,7 +95,7 @@ public class HudMapVideoCoins : MonoBehaviour
     {
         for (int i=0;i<5; i++)
         {
-            GameObject coins = Instantiate(coinsprefab, new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.x, -6f), transform.rotation) as GameObject;
+            GameObject coins = Instantiate(coinsprefab, new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, -6f), transform.rotation) as GameObject;
             yield return new WaitForSeconds(0.1f);
         }
 

@@ -999,6 +999,7 @@ public class HudRound : MonoBehaviour {
         }
         else
         {
+            boosters_panel.transform.localScale = new Vector3(1f, 1f, 1f);
             boosters_panel.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, 0));
             boosters_panel.transform.position = Base.objPositionCam(gameObject, 50, 0);
         }

@@ -63,8 +63,8 @@ public class MapLocation : MonoBehaviour {
 				key3 = sdata.location_key3;
 				
 				// The "2099" date means no unlock timer has started; one is started once the level
-				// before this area is scored.
-				if(Base.scores[startRound - 2] > 0 && dateOpenLocation.Contains("2099") && !Base.PhasesStack.Contains(Phases.OpenNewLocation)) {
+				// before this area is scored (an area from level 1 has none).
+				if(startRound > 1 && Base.scores[startRound - 2] > 0 && dateOpenLocation.Contains("2099") && !Base.PhasesStack.Contains(Phases.OpenNewLocation)) {
 					Base.dataController().SetLocation(number, "false", System.DateTime.Now.ToString(), "0", "0", "0", delegate(DataResult servresp) {
 					});
 				}

@@ -199,13 +199,14 @@ public class MenuComplete : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Fires on a login through either network and always shows the full toplist, without checking
-	/// the friends permission.
+	/// Fires on a login through either network and shows the full toplist, or as Start does the
+	/// permission-off one for a Facebook login without the friends permission.
 	/// </summary>
 	void HandleOnSNLogin ()
 	{
 		Destroy(curtoplist);
-		SetToplistOn();
+		if (Base.SocialNet == SocNet.Facebook && !Base.interfaceController().IsPermissions("user_friends")) SetToplistPermissionsOff ();
+		else SetToplistOn();
 	}
 	
 	//

@@ -153,7 +153,8 @@ public class MenuFailed : MonoBehaviour {
 	void HandleOnSNLogin ()
 	{
 		Destroy(curtoplist);
-		SetToplistOn();
+		if (Base.SocialNet == SocNet.Facebook && !Base.interfaceController().IsPermissions("user_friends")) SetToplistPermissionsOff ();
+		else SetToplistOn();
 	}
 	
 	private void SetEnergyCountCallback(DataResult sdata)

@@ -255,7 +255,8 @@ public class MenuLevelDetais : MonoBehaviour {
 			//destroy toplist and create new
 			Destroy(curtoplist);
 			// The old toplist is destroyed first so only one toplist stays under the window.
-			SetToplistOn();
+			if (Base.SocialNet == SocNet.Facebook && !Base.interfaceController().IsPermissions("user_friends")) SetToplistPermissionsOff();
+			else SetToplistOn();
 
 	}
 

@@ -224,11 +224,12 @@ public class MenuLocation : MonoBehaviour {
 					int minutes = resTime.Minutes;
 					int seconds = resTime.Seconds;
 					
-					// The countdown runs from hoursUnlock-1:59:59 to zero; with hoursUnlock 2 and
-					// 30 min elapsed it shows 01:29:59.
-					int residualHours = (location.hoursUnlock-1) - hours;
-					int residualMinutes = 59 - minutes;
-					int residualSeconds = 59 - seconds;
+					// The countdown runs from the unlock time (hoursUnlock and minutesUnlock) less a
+					// second to zero; with hoursUnlock 2 and 30 min elapsed it shows 01:29:59.
+					int residual = (location.hoursUnlock*60 + location.minutesUnlock)*60 - 1 - (hours*3600 + minutes*60 + seconds);
+					int residualHours = residual / 3600;
+					int residualMinutes = residual / 60 % 60;
+					int residualSeconds = residual % 60;
 
 					string h;
 					if(residualHours < 10)
@@ -256,9 +257,9 @@ public class MenuLocation : MonoBehaviour {
 					}
 
 					
-					// The unlock fires only on the exact tick where all parts are zero; a skipped
-					// second misses it until a later reinit.
-					if(residualHours == 0 & residualMinutes == 0 & residualSeconds == 0){
+					// The unlock fires once no time is left, also when the window opens after that
+					// or a tick is skipped.
+					if(residualHours <= 0 & residualMinutes <= 0 & residualSeconds <= 0){
 
 						//open level by time
 
@@ -414,10 +415,12 @@ public class MenuLocation : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 
-		Texture2D profilePic = www.texture;
-		Base.getChildObjectByName(gkey, "portrait").GetComponent<MeshRenderer>().GetComponent<Renderer>().material.mainTexture = profilePic;
-		
-		Base.AddUserPhoto(iduser, profilePic);
+		if (www.error == null) {
+			Texture2D profilePic = www.texture;
+			Base.getChildObjectByName(gkey, "portrait").GetComponent<MeshRenderer>().GetComponent<Renderer>().material.mainTexture = profilePic;
+			
+			Base.AddUserPhoto(iduser, profilePic);
+		}
 	}
 
 	//set key image 1, 2 or 3 key 

@@ -93,7 +93,7 @@ public class MenuOffer : MonoBehaviour {
 
       // Remaining time is split into days plus hours; e.g. hoursRenew 48 after 1h 20m 5s gives
       // 1d:22:39:54.
-      int resDays = (hoursRenew / 24) - 1 - countsDays;
+      int resDays = ((hoursRenew - 1) - countsHours) / 24;
       int resHours = (hoursRenew - 1) - countsHours - (resDays * 24);
       int resMinutes = 59 - countsMinutes;
       int resSeconds = 59 - countsSeconds;
@@ -108,8 +108,8 @@ public class MenuOffer : MonoBehaviour {
       // Text updates only while every part is non-negative, so it never shows a negative field.
       if (resDays >= 0 & resHours >= 0 & resMinutes >= 0 & resSeconds >= 0) textTime.text = resDays + "d:" + strResHours + ":" + strResMinutes + ":" + strResSeconds;
 
-      // Also closes when the hours, minutes and seconds reach zero, whatever the day count.
-      if (resHours == 0 & resMinutes == 0 & resSeconds == 0) {
+      // Also closes when the days, hours, minutes and seconds reach zero.
+      if (resDays == 0 & resHours == 0 & resMinutes == 0 & resSeconds == 0) {
          Base.GamePhase = prevPhase;
          GameObject.Destroy(gameObject);
       }

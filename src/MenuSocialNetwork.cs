@@ -136,7 +136,8 @@ public class MenuSocialNetwork : MonoBehaviour {
    }
 
    /// <summary>
-   /// Redraws every control from the saved state and ignores the local radio choice.
+   /// Redraws every control from the saved state; with nothing connected the radio choice goes
+   /// back to Facebook, as drawn.
    /// </summary>
    void SetStateButtons() {
       int state_socnet = Base.dataController().GetSocNetState();
@@ -151,6 +152,7 @@ public class MenuSocialNetwork : MonoBehaviour {
 
       // Нет подключения , FB by Default    | set FB button
       if (state_socnet==0) {
+         radiobuttonstate = 1;
          fb_connect.SetActive(true);
          fb_disconnect.SetActive(false);
          Base.getChildObjectByName(b_fb, "b_checkbox_on").SetActive(true);

@@ -993,11 +993,11 @@ public class Round : MonoBehaviour
 		return false;
 	}
 
-	public bool ExistFreeCellBonus(){
+	public bool ExistFreeCellBonus(List<int> except = null){
 		for (int cell = 0; cell < cells.Length; cell++) {
 			Cell.fieldEnum state = cells [cell].stateCell;
 			if (cells[cell].curObjLayers[1] != null && state == Cell.fieldEnum.Active && cells[cell].curObjLayers[0]==null &&
-				cells[cell].curObjLayers[1].GetComponent<ChipBehaviour>().IsMovableChip) {
+				isMovableChip(cell) && (except == null || !except.Contains(cell))) {
 				return true;
 			}
 		}
@@ -1146,7 +1146,7 @@ public class Round : MonoBehaviour
 		return false;
 	}
 
-	void ShuffleChips(){
+	void ShuffleChips(int tries = 0){
 		List<GameObject> chipslist = new List<GameObject> ();
 		List<GameObject> chipsshuffle = new List<GameObject> ();
 		GameObject chip;
@@ -1174,9 +1174,9 @@ public class Round : MonoBehaviour
 		}
 
 		// Reshuffles recursively until the board has at least one possible swap and no ready-made
-		// match; a board where no arrangement satisfies both never returns.
-		if (!this.MatchesExists ()||this.CombinationsExits()) {
-			this.ShuffleChips ();
+		// match; a board where no arrangement satisfies both keeps its 100th one.
+		if ((!this.MatchesExists ()||this.CombinationsExits()) && tries < 100) {
+			this.ShuffleChips (tries + 1);
 		} else {
 			for (int cell = 0; cell < cells.Length; cell++) {
 				chip= cells[cell].curObjLayers[1];
@@ -1348,7 +1348,7 @@ public class Round : MonoBehaviour
 		return ind;
 	}
 
-	void ShuffleChipsInit(){
+	void ShuffleChipsInit(int tries = 0){
 		cellsinit.Clear ();
 		List<GameObject> chipsshuffle = new List<GameObject> ();
 
@@ -1378,9 +1378,9 @@ public class Round : MonoBehaviour
 		}
 
 		// Same retry rule as ShuffleChips: the starting layout must offer a move but contain no
-		// match, otherwise the whole draw is repeated.
-		if (!this.MatchesExists () || this.CombinationsExits ()) {
-			this.ShuffleChipsInit ();
+		// match, otherwise the whole draw is repeated, at most 100 times.
+		if ((!this.MatchesExists () || this.CombinationsExits ()) && tries < 100) {
+			this.ShuffleChipsInit (tries + 1);
 		} else {
 			for (int cell = 0; cell < cells.Length; cell++) {
 				if (cells[cell].stateCell == Cell.fieldEnum.Active && cells[cell].setObjLayers[1]==null

@@ -47,6 +47,39 @@ public class JobsMap : JobTest
 		Assert.True(Opened("MenuLevelDetails"));
 	}
 
+	/// <summary>An area that begins at level 1 (its tap opens it at once) is open with that level won.</summary>
+	[Fact]
+	public void LocationFromLevel1IsOpenWithItsFirstLevelWon()
+	{
+		Map(1);
+		Base.map().GetLocation(1).GetComponent<MapLocation>().startRound = 1;
+		Base.map().CheckStateRoundsMap(); // as the map does when it loads
+		string active = null;
+		Data.GetLocation(1, d => active = d.location_active);
+		Assert.Equal("opened", active);
+	}
+
+	/// <summary>The window counts down the location's unlock time, minutes too, and gives a key once
+	/// that time is over, also when it opens later than that.</summary>
+	[Fact]
+	public void LocationWindowCountsDownItsUnlockTimeAndThenGivesAKey()
+	{
+		Map(15, 1, () => Data.SetLocation(1, "true", Ago(1), "0", "0", "0", d => { }));
+		MapLocation l = Base.map().GetLocation(1).GetComponent<MapLocation>();
+		l.hoursUnlock = 0;
+		l.minutesUnlock = 30;
+		Tap("location1");
+		Assert.True(Opened("MenuLocation"));
+		Assert.True(Until(() => Text("textTime", Obj("MenuLocation")) != "", 2));
+		Assert.Matches("^00:28:[0-5][0-9]$", Text("textTime", Obj("MenuLocation")));
+		Tap("MenuLocation/b_close");
+		Data.SetLocation(1, "true", Ago(31), "0", "0", "0", d => { });
+		Tap("location1");
+		Assert.True(Opened("MenuLocation"));
+		string key1 = null;
+		Assert.True(Until(() => { Data.GetLocation(1, d => key1 = d.location_key1); return key1 == "-1"; }, 2));
+	}
+
 	[Fact]
 	public void WinningTheLevelBeforeALocationOpensItsWindowAloneAndItsCloseReturnsToTheMap()
 	{

@@ -57,6 +57,7 @@ public class JobsPlay : JobTest
 		Assert.True(Score > 0);
 		Assert.All(line, g => Assert.True(g == null, "a chip of the line is gone"));
 		Assert.Equal(25, CellsWith<ChipSimple>().Count);
+		Assert.All(All<ChipSimple>(), c => Assert.Empty(c.cellmovefull)); // each fall's path ends with it
 	}
 
 	[Fact]
@@ -142,6 +143,7 @@ public class JobsPlay : JobTest
 		Host.SetScreen(1280, 720); // the device turns: the open window is laid out again
 		Game.Frames(2);
 		Assert.Equal(Camera.main.transform.position.x, pause.position.x);
+		Assert.Equal(0.8f, Board().transform.localScale.x); // and the board is sized for landscape
 		Tap("b_back_to_game");
 		Assert.Equal(Phases.WaitUser, Base.GamePhase);
 		Assert.Null(Obj("MenuPause"));

@@ -51,6 +51,10 @@ public class JobsSocial : JobTest
 		Assert.True(Opened("MenuSocialNetwork"));
 		Tap("b_vk");
 		SignInAndOut("vk", () => Base.isVKLoggedIn, SocNet.Vkontakte, 2);
+		Tap("b_ok");
+		Assert.NotNull(Obj("fb_connect"));
+		Tap("b_vk"); // Facebook is drawn as chosen again, so VK can be chosen
+		Assert.NotNull(Obj("vk_connect"));
 	}
 
 	[Fact]
@@ -65,6 +69,10 @@ public class JobsSocial : JobTest
 		Assert.Contains(rows, r => r.Contains("Carla") && r.Contains("3100"));
 		Assert.Contains(rows, r => r.Contains("Anna") && r.Contains("2500"));
 		Assert.DoesNotContain(rows, r => r.Contains("Boris"));
+		Base.sendMessageToObject("InterfaceController", "GetTopListFriens"); // the top list's update event
+		Until(() => false, 1, true);
+		Assert.Equal(rows.Count, All<FBFriendTopRow>().Count);
+		Assert.Equal(rows.Count, Base.topfriendId.Count);
 	}
 
 	[Fact]

@@ -176,6 +176,43 @@ public class RulesBoard
 		for (int i = 0; i < r.cells.Length; i++)
 			colours[r.GetSubTypeChip(i, 1)]--;
 		Assert.All(colours, n => Assert.Equal(0, n));
+		foreach (ChipSimple c in TestGame.All<ChipSimple>())
+			c.isMovableChip = false; // no order of these chips gives a move: the shuffle still ends
+		r.CheckNoMatches();
+		Assert.Equal(Phases.Nomatches, Base.GamePhase);
+	}
+
+	/// <summary>The cells of a match sort newest move first, undated ones (0) before them, in the same
+	/// order whichever order they come in.</summary>
+	[Fact]
+	public void MatchCellsSortNewestFirstUndatedBefore()
+	{
+		System.Collections.Generic.List<CellDate> a = new System.Collections.Generic.List<CellDate> { new CellDate(1, 5), new CellDate(2, 0), new CellDate(3, 7), new CellDate(4, 0) };
+		System.Collections.Generic.List<CellDate> b = new System.Collections.Generic.List<CellDate>(a);
+		b.Reverse();
+		a.Sort();
+		b.Sort();
+		Assert.Equal(new float[] { 0, 0, 7, 5 }, a.ConvertAll(c => c.date));
+		Assert.Equal(new float[] { 0, 0, 7, 5 }, b.ConvertAll(c => c.date));
+		Assert.Equal(0, a[0].CompareTo(a[1]));
+	}
+
+	/// <summary>A bonus (or a boss's chip) goes only to a free cell whose chip moves, under no cover
+	/// that does not (ice); the boss's first throw, two ice, with one such cell left places one and ends.</summary>
+	[Fact]
+	public void BonusCellIsFreeAndMovableAndABossThrowEndsWhenNoneIsLeft()
+	{
+		Round r = TestGame.LoadLevel(12);
+		int last = r.cells.Length - 1;
+		for (int c = 0; c < last; c++)
+			r.cells[c].curObjLayers[0] = Base.gameController().movesparticle;
+		GameObject ice = r.CreateChipInCell(r.bossThrowsSet[0].chips[0], last, 2, 0);
+		Assert.False(r.ExistFreeCellBonus());
+		UnityEngine.Object.DestroyImmediate(ice);
+		r.cells[last].curObjLayers[2] = null;
+		Assert.True(r.ExistFreeCellBonus());
+		CharacterAnimBoss boss = TestGame.Obj("character_boss").GetComponent<CharacterAnimBoss>();
+		Assert.True(System.Threading.Tasks.Task.Run(boss.BossHitEnd).Wait(5000));
 	}
 
 	/// <summary>A line that the fall of a match makes is cleared too, in the same move: the chip of

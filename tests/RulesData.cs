@@ -190,6 +190,27 @@ public class RulesData
 		Assert.Equal(active, Base.dataController().GetStateOffer());
 	}
 
+	/// <summary>MenuOffer (offer 1) counts down the offer's hours, days first, and stays open until
+	/// they are over, not when a day of them is; an offer shorter than a day shows 0 days.</summary>
+	[Theory]
+	[InlineData(48, 24 * 3600 - 0.95, "^(1d:00:00:00|0d:23:59:5[0-9])$")]
+	[InlineData(12, 3600, "^0d:10:59:[0-5][0-9]$")]
+	public void OfferWindowCountsDownItsHours(int hours, double secondsAgo, string left)
+	{
+		TestGame.LoadMenu(d =>
+		{
+			d.SetStateOffer(true);
+			d.SetNumOffer(1);
+		});
+		Base.dataController().SetPref("offer_date", TestGame.Ago(secondsAgo / 60));
+		Base.sendMessageToObject("InterfaceController", "OpenOffer");
+		Game.Frames(1);
+		TestGame.Obj("MenuOffer1").GetComponent<MenuOffer>().hoursRenew = hours;
+		Game.Frames(31);
+		Assert.NotNull(TestGame.Obj("MenuOffer1"));
+		Assert.Matches(left, TestGame.Text("textTime", TestGame.Obj("MenuOffer1")));
+	}
+
 	/// <summary>HudMapVideoCoins: four rewarded videos a day (no offer at 4); a day after the date
 	/// of the fourth the count starts again from 0.</summary>
 	[Theory]
