@@ -212,7 +212,9 @@ public class RulesBoard
 		r.cells[last].curObjLayers[2] = null;
 		Assert.True(r.ExistFreeCellBonus());
 		CharacterAnimBoss boss = TestGame.Obj("character_boss").GetComponent<CharacterAnimBoss>();
-		Assert.True(System.Threading.Tasks.Task.Run(boss.BossHitEnd).Wait(5000));
+		System.Threading.Thread hit = new System.Threading.Thread(boss.BossHitEnd) { IsBackground = true };
+		hit.Start();
+		Assert.True(hit.Join(5000));
 	}
 
 	/// <summary>A line that the fall of a match makes is cleared too, in the same move: the chip of
