@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -187,8 +188,8 @@ public class RulesBoard
 	[Fact]
 	public void MatchCellsSortNewestFirstUndatedBefore()
 	{
-		System.Collections.Generic.List<CellDate> a = new System.Collections.Generic.List<CellDate> { new CellDate(1, 5), new CellDate(2, 0), new CellDate(3, 7), new CellDate(4, 0) };
-		System.Collections.Generic.List<CellDate> b = new System.Collections.Generic.List<CellDate>(a);
+		List<CellDate> a = new List<CellDate> { new CellDate(1, 5), new CellDate(2, 0), new CellDate(3, 7), new CellDate(4, 0) };
+		List<CellDate> b = new List<CellDate>(a);
 		b.Reverse();
 		a.Sort();
 		b.Sort();
