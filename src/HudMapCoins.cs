@@ -32,8 +32,8 @@ public class HudMapCoins : MonoBehaviour
     void GetCoinsCountCallback(DataResult sdata)
     {
         GameObject textCoins = Base.getChildObjectByName(gameObject, "textCoins");
-        TextMeshPro textСoins = textCoins.GetComponent<TextMeshPro>();
-        textСoins.text = sdata.coins_count.ToString();
+        TextMeshPro coinsText = textCoins.GetComponent<TextMeshPro>();
+        coinsText.text = sdata.coins_count.ToString();
     }
 
 

@@ -19,8 +19,8 @@ public class HudMenuCoins : MonoBehaviour
     void GetCoinsCountCallback(DataResult sdata)
     {
         GameObject textCoins = Base.getChildObjectByName(gameObject, "textCoins");
-        TextMeshPro textСoins = textCoins.GetComponent<TextMeshPro>();
-        textСoins.text = sdata.coins_count.ToString();
+        TextMeshPro coinsText = textCoins.GetComponent<TextMeshPro>();
+        coinsText.text = sdata.coins_count.ToString();
     }
 
     void Start()
