@@ -97,8 +97,7 @@ public class CharacterAnimBoss : MonoBehaviour {
 			AddLifeDiffCount(countdiff);
 			
 			// Life can go below zero; only the ratio under 0.001 ends the boss.
-			int tempVal = lifeCur - countdiff;
-			lifeCur = tempVal;
+			lifeCur = lifeCur - countdiff;
 		
 			CheckLifePerc();
 		

@@ -543,7 +543,7 @@ public class DataController : MonoBehaviour {
     try {
       string resp = Base.respDeserialize(connect);
       // An empty reply gets the same defaults as an unstored local location.
-      if (resp == string.Empty || resp == string.Empty || resp == null) {
+      if (resp == string.Empty || resp == null) {
         servdata.location_active = "false";
         servdata.location_date = "1/1/2099 1:00:00 PM";
         servdata.location_key1 = "0";

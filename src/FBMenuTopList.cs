@@ -82,7 +82,7 @@ public class FBMenuTopList : MonoBehaviour {
 					ids = ids+","+(string)entry["id"];
 			}
 			try{				
-				base.StartCoroutine (topList(ids));
+				StartCoroutine (topList(ids));
 			}catch{}
 		}
 	}
@@ -112,7 +112,7 @@ public class FBMenuTopList : MonoBehaviour {
 			else
 				ids = ids + "," + id;
 		}
-		base.StartCoroutine (topList(ids));
+		StartCoroutine (topList(ids));
 	}
 
 	IEnumerator topList(string friends){

@@ -23,7 +23,7 @@ public class FBMessageRow : MonoBehaviour {
 
 	void Start () {
 
-		base.StartCoroutine (getPhoto ());
+		StartCoroutine (getPhoto ());
 		string name = Base.friendName [numRow];
 		TextMeshPro nameMesh = Base.getChildObjectByName (gameObject, "name").GetComponent<TextMeshPro> ();
 		// Only the first word of the name is shown.

@@ -32,7 +32,7 @@ public class GameRow : MonoBehaviour {
 
 	void Start () {		
 		portrait = Base.getChildObjectByName (gameObject, "portrait");
-		base.StartCoroutine (getPhoto (url_icon));
+		StartCoroutine (getPhoto (url_icon));
 		string name = string.Empty;
 		string description = string.Empty;
 		// Only language states 1 and 2 set texts; any other state leaves both empty.

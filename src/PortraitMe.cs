@@ -53,7 +53,7 @@ public class PortraitMe : MonoBehaviour
 			else
 			{
 				//портрет 
-				portraitFB.GetComponent<Renderer>().material.mainTexture = tex as Texture;
+				portraitFB.GetComponent<Renderer>().material.mainTexture = tex;
 			}
 			portraitDefault.GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
 		}
@@ -79,7 +79,7 @@ public class PortraitMe : MonoBehaviour
 		else
 			{
 				//портрет 
-				portraitFB.GetComponent<Renderer>().material.mainTexture = tex as Texture;
+				portraitFB.GetComponent<Renderer>().material.mainTexture = tex;
 
 				portraitDefault.GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = false;
 			}

@@ -37,7 +37,6 @@ public class TaskManualTransporter : MonoBehaviour {
 
 		task.GetComponent<ChipTask>().CloseBox();
 		character_good.GetComponent<Animator>().SetInteger("State", 7);
-		character_good.GetComponent<Animator>().SetInteger("State", 7);
 		GetComponent<TransporterComp>().MoveTo(to, delegate {
 			task.GetComponent<ChipTask>().OpenBox();
 			DownSortOrder();
