@@ -227,8 +227,8 @@ public class ChipBehaviour : MonoBehaviour {
 		fcell = currentRound.CellXY(gameObject.transform.position);
 		
 		if(lcell >= 0 && fcell >= 0){
-			int column_lcell = currentRound.cells[fcell].column;
-			int column_fcell = currentRound.cells[lcell].column;
+			int column_fcell = currentRound.cells[fcell].column;
+			int column_lcell = currentRound.cells[lcell].column;
 			if(column_lcell != column_fcell)
 				return false;
 			// This walks down with CellDown until it reaches the target cell, so the target must

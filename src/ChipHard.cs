@@ -92,9 +92,9 @@ public class ChipHard : MonoBehaviour {
 			currentRound.cells [cellcur].curObjLayers [1].transform.localScale = gameObject.transform.lossyScale;
 			currentRound.cells [cellcur].curObjLayers [1].transform.parent = gameObject.transform.parent;
 		}
-		GameObject aboostChip = currentRound.cells [cellcur].curObjLayers [0];
-		if (aboostChip != null) {
-			aboostChip.GetComponent<ChipBehaviour> ().ActivateBonusChip (gameObject);
+		GameObject bonuschip = currentRound.cells [cellcur].curObjLayers [0];
+		if (bonuschip != null) {
+			bonuschip.GetComponent<ChipBehaviour> ().ActivateBonusChip (gameObject);
 		}
         
 
@@ -134,9 +134,9 @@ public class ChipHard : MonoBehaviour {
 		int cellxy = currentRound.CellXY (gameObject.transform.position);
 		// Only boosters 1, 3 and 4 affect this tile; others do nothing.
 		if (num_booster == 1 || num_booster == 3 || num_booster == 4) {
-			GameObject aboostChip = currentRound.cells [cellxy].curObjLayers [0];
-			if (aboostChip != null) {
-				aboostChip.GetComponent<ChipBehaviour> ().ActivateBonusChip (gameObject);
+			GameObject bonuschip = currentRound.cells [cellxy].curObjLayers [0];
+			if (bonuschip != null) {
+				bonuschip.GetComponent<ChipBehaviour> ().ActivateBonusChip (gameObject);
 			}
 			DeleteChip ();
 		}

@@ -27,8 +27,8 @@ public class ChipPlus : MonoBehaviour {
 			// used instead; one exists, as checked above.
 			if (!round.SubtypeInTasks(subtypechip)) {
 				int atask = Random.Range (0, round.tasks.Length); // random task
-				GameObject ggg = round.tasks [atask].task;
-				if (ggg != null) {	
+				GameObject task = round.tasks [atask].task;
+				if (task != null) {	
 					TypeChip typechip = round.tasks [atask].task.GetComponent<ChipTask> ().typeChip;
 					while (typechip != TypeChip.ChipSimple) { // choose only ChipSimple task
 						atask = Random.Range (0, round.tasks.Length);

@@ -242,13 +242,13 @@ public class ChipSimple : MonoBehaviour {
 	/// </summary>
 	public void AddCountChip(int count) {
 		int chipcell = currentRound.CellXY(this.gameObject.transform.position);
-		GameObject chipnext = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
+		GameObject chipcover = currentRound.cells[chipcell].curObjLayers[2];
 		chipInTasks = currentRound.ChipInTasks(TypeChip.ChipSimple, subtypeChip);
 
-		if (chipInTasks >= 0 && chipnext == null) {
+		if (chipInTasks >= 0 && chipcover == null) {
 			AddDelay();
-			int allFish = GetCountChip();
-			count += allFish;
+			int countcur = GetCountChip();
+			count += countcur;
 			string countstr = System.String.Empty;
 			// A count of 1 is shown as blank text, which GetCountChip reads back as 1.
 			if (count > 1) {
@@ -280,11 +280,11 @@ public class ChipSimple : MonoBehaviour {
 			textint = 1;
 		}
 		int chipcell = currentRound.CellXY(this.gameObject.transform.position);
-		GameObject chipnext = null;
+		GameObject chipcover = null;
 		if (chipcell >= 0) {
-			chipnext = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
+			chipcover = currentRound.cells[chipcell].curObjLayers[2];
 		}
-		if (chipnext != null) {
+		if (chipcover != null) {
 			textint = 0;
 		}
 		return textint;
@@ -295,31 +295,31 @@ public class ChipSimple : MonoBehaviour {
 		if (obj != this.gameObject || obj == null) {
 			currentRound = Base.currentRound();
 			int chipcell = currentRound.CellXY(this.gameObject.transform.position);
-			GameObject chipnext = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
+			GameObject chipcover = currentRound.cells[chipcell].curObjLayers[2];
 			// A covering layer-2 object absorbs the hit instead of this piece.
-			if (chipnext != null) {
-				(chipnext.GetComponent<ChipBehaviour>() as ChipBehaviour).DeleteChip(this.gameObject);
+			if (chipcover != null) {
+				chipcover.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
 			} else {
 				AddDelay();
 				currentRound.cells[chipcell].curObjLayers[1] = null;
-				GameObject bonuschip = (currentRound.cells[chipcell].curObjLayers[0] as GameObject);
-				Vector3 menup = new Vector3(currentRound.CellX(chipcell), currentRound.CellY(chipcell), Base.zLayer(1) + 0.05F);
+				GameObject bonuschip = currentRound.cells[chipcell].curObjLayers[0];
+				Vector3 posparticle = new Vector3(currentRound.CellX(chipcell), currentRound.CellY(chipcell), Base.zLayer(1) + 0.05F);
 				if (bonuschip != null) {
-					Combination b = (bonuschip.GetComponent<ChipBehaviour>() as ChipBehaviour).combo;
+					Combination b = bonuschip.GetComponent<ChipBehaviour>().combo;
 					// Fires the bonus below unless it belongs to the same combination as this
 					// piece, so one match cannot trigger its own bonus twice.
 					if (b != combo || b == null || combo == null) {
-						(bonuschip.GetComponent<ChipBehaviour>() as ChipBehaviour).ActivateBonusChip(this.gameObject);
+						bonuschip.GetComponent<ChipBehaviour>().ActivateBonusChip(this.gameObject);
 					}
 				}
 				int chipInTask = currentRound.ChipInTasks(TypeChip.ChipSimple, subtypeChip);
 				if (chipInTask >= 0) {
 					SetMoveParamsToTask(chipInTask);
-					Instantiate(particle, menup, Quaternion.identity);
+					Instantiate(particle, posparticle, Quaternion.identity);
 				} else {
 					GetComponent<Animation>().Play("delete_scale");
 					if (particle != null) {
-						Instantiate(particle, menup, Quaternion.identity);
+						Instantiate(particle, posparticle, Quaternion.identity);
 					}
 					Invoke("DestroyChip", 0.5F);
 				}
@@ -412,11 +412,11 @@ public class ChipSimple : MonoBehaviour {
 	public virtual void ActivateBooster(int num_booster) {
 		if (num_booster == 1 || num_booster == 3) {
 			int chipcell = currentRound.CellXY(this.gameObject.transform.position);
-			GameObject chipnext = (currentRound.cells[chipcell].curObjLayers[0] as GameObject);
-			if (chipnext != null) {
-				Combination b = (chipnext.GetComponent<ChipBehaviour>() as ChipBehaviour).combo;
+			GameObject bonuschip = currentRound.cells[chipcell].curObjLayers[0];
+			if (bonuschip != null) {
+				Combination b = bonuschip.GetComponent<ChipBehaviour>().combo;
 				if (b != combo || b == null || combo == null) {
-					(chipnext.GetComponent<ChipBehaviour>() as ChipBehaviour).ActivateBonusChip(this.gameObject);
+					bonuschip.GetComponent<ChipBehaviour>().ActivateBonusChip(this.gameObject);
 				}
 			}
 			DeleteChip(null);
@@ -461,14 +461,14 @@ public class ChipSurprise : ChipSimple {
 		}
 
 		if (chipparticle != null) {
-			Vector3 menup = new Vector3(currentRound.CellX(chipcell), currentRound.CellY(chipcell), Base.zLayer(1) + 0.05F);
-			Instantiate(chipparticle, menup, Quaternion.identity);
+			Vector3 posparticle = new Vector3(currentRound.CellX(chipcell), currentRound.CellY(chipcell), Base.zLayer(1) + 0.05F);
+			Instantiate(chipparticle, posparticle, Quaternion.identity);
 		}
 
 		// The new piece takes this one's slot in layer 1, its world scale and its parent before
 		// this one is destroyed.
 		currentRound.cells[chipcell].curObjLayers[1] = Instantiate(chipSelect, this.gameObject.transform.position, Quaternion.identity) as GameObject;
-		currentRound.cells[chipcell].curObjLayers[1].transform.localScale = this.gameObject.transform.transform.lossyScale;
+		currentRound.cells[chipcell].curObjLayers[1].transform.localScale = this.gameObject.transform.lossyScale;
 		currentRound.cells[chipcell].curObjLayers[1].transform.parent = this.gameObject.transform.parent;
 		Destroy(this.gameObject);
 	}

@@ -16,13 +16,13 @@ public class ChipTask : MonoBehaviour {
 	/// </summary>
 	public void AddCount(int count) {
 		countall += count;
-		int allFish = GetCountChipDiff();
+		int countleft = GetCountChipDiff();
 		TextMeshPro chipcounttext = Base.getChildObjectByName(gameObject, "text").GetComponent<TextMeshPro>();
 		// Shows the remaining amount while it stays above zero; at zero or below the text is
 		// cleared, which IsDone reads as done.
-		if (allFish - count > 0) {
-			allFish -= count;
-			chipcounttext.text = allFish.ToString();
+		if (countleft - count > 0) {
+			countleft -= count;
+			chipcounttext.text = countleft.ToString();
 		} else {
 			//убираем заголовок задачи когда число спадает с выполняемого значения
 			if (!IsDone()) {
@@ -30,8 +30,8 @@ public class ChipTask : MonoBehaviour {
 
 				// The done marker appears only in normal rounds.
 				if (Base.currentRound().typround == RoundType.Normal) {
-					Vector3 menup = Base.getChildObjectByName(gameObject, "textPivot").transform.position;
-					GameObject donep = Instantiate(done, menup, Quaternion.identity) as GameObject;
+					Vector3 postext = Base.getChildObjectByName(gameObject, "textPivot").transform.position;
+					GameObject donep = Instantiate(done, postext, Quaternion.identity) as GameObject;
 					donep.transform.localScale = gameObject.transform.localScale;
 					donep.transform.parent = this.gameObject.transform;
 				}

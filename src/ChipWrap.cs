@@ -37,9 +37,9 @@ public class ChipWrap : ChipSimple {
 		// Every listed cell must hold a ChipWrap in layer 1; each covering layer-2 object is hit,
 		// then the piece starts moving here.
 		foreach (int key in chipswrap) {
-			GameObject chipnext = (currentRound.cells[key].curObjLayers[2] as GameObject);
-			if (chipnext != null) {
-				(chipnext.GetComponent<ChipBehaviour>() as ChipBehaviour).DeleteChip(this.gameObject);
+			GameObject chipcover = currentRound.cells[key].curObjLayers[2];
+			if (chipcover != null) {
+				chipcover.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
 			}
 			currentRound.cells[key].curObjLayers[1].GetComponent<ChipWrap>().SetMoveParamsToCell(cellcurwrap);
 		}
@@ -81,35 +81,35 @@ public class ChipWrap : ChipSimple {
 				// Layer 1 is cleared after each gathered piece scores, so the cell can be
 				// refilled.
 				currentRound.cells[key].curObjLayers[1] = null;
-				GameObject bonuschip = (currentRound.cells[key].curObjLayers[0] as GameObject);
+				GameObject bonuschip = currentRound.cells[key].curObjLayers[0];
 				if (bonuschip != null) {
-					Combination b = (bonuschip.GetComponent<ChipBehaviour>() as ChipBehaviour).combo;
+					Combination b = bonuschip.GetComponent<ChipBehaviour>().combo;
 					if (b != combo || b == null || combo == null) {
-						(bonuschip.GetComponent<ChipBehaviour>() as ChipBehaviour).ActivateBonusChip(this.gameObject);
+						bonuschip.GetComponent<ChipBehaviour>().ActivateBonusChip(this.gameObject);
 					}
 				}
 			}
 			//particle
 			if (particle != null) {
-				Vector3 menup = new Vector3(currentRound.CellX(cellcurwrap), currentRound.CellY(cellcurwrap), Base.zLayer(3) - 0.05F);
-				Instantiate(particle, menup, Quaternion.identity);
+				Vector3 posparticle = new Vector3(currentRound.CellX(cellcurwrap), currentRound.CellY(cellcurwrap), Base.zLayer(3) - 0.05F);
+				Instantiate(particle, posparticle, Quaternion.identity);
 			}
 			//Создаем фишку бонуса Wrap
 			currentRound.cells[cellcurwrap].curObjLayers[1] = Instantiate(chipnext, this.gameObject.transform.position, Quaternion.identity) as GameObject;
-			currentRound.cells[cellcurwrap].curObjLayers[1].transform.localScale = this.gameObject.transform.transform.lossyScale;
+			currentRound.cells[cellcurwrap].curObjLayers[1].transform.localScale = this.gameObject.transform.lossyScale;
 			currentRound.cells[cellcurwrap].curObjLayers[1].transform.parent = this.gameObject.transform.parent;
-			GameObject bonuschip2 = (currentRound.cells[cellcurwrap].curObjLayers[0] as GameObject);
-			if (bonuschip2 != null) {
-				Combination b = (bonuschip2.GetComponent<ChipBehaviour>() as ChipBehaviour).combo;
+			GameObject bonuschipwrap = currentRound.cells[cellcurwrap].curObjLayers[0];
+			if (bonuschipwrap != null) {
+				Combination b = bonuschipwrap.GetComponent<ChipBehaviour>().combo;
 				if (b != combo || b == null || combo == null) {
-					(bonuschip2.GetComponent<ChipBehaviour>() as ChipBehaviour).ActivateBonusChip(this.gameObject);
+					bonuschipwrap.GetComponent<ChipBehaviour>().ActivateBonusChip(this.gameObject);
 				}
 			}
 
 
-			GameObject chipnext2 = (currentRound.cells[cellcurwrap].curObjLayers[2] as GameObject);
-			if (chipnext2 != null) {
-				(chipnext2.GetComponent<ChipBehaviour>() as ChipBehaviour).DeleteChip(this.gameObject);
+			GameObject chipcover = currentRound.cells[cellcurwrap].curObjLayers[2];
+			if (chipcover != null) {
+				chipcover.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
 			}
 			DestroyChip();
 		}
@@ -129,24 +129,24 @@ public class ChipWrap : ChipSimple {
 		int chipcell = currentRound.CellXY(this.gameObject.transform.position);
 		// Off-board positions are skipped, so nothing happens there.
 		if (chipcell >= 0) {
-			GameObject chipnextback = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
+			GameObject chipcover = currentRound.cells[chipcell].curObjLayers[2];
 			// A covering layer-2 object takes the hit and this piece stays.
-			if (chipnextback != null) {
-				(chipnextback.GetComponent<ChipBehaviour>() as ChipBehaviour).DeleteChip(this.gameObject);
+			if (chipcover != null) {
+				chipcover.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
 			} else {
 				AddDelay();
 				if (particle != null) {
-					Vector3 menup = new Vector3(currentRound.CellX(chipcell), currentRound.CellY(chipcell), Base.zLayer(3) - 0.05F);
-					Instantiate(particle, menup, Quaternion.identity);
+					Vector3 posparticle = new Vector3(currentRound.CellX(chipcell), currentRound.CellY(chipcell), Base.zLayer(3) - 0.05F);
+					Instantiate(particle, posparticle, Quaternion.identity);
 				}
 				currentRound.cells[chipcell].curObjLayers[1] = Instantiate(chipnext, this.gameObject.transform.position, Quaternion.identity) as GameObject;
-				currentRound.cells[chipcell].curObjLayers[1].transform.localScale = this.gameObject.transform.transform.lossyScale;
+				currentRound.cells[chipcell].curObjLayers[1].transform.localScale = this.gameObject.transform.lossyScale;
 				currentRound.cells[chipcell].curObjLayers[1].transform.parent = this.gameObject.transform.parent;
-				GameObject bonuschip3 = (currentRound.cells[chipcell].curObjLayers[0] as GameObject);
-				if (bonuschip3 != null && acivatebonus) {
-					Combination b = (bonuschip3.GetComponent<ChipBehaviour>() as ChipBehaviour).combo;
+				GameObject bonuschip = currentRound.cells[chipcell].curObjLayers[0];
+				if (bonuschip != null && acivatebonus) {
+					Combination b = bonuschip.GetComponent<ChipBehaviour>().combo;
 					if (b != combo || b == null || combo == null) {
-						(bonuschip3.GetComponent<ChipBehaviour>() as ChipBehaviour).ActivateBonusChip(this.gameObject);
+						bonuschip.GetComponent<ChipBehaviour>().ActivateBonusChip(this.gameObject);
 					}
 				}
 				RemoveDelay();
@@ -161,21 +161,21 @@ public class ChipWrap : ChipSimple {
 	/// </summary>
 	public override void ActivateBooster(int num_booster) {
 		int chipcell = currentRound.CellXY(this.gameObject.transform.position);
-		GameObject chipnextback = (currentRound.cells[chipcell].curObjLayers[2] as GameObject);
+		GameObject chipcover = currentRound.cells[chipcell].curObjLayers[2];
 		if (num_booster == 1) {
 			ChipNext(true);
 		}
 		if (num_booster == 3) {
-			GameObject bonuschip4 = (currentRound.cells[chipcell].curObjLayers[0] as GameObject);
-			if (bonuschip4 != null) {
-				Combination b = (bonuschip4.GetComponent<ChipBehaviour>() as ChipBehaviour).combo;
+			GameObject bonuschip = currentRound.cells[chipcell].curObjLayers[0];
+			if (bonuschip != null) {
+				Combination b = bonuschip.GetComponent<ChipBehaviour>().combo;
 				if (b != combo || b == null || combo == null) {
-					(bonuschip4.GetComponent<ChipBehaviour>() as ChipBehaviour).ActivateBonusChip(this.gameObject);
+					bonuschip.GetComponent<ChipBehaviour>().ActivateBonusChip(this.gameObject);
 				}
 			}
 			//Обычная фишка
-			if (chipnextback != null) {
-				(chipnextback.GetComponent<ChipBehaviour>() as ChipBehaviour).DeleteChip(this.gameObject);
+			if (chipcover != null) {
+				chipcover.GetComponent<ChipBehaviour>().DeleteChip(this.gameObject);
 			}
 		}
 	}
