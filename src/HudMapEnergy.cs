@@ -76,14 +76,14 @@ public class HudMapEnergy : MonoBehaviour
 
 
 
-                string meet;
-                if (m < 10) { meet = "0" + m.ToString(); } else { meet = m.ToString(); }
-                string eets;
-                if (s < 10) { eets = "0" + s.ToString(); } else { eets = s.ToString(); }
+                string mms;
+                if (m < 10) { mms = "0" + m.ToString(); } else { mms = m.ToString(); }
+                string sss;
+                if (s < 10) { sss = "0" + s.ToString(); } else { sss = s.ToString(); }
 
                 if (h >= 0 & m >= 0 & s >= 0)
                 {
-                    texttimer.text = meet + ":" + eets;
+                    texttimer.text = mms + ":" + sss;
                 }
 
                 if (h == 0 & m == 0 & s == 0)

@@ -31,7 +31,7 @@ public class HudRound : MonoBehaviour {
     GameObject boxes;
     GameObject background;
 
-    bool doodle = false;
+    bool characterRunDone = false;
 
     void OnEnable()
     {
@@ -133,8 +133,8 @@ public class HudRound : MonoBehaviour {
 
         if (currentRound.typround == RoundType.Grid || currentRound.typround == RoundType.Boss)
         {
-            GameObject scores = Base.getChildObjectByName(gameObject, "lifeboss");
-            scores.transform.position = Base.objPositionCam(scores, 50, 100);
+            GameObject lifeboss = Base.getChildObjectByName(gameObject, "lifeboss");
+            lifeboss.transform.position = Base.objPositionCam(lifeboss, 50, 100);
         }
 
         if (currentRound.typround == RoundType.Grid || currentRound.typround == RoundType.Boss)
@@ -482,8 +482,8 @@ public class HudRound : MonoBehaviour {
 
     public void CharacterGoodRun()
     {
-        // doodle limits this run to one time per HUD instance.
-        if (!doodle)
+        // characterRunDone limits this run to one time per HUD instance.
+        if (!characterRunDone)
         {
             GameObject child_character = Base.getChildObjectByName(taskspivot, "character_pivot");
             Vector3 pos_character = child_character.transform.position;
@@ -498,7 +498,7 @@ public class HudRound : MonoBehaviour {
                 conveer.GetComponent<ConveerScroll>().StartMove(0.006f, 0.002f);
             });
 
-            doodle = true;
+            characterRunDone = true;
         }
     }
 
@@ -668,8 +668,7 @@ public class HudRound : MonoBehaviour {
     public int GetScore()
     {
         string scoresstr = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "scores"), "scorestext").GetComponent<TextMeshPro>().text;
-        int res = int.Parse(scoresstr);
-        return res;
+        return int.Parse(scoresstr);
     }
 
     public void SetMoves()
@@ -802,10 +801,7 @@ public class HudRound : MonoBehaviour {
 
     public Vector3 CharacterPositionForTasks()
     {
-        Vector3 res = new Vector3(0, 0, 0);
-        res = characters_good[0].GetComponent<CharacterAnimBoss>().GetPositionForTasks();
-
-        return res;
+        return characters_good[0].GetComponent<CharacterAnimBoss>().GetPositionForTasks();
     }
 
     // -------------------------------------------------------

@@ -168,7 +168,7 @@ public class Round : MonoBehaviour
 				}
 			}
 			cell = Instantiate (gamecontroller.cellbacks[celltype-1], loc, Quaternion.identity) as GameObject;
-			cell.transform.localScale = gameObject.transform.transform.lossyScale;
+			cell.transform.localScale = gameObject.transform.lossyScale;
 			cell.transform.parent = gameObject.transform;
 			cells[ind].field=cell;
 
@@ -178,7 +178,7 @@ public class Round : MonoBehaviour
 
 				if (UnityEngine.Application.isPlaying) {
 					chipMask = Instantiate (GameObject.Find ("GameController").GetComponent<GameController> ().chipsMask, loc2, Quaternion.identity) as GameObject;
-					chipMask.transform.localScale = gameObject.transform.transform.lossyScale;
+					chipMask.transform.localScale = gameObject.transform.lossyScale;
 					chipMask.transform.parent = gameObject.transform;
 				}
 
@@ -257,7 +257,7 @@ public class Round : MonoBehaviour
 		Vector3 positionchip =
 			new Vector3 (CellX (cell), CellY (cell) + h, Base.zLayer(layer+1));
 		GameObject chip = Instantiate (chipprefab, positionchip, Quaternion.identity) as GameObject;
-		chip.transform.localScale = gameObject.transform.transform.lossyScale;
+		chip.transform.localScale = gameObject.transform.lossyScale;
 		chip.transform.parent = this.transform;
 		cells [cell].curObjLayers [layer] = chip;
 
@@ -1335,17 +1335,15 @@ public class Round : MonoBehaviour
 	}
 
 	public int CellXY(Vector3 position){
-		int ind = -1;
 		for (int cell = 0; cell < cells.Length; cell++) {
 			// Hit test uses half a cell each way; cellWidth is stored in hundredths of a world
 			// unit, so dividing by 200 gives half a cell in world units.
 			if (position.x < CellX (cell) + cellWidthx () / 200 && position.x > CellX (cell) - cellWidthx () / 200 &&
 				position.y < CellY (cell) + cellWidthy () / 200 && position.y > CellY (cell) - cellWidthy () / 200) {
-				ind = cell;
-				return ind;
+				return cell;
 			}
 		}
-		return ind;
+		return -1;
 	}
 
 	void ShuffleChipsInit(int tries = 0){
@@ -1711,7 +1709,6 @@ public class Round : MonoBehaviour
 				if(cell_new!=cell)cellmoveleft.Add (cell_new);
 				break;
 			} 
-			cell_free = cell_new;
 			cell_free = cell_new;
 			if(cell_new!=cell) cellmoveleft.Add (cell_new);
 		}
@@ -2132,12 +2129,11 @@ public class Round : MonoBehaviour
 			}
 			else if (curchip.GetComponent<ChipBehaviour>().MoveAfter==null && curchip.GetComponent<ChipBehaviour> ().MoveCount > 0) {
 				int firstcellmove = curchip.GetComponent<ChipBehaviour> ().FirstCellMove;
-				// These values are columns despite the names; comparing them tells whether the
-				// chip's path went straight, left or right.
-				int rowcurparent = cells [curcellparent].column;
-				int rowfirstcellmove = cells [firstcellmove].column;
+				// Comparing the columns tells whether the chip's path went straight, left or right.
+				int columncurparent = cells [curcellparent].column;
+				int columnfirstcellmove = cells [firstcellmove].column;
 
-				if (rowcurparent == rowfirstcellmove && curchip.GetComponent<ChipBehaviour>().MoveAfter==null) {
+				if (columncurparent == columnfirstcellmove && curchip.GetComponent<ChipBehaviour>().MoveAfter==null) {
 					GameObject chipparent = ChipInCellDeFacto (CellDown (curcellparent));
 					if (chipparent == null)
 						chipparent = ChipInCellDeUre (CellDown (firstcellmove));
@@ -2147,7 +2143,7 @@ public class Round : MonoBehaviour
 					}
 				}
 
-				if (rowcurparent > rowfirstcellmove && curchip.GetComponent<ChipBehaviour>().MoveAfter==null) {
+				if (columncurparent > columnfirstcellmove && curchip.GetComponent<ChipBehaviour>().MoveAfter==null) {
 					int cellafter = CellDownLeft (curcellparent);
 					int cellafterright = CellLeft (curcellparent);
 					GameObject chipafter = ChipInCellDeFacto (cellafter);
@@ -2160,7 +2156,7 @@ public class Round : MonoBehaviour
 					}
 				}
 
-				if (rowcurparent < rowfirstcellmove && curchip.GetComponent<ChipBehaviour>().MoveAfter==null) {
+				if (columncurparent < columnfirstcellmove && curchip.GetComponent<ChipBehaviour>().MoveAfter==null) {
 					int cellafter = CellDownRight (curcellparent);
 					int cellafterleft = CellRight (curcellparent);
 					GameObject chipafter = ChipInCellDeFacto (cellafter);
@@ -2185,17 +2181,17 @@ public class Round : MonoBehaviour
 	{
 			// Collects every chip whose path passes through this chip's last target cell, so the
 			// chip waits behind one that reached that cell earlier in the fall order.
-			List<ChipFloatDesc> chips =new List<ChipFloatDesc>();
+			List<ChipFloatDesc> chipsonpath =new List<ChipFloatDesc>();
 			if (curchip.GetComponent<ChipBehaviour> ().MoveCount > 0) {
 				int lastmove = curchip.GetComponent<ChipBehaviour>().LastCellMove;
 				for (int cell = 0; cell < cells.Length; cell++) {
 					GameObject chip = cells [cell].curObjLayers [1];
 					if (chip != null && chip.GetComponent<ChipBehaviour>().IsNodeCellMove (lastmove)) {
-						chips.Add (new ChipFloatDesc (cell, chip.GetComponent<ChipBehaviour>().MoveOrder));
+						chipsonpath.Add (new ChipFloatDesc (cell, chip.GetComponent<ChipBehaviour>().MoveOrder));
 					}
 				}
-				chips.Sort();
-				foreach (ChipFloatDesc chipdesc in chips) {
+				chipsonpath.Sort();
+				foreach (ChipFloatDesc chipdesc in chipsonpath) {
 					int curord = curchip.GetComponent<ChipBehaviour> ().MoveOrder;
 					int nextord = cells [chipdesc.cell].curObjLayers [1].GetComponent<ChipBehaviour>().MoveOrder;
 					// Takes only the first qualifying chip in sorted order; once MoveAfter is set,
