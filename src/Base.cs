@@ -249,8 +249,8 @@ public static class Base
 
     public static void SetObjScaleCameraWidth(GameObject obj, float original_size)
     {
-        float cWH = cameraWidth();
-        float scaleg = cWH / original_size;
+        float cWW = cameraWidth();
+        float scaleg = cWW / original_size;
         obj.transform.localScale = new Vector3(scaleg, scaleg, scaleg);
     }
 
@@ -702,13 +702,12 @@ public static class Base
 	    
 		foreach(Transform child in obj.transform){
 
-			SpriteRenderer sprite = (child as Transform).gameObject.GetComponent<SpriteRenderer>();
+			SpriteRenderer sprite = child.gameObject.GetComponent<SpriteRenderer>();
 			if(sprite !=  null)
 			{
-				SpriteRenderer sprit2 = (child as Transform).gameObject.GetComponent<SpriteRenderer>();
-				sprit2.sortingOrder += order;
+				sprite.sortingOrder += order;
 			}
-			SetSpritesOrderChild((child as Transform).gameObject,order);
+			SetSpritesOrderChild(child.gameObject,order);
 		}
 	}
 }

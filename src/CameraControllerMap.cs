@@ -44,7 +44,7 @@ public class CameraControllerMap : MonoBehaviour {
 
 		if(BaseController.touchEvent(PhasesTouch.Moved) && (Base.GamePhase == Phases.MoveMap || Base.GamePhase == Phases.WaitUser)){
 
-			if(direct.ToString() == "Vertical"){
+			if(direct == mapDirect.Vertical){
 				yCur = transform.position.y;
 				
 				float delta = BaseController.getDeltaPositionY(1) * speed;
@@ -61,7 +61,7 @@ public class CameraControllerMap : MonoBehaviour {
 				transform.position = new Vector3(0, Mathf.Clamp(yCur - delta, clampBeginY, clampEndY), -10);
 			}
 			
-			if(direct.ToString() == "Horisontal"){
+			if(direct == mapDirect.Horisontal){
 				xCur = transform.position.x;
 				
 				float delta = BaseController.getDeltaPositionX(1) * speed;
@@ -76,7 +76,7 @@ public class CameraControllerMap : MonoBehaviour {
 				transform.position = new Vector3(Mathf.Clamp(xCur - delta, clampBeginX, clampEndX), 0, -10);
 			}
 			
-			if(direct.ToString() == "TwoDimensions"){
+			if(direct == mapDirect.TwoDimensions){
 				xCur = transform.position.x;
 				
 				float deltaX = BaseController.getDeltaPositionX(1) * speed;
@@ -126,7 +126,7 @@ public class CameraControllerMap : MonoBehaviour {
 	/// Clamps must be set here before Update scrolls; until this runs they stay 0 and pin the
 	/// camera at the origin.
 	/// </summary>
-	public void SetCameraPosition(GameObject numround){
+	public void SetCameraPosition(GameObject mapround){
 		
 		// The clamp is inset by half the view, so it keeps the whole view on the map, not just the
 		// camera centre.
@@ -134,16 +134,16 @@ public class CameraControllerMap : MonoBehaviour {
 		this.clampEndX = GameObject.Find("map_end").transform.position.x - Base.cameraWidth() / 2f;
 		this.clampBeginY = GameObject.Find("map_begin").transform.position.y + Base.cameraHight() / 2f;
 		this.clampEndY = GameObject.Find("map_end").transform.position.y - Base.cameraHight() / 2f;
-		Vector3 posround = numround.transform.position;
+		Vector3 posround = mapround.transform.position;
 		
-		if(direct.ToString() == "Vertical"){
+		if(direct == mapDirect.Vertical){
 			gameObject.transform.position = new Vector3(0, Mathf.Clamp(posround.y, clampBeginY, clampEndY), -10);
 		}
 		
-		if(direct.ToString() == "Horisontal")
+		if(direct == mapDirect.Horisontal)
 			gameObject.transform.position = new Vector3(Mathf.Clamp(posround.x, clampBeginX, clampEndX), 0, -10);
 		
-		if(direct.ToString() == "TwoDimensions")
+		if(direct == mapDirect.TwoDimensions)
 			gameObject.transform.position = new Vector3(Mathf.Clamp(posround.x, clampBeginX, clampEndX), Mathf.Clamp(posround.y, clampBeginY, clampEndY), -10);
 		
 	}
