@@ -30,9 +30,9 @@ public class DataController : MonoBehaviour {
   /// </summary>
   public string GetPref(string key) {
     string val = string.Empty;
-    string key2 = EncodePref.Encode(key);
-    if(PlayerPrefs.HasKey(key2)){
-      val = EncodePref.Decode(PlayerPrefs.GetString(key2));
+    string enckey = EncodePref.Encode(key);
+    if(PlayerPrefs.HasKey(enckey)){
+      val = EncodePref.Decode(PlayerPrefs.GetString(enckey));
     }
     return val;
   }
@@ -40,9 +40,9 @@ public class DataController : MonoBehaviour {
   /// Saves to disk on every write, so a crash right after a change keeps it.
   /// </summary>
   public void SetPref(string key, string value) {
-    string value2 = EncodePref.Encode(value);
-    string key2 = EncodePref.Encode(key);
-    PlayerPrefs.SetString(key2, value2);
+    string encvalue = EncodePref.Encode(value);
+    string enckey = EncodePref.Encode(key);
+    PlayerPrefs.SetString(enckey, encvalue);
     PlayerPrefs.Save();
   }
   /// <summary>
@@ -77,21 +77,21 @@ public class DataController : MonoBehaviour {
     // seconds until the reminder. At 5 lives inc is 0 and no notification is scheduled.
     int inc = (5 - count) * 15 * 60;
     if (inc > 0) {
-      string name_en = string.Empty;
-      string value_en = string.Empty;
+      string title = string.Empty;
+      string message = string.Empty;
       // Language 1 selects the English text and 2 the Russian text. Any other value leaves the
       // title and body empty.
       if (Base.dataController().GetLanguageState()==1) {
-        name_en = Base.nameGame_en;
-        value_en = "Your lives are now recharged. Enjoy!";
+        title = Base.nameGame_en;
+        message = "Your lives are now recharged. Enjoy!";
       }
       if (Base.dataController().GetLanguageState()==2) {
-        name_en = Base.nameGame_ru;
-        value_en = "Жизни возобновлены. Заходи играть!";
+        title = Base.nameGame_ru;
+        message = "Жизни возобновлены. Заходи играть!";
       }
       // The fixed id 100 is reused on every call, so each call schedules the reminder again with
       // the new delay rather than adding a second reminder.
-      AndroidLocalNotification.SendNotification(100, (long)inc, name_en, value_en, new Color32(0xff, 0x44, 0x44, 0xff), true, false, true, string.Empty, AndroidLocalNotification.NotificationExecuteMode.Inexact);
+      AndroidLocalNotification.SendNotification(100, (long)inc, title, message, new Color32(0xff, 0x44, 0x44, 0xff), true, false, true, string.Empty, AndroidLocalNotification.NotificationExecuteMode.Inexact);
     }
   }
   /// <summary>
@@ -376,8 +376,8 @@ public class DataController : MonoBehaviour {
       SetPref("booster" + num_booster.ToString(), "1" + ";" + System.DateTime.Now.ToString());
       param = GetPref("booster" + num_booster.ToString());
     }
-    string[] energy = param.Split(';');
-    int.TryParse(energy[0], out counter);
+    string[] booster = param.Split(';');
+    int.TryParse(booster[0], out counter);
     counter += count;
     date = System.DateTime.Now.ToString();
     SetPref("booster" + num_booster.ToString(), counter.ToString() + ";" + date.ToString());
@@ -411,9 +411,9 @@ public class DataController : MonoBehaviour {
       SetPref("booster" + num_booster.ToString(), "1" + ";" + System.DateTime.Now.ToString());
       data = GetPref("booster" + num_booster.ToString());
     }
-    string[] county = data.Split(';');
-    int.TryParse(county[0], out count);
-    date = county[1];
+    string[] booster = data.Split(';');
+    int.TryParse(booster[0], out count);
+    date = booster[1];
     Base.booster_count[num_booster] = count;
     Base.booster_date[num_booster] = date;
     DataResult servdata = new DataResult();  
@@ -491,26 +491,26 @@ public class DataController : MonoBehaviour {
     }
     // Defaults for a location that has never been stored: inactive, a far-future open date, and
     // zero keys.
-    string data1 = "false"; 
-    string data2 = "1/1/2099 1:00:00 PM"; 
-    string data3 = "0";
-    string data4 = "0";
-    string data5 = "0";
+    string active = "false"; 
+    string dateopen = "1/1/2099 1:00:00 PM"; 
+    string key1 = "0";
+    string key2 = "0";
+    string key3 = "0";
     string param = GetPref("location" + num.ToString());
     if (param != string.Empty) {
       LocationData locdata = JsonUtility.FromJson<LocationData>(GetPref("location" + num.ToString()));
-      data1 = locdata.active;
-      data2 = locdata.dateopen;
-      data3 = locdata.key1;
-      data4 = locdata.key2;
-      data5 = locdata.key3;
+      active = locdata.active;
+      dateopen = locdata.dateopen;
+      key1 = locdata.key1;
+      key2 = locdata.key2;
+      key3 = locdata.key3;
     }
     DataResult servdata = new DataResult();  
-    servdata.location_active = data1;
-    servdata.location_date = data2;
-    servdata.location_key1 = data3;
-    servdata.location_key2 = data4;
-    servdata.location_key3 = data5;
+    servdata.location_active = active;
+    servdata.location_date = dateopen;
+    servdata.location_key1 = key1;
+    servdata.location_key2 = key2;
+    servdata.location_key3 = key3;
     sdelegate(servdata);    
   }
   /// <summary>
