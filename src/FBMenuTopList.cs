@@ -65,10 +65,9 @@ public class FBMenuTopList : MonoBehaviour {
 	void friendsResponse(IResult result)
 	{
 		var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-		List<object> listDict = new List<object>();
 		// The response must have a data list of entries with string id and name, or these casts
 		// throw.
-		listDict = (List<object>)(dict ["data"]);
+		List<object> listDict = (List<object>)(dict ["data"]);
 		string ids = string.Empty;
 		if (listDict.Count > 0) {			
 			for (var i = 0; i < listDict.Count; i++) {

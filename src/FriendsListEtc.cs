@@ -753,11 +753,11 @@ public class FBMenuAskFriends : MonoBehaviour
 		// The first row sits 3.9 units above the menu centre, scaled by the pivot's world scale.
 		float curPosY = this.gameObject.transform.position.y + 3.9f * rowsPivot.transform.lossyScale.y;
 		
-		Vector3 scaleCurRow = new Vector3 (this.gameObject.transform.position.x, curPosY, this.gameObject.transform.position.z - 0.1f);
+		Vector3 posCurRow = new Vector3 (this.gameObject.transform.position.x, curPosY, this.gameObject.transform.position.z - 0.1f);
 		
 		for (int i = 0; i < Base.friendId.Count; i++)
 		{
-			GameObject curRow = Instantiate (friendRow, scaleCurRow, this.transform.rotation) as GameObject;
+			GameObject curRow = Instantiate (friendRow, posCurRow, this.transform.rotation) as GameObject;
 			curRow.GetComponent<FBFriendRow>().numRow = i;
 			// The scale is set before parenting, so each row takes on the pivot's world scale.
 			curRow.transform.localScale = rowsPivot.transform.lossyScale;
@@ -765,7 +765,7 @@ public class FBMenuAskFriends : MonoBehaviour
 			
 			// Rows are spaced 2 units apart in pivot scale. At a scale of 0.5, each row sits 1
 			// world unit below the one before.
-			scaleCurRow = new Vector3 (scaleCurRow.x, scaleCurRow.y - 2.0f * rowsPivot.transform.lossyScale.y, scaleCurRow.z);
+			posCurRow = new Vector3 (posCurRow.x, posCurRow.y - 2.0f * rowsPivot.transform.lossyScale.y, posCurRow.z);
 			friendRows.Add(curRow);
 			
 			Base.getChildObjectByName(curRow, "coins_check").GetComponent<SpriteRenderer>().enabled = false;
@@ -860,16 +860,16 @@ public class FBMenuAskKeyFriends : MonoBehaviour
 		GameObject rowsPivot = Base.getChildObjectByName(this.gameObject, "rows_pivot");
 		float curPosY = this.gameObject.transform.position.y + 3.9f * rowsPivot.transform.lossyScale.y;
 		
-		Vector3 scaleCurRow = new Vector3 (this.gameObject.transform.position.x, curPosY, this.gameObject.transform.position.z - 0.1f);
+		Vector3 posCurRow = new Vector3 (this.gameObject.transform.position.x, curPosY, this.gameObject.transform.position.z - 0.1f);
 		
 		for (int i = 0; i < Base.friendId.Count; i++)
 		{
-			GameObject curRow = Instantiate (friendRow, scaleCurRow, this.transform.rotation) as GameObject;
+			GameObject curRow = Instantiate (friendRow, posCurRow, this.transform.rotation) as GameObject;
 			curRow.GetComponent<FBFriendRow>().numRow = i;
 			curRow.transform.localScale = rowsPivot.transform.lossyScale;
 			curRow.transform.parent = rowsPivot.transform;
 			
-			scaleCurRow = new Vector3 (scaleCurRow.x, scaleCurRow.y - 2.0f * rowsPivot.transform.lossyScale.y, scaleCurRow.z);
+			posCurRow = new Vector3 (posCurRow.x, posCurRow.y - 2.0f * rowsPivot.transform.lossyScale.y, posCurRow.z);
 			friendRows.Add(curRow);
 			
 			Base.getChildObjectByName(curRow, "coins_check").GetComponent<SpriteRenderer>().enabled = false;

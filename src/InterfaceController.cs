@@ -11,7 +11,7 @@ using VK;
 /// Opens the game's windows, raises the per-second and screen-rotation events and makes the social
 /// network calls (Facebook, VK, friends, requests, mail, score sync). One on the object named
 /// "InterfaceController" in every scene.
-/// Prefab fields the host sets (window prefabs, each with the component named):
+/// Prefab fields set in the scene (window prefabs, each with the component named):
 /// levelDetailsMenu MenuLevelDetais, catWinMenu MenuBeforeComplete, completeMenu MenuComplete,
 /// outOfMovesMenu MenuOutOfMoves, failedMenu MenuFailed, pauseMenu MenuPause, exitMenu MenuExit,
 /// storeMenu MenuStore, energyMenu MenuEnergy, energyAddedMenu MenuEnergyAdded, settingsMenu
@@ -25,7 +25,7 @@ using VK;
 /// fbConnectingMenu FBMenuConnecting, fbConnectedMenu FBMenuConnected, fbDisconnectedMenu
 /// FBMenuDisconnected; friendLevelPortrait FBFriendTopLevelPortrait (a friend on the map) and
 /// portrait_me PortraitMe (the player on the map).
-/// By number, as src links none of them to its opener: boosterMenus[n-1] the MenuBooster of booster n
+/// By number: boosterMenus[n-1] the MenuBooster of booster n
 /// (OpenBooster1..8), offerMenus[n-1] the MenuOffer of offer n (OpenOffer opens the one of
 /// DataController.GetNumOffer(), the offer HudMapOffer holds; GetOfferHoursRenew reads its hoursRenew),
 /// chestBoosterMenus[n-1] the MenuChestBooster of map chest n (MapChest.number). OpenTutorial opens

@@ -267,9 +267,9 @@ public class Map : MonoBehaviour {
 	/// </summary>
 	public int GetMaxRound() {
 		int num = 0;
-		foreach(int i in Base.scores) {
+		foreach(int score in Base.scores) {
 			num++;
-			if(i == 0) break;
+			if(score == 0) break;
 		}
 		return num;
 	}

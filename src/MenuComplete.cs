@@ -110,7 +110,7 @@ public class MenuComplete : MonoBehaviour {
 	{
 		// The level events are pushed only when the level had no earlier score and is not the last
 		// round.
-		if (Base.levScoresBefore == 0 && Base.curRound < (Base.gameController ()).rounds.Length) {
+		if (Base.levScoresBefore == 0 && Base.curRound < Base.gameController ().rounds.Length) {
 			if (beginoflocation != 0 && locationopened == false) {
 				// locationdate is filled in by the asynchronous GetLocation callback, so pressing
 				// a button before that callback returns leaves it null here.
@@ -174,27 +174,27 @@ public class MenuComplete : MonoBehaviour {
 	
 	void SetToplistOff()
 	{
-		GameObject m = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
+		GameObject pivotToplist = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
 		// The toplist is placed at the marker's world position and takes the marker's world scale,
 		// then gets attached to this menu.
-		curtoplist = Instantiate(toplistoff, m.transform.position, Quaternion.identity) as GameObject;
-		curtoplist.transform.localScale = m.transform.lossyScale;
+		curtoplist = Instantiate(toplistoff, pivotToplist.transform.position, Quaternion.identity) as GameObject;
+		curtoplist.transform.localScale = pivotToplist.transform.lossyScale;
 		curtoplist.transform.parent = this.gameObject.transform;
 	}
 	
 	void SetToplistOn()
 	{
-		GameObject m = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
-		curtoplist = Instantiate(topliston, m.transform.position, Quaternion.identity) as GameObject;
-		curtoplist.transform.localScale = m.transform.lossyScale;
+		GameObject pivotToplist = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
+		curtoplist = Instantiate(topliston, pivotToplist.transform.position, Quaternion.identity) as GameObject;
+		curtoplist.transform.localScale = pivotToplist.transform.lossyScale;
 		curtoplist.transform.parent = this.gameObject.transform;
 	}
 	
 	void SetToplistPermissionsOff()
 	{
-		GameObject m = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
-		curtoplist = Instantiate(toplistpermissionoff, m.transform.position, Quaternion.identity) as GameObject;
-		curtoplist.transform.localScale = m.transform.lossyScale;
+		GameObject pivotToplist = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
+		curtoplist = Instantiate(toplistpermissionoff, pivotToplist.transform.position, Quaternion.identity) as GameObject;
+		curtoplist.transform.localScale = pivotToplist.transform.lossyScale;
 		curtoplist.transform.parent = this.gameObject.transform;
 	}
 	
@@ -222,8 +222,8 @@ public class MenuComplete : MonoBehaviour {
 	/// </summary>
 	private int GetBeginOfLocationRound(int numround)
 	{
-		int beginofround;
-		Base.beginoflocation.TryGetValue (numround, out beginofround);
-		return beginofround;
+		int numlocation;
+		Base.beginoflocation.TryGetValue (numround, out numlocation);
+		return numlocation;
 	}
 }

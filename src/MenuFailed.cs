@@ -94,35 +94,35 @@ public class MenuFailed : MonoBehaviour {
 	
 	void SetToplistOff()
 	{
-		GameObject m = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
-		curtoplist = Instantiate(toplistoff, m.transform.position, Quaternion.identity) as GameObject;
-		curtoplist.transform.localScale = m.transform.lossyScale;
+		GameObject pivotToplist = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
+		curtoplist = Instantiate(toplistoff, pivotToplist.transform.position, Quaternion.identity) as GameObject;
+		curtoplist.transform.localScale = pivotToplist.transform.lossyScale;
 		curtoplist.transform.parent = this.gameObject.transform;
 	}
 	
 	void SetToplistOn()
 	{
-		GameObject m = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
-		curtoplist = Instantiate(topliston, m.transform.position, Quaternion.identity) as GameObject;
-		curtoplist.transform.localScale = m.transform.lossyScale;
+		GameObject pivotToplist = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
+		curtoplist = Instantiate(topliston, pivotToplist.transform.position, Quaternion.identity) as GameObject;
+		curtoplist.transform.localScale = pivotToplist.transform.lossyScale;
 		curtoplist.transform.parent = this.gameObject.transform;
 	}
 	
 	void SetToplistPermissionsOff()
 	{
-		GameObject m = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
-		curtoplist = Instantiate(toplistpermissionoff, m.transform.position, Quaternion.identity) as GameObject;
-		curtoplist.transform.localScale = m.transform.lossyScale;
+		GameObject pivotToplist = Base.getChildObjectByName (this.gameObject, "m_menu_toplist");
+		curtoplist = Instantiate(toplistpermissionoff, pivotToplist.transform.position, Quaternion.identity) as GameObject;
+		curtoplist.transform.localScale = pivotToplist.transform.lossyScale;
 		curtoplist.transform.parent = this.gameObject.transform;
 	}
 	
 	void SetTasks()
 	{
-		int cntround = currentRound.tasks.Length;
-		for (int i = 0; i < cntround; i++) {
+		int countTask = currentRound.tasks.Length;
+		for (int i = 0; i < countTask; i++) {
 			// Pivots are named after the number of tasks and the index, e.g. pivot_task_3_1 for
 			// the second of three tasks, so the prefab needs one set for each task count.
-			GameObject g = Base.getChildObjectByName(this.gameObject, "pivot_task_" + cntround.ToString()+"_"+i.ToString());
+			GameObject g = Base.getChildObjectByName(this.gameObject, "pivot_task_" + countTask.ToString()+"_"+i.ToString());
 			GameObject f = Instantiate(currentRound.tasks[i].task, g.transform.position,
 				                           Quaternion.identity) as GameObject;
 			f.transform.localScale = g.transform.lossyScale;
@@ -135,17 +135,17 @@ public class MenuFailed : MonoBehaviour {
 			// Counts are shown only for these round types; for any other type only the icons are
 			// placed.
 			if (currentRound.typround == RoundType.Normal || currentRound.typround == RoundType.Manual || currentRound.typround == RoundType.Claw) {
-				GameObject T;
+				GameObject counttext;
 				// The count is shown as a completed goal once it reaches the target, for example
 				// 12/10.
 				if (taskcnt >= taskround) {
-					T = Instantiate(gamecontroller.task_count_complete_text, g_text.transform.position, Quaternion.identity) as GameObject;
+					counttext = Instantiate(gamecontroller.task_count_complete_text, g_text.transform.position, Quaternion.identity) as GameObject;
 				} else {
-					T = Instantiate(gamecontroller.task_count_failed_text, g_text.transform.position, Quaternion.identity) as GameObject;
+					counttext = Instantiate(gamecontroller.task_count_failed_text, g_text.transform.position, Quaternion.identity) as GameObject;
 				}
-				Base.getChildObjectByName(T, "text").GetComponent<TextMeshPro>().text = taskcnt.ToString() + "/" + taskround.ToString();
-				T.transform.localScale = g_text.transform.lossyScale;
-				T.transform.parent = this.gameObject.transform;
+				Base.getChildObjectByName(counttext, "text").GetComponent<TextMeshPro>().text = taskcnt.ToString() + "/" + taskround.ToString();
+				counttext.transform.localScale = g_text.transform.lossyScale;
+				counttext.transform.parent = this.gameObject.transform;
 			}
 		}
 	}

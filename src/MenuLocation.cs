@@ -355,8 +355,8 @@ public class MenuLocation : MonoBehaviour {
 			}
 
 			//set text price
-			GameObject price1 = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy"), "price");
-			price1.GetComponent<TextMesh>().text = price.ToString();
+			GameObject pricetext = Base.getChildObjectByName(Base.getChildObjectByName(gameObject,"b_buy"), "price");
+			pricetext.GetComponent<TextMesh>().text = price.ToString();
 
 			//set key portrait
 			InitKey(1);
