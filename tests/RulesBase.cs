@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Base's helpers that the jobs rely on (child lookup, orientation, messages by object name, the
+/// Base's helpers that the play tests rely on (child lookup, orientation, messages by object name, the
 /// server answer), Map.GetMaxRound, and BaseController's press rules, on objects built on the
 /// engine stand-in.
 /// </summary>

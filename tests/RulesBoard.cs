@@ -6,7 +6,7 @@ using Xunit;
 /// Rules of the board (Round, Combination) on levels built by the example: the reasons a swap is
 /// refused, the bonus each match shape leaves and where, walls, cascades, the deal and the shuffle,
 /// the cell layout. Boards are painted cell by cell with the game's own chip prefabs so that each
-/// case starts from a known layout (the job tests play on the seeded boards as dealt).
+/// case starts from a known layout (the play tests play on the seeded boards as dealt).
 /// </summary>
 public class RulesBoard
 {
@@ -111,7 +111,7 @@ public class RulesBoard
 	}
 
 	/// <summary>A wall stands midway between its two cells, and a match on one side of it only
-	/// leaves it whole (one over both sides cracks it: the job test).</summary>
+	/// leaves it whole (one over both sides cracks it: the play test).</summary>
 	[Fact]
 	public void WallStandsWhenAMatchIsOnOneSideOnly()
 	{

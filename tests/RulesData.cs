@@ -141,7 +141,7 @@ public class RulesData
 		Assert.Equal("1/1/2099 1:00:00 PM", got.location_date);
 	}
 
-	/// <summary>Map HudMapEnergy (the job test sees lives come back): before 15 minutes no life
+	/// <summary>Map HudMapEnergy (the play test sees lives come back): before 15 minutes no life
 	/// comes and the timer counts down to the next; a full stock shows "Full".</summary>
 	[Theory]
 	[InlineData(2, 10, "^0[34]:[0-5][0-9]$")]

@@ -59,7 +59,7 @@ public class RulesMenus
 	/// <summary>The phases b_next of MenuComplete leaves (top first): a new level opens on the map
 	/// only the first time a level that is not the last is won; before a location that is not
 	/// open (three keys) the map waits for the player, and a location never started opens itself.
-	/// (The first win of an ordinary level is the job test's.)</summary>
+	/// (The first win of an ordinary level is the play test's.)</summary>
 	[Theory]
 	[InlineData(2, 500, null, "NextLevel")]
 	[InlineData(45, 0, null, "NextLevel")]

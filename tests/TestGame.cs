@@ -12,7 +12,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Drives the example's game in-process for the job and rule tests: a fresh start (own prefs dir,
+/// Drives the example's game in-process for the play and rule tests: a fresh start (own prefs dir,
 /// fixed seed, engine reset), the console's commands, frames until a condition, and reading the board.
 /// </summary>
 public static class TestGame
@@ -271,7 +271,7 @@ public static class TestGame
 	public static int Moves { get { return int.Parse(Text("movestext")); } }
 	public static int Score { get { return int.Parse(Text("scorestext")); } }
 
-	static int Sub(Round r, int cell, int a, int b)
+	static int SubtypeAfterSwap(Round r, int cell, int a, int b)
 	{
 		int c = cell == a ? b : cell == b ? a : cell;
 		if (c < 0 || r.cells[c].curObjLayers[1] == null)
@@ -310,7 +310,7 @@ public static class TestGame
 						{
 							s.cells.AddRange(line);
 							s.len = Math.Max(s.len, line.Count);
-							s.colour = Sub(r, x, a, b);
+							s.colour = SubtypeAfterSwap(r, x, a, b);
 						}
 					s.cross |= h.Count >= 3 && v.Count >= 3;
 				}
@@ -323,18 +323,18 @@ public static class TestGame
 	static List<int> Line(Round r, int x, int a, int b, Func<int, int> back, Func<int, int> fwd)
 	{
 		List<int> l = new List<int> { x };
-		int s = Sub(r, x, a, b);
+		int s = SubtypeAfterSwap(r, x, a, b);
 		if (s <= 0)
 			return l;
 		foreach (Func<int, int> step in new Func<int, int>[] { back, fwd })
-			for (int c = step(x); c >= 0 && Sub(r, c, a, b) == s; c = step(c))
+			for (int c = step(x); c >= 0 && SubtypeAfterSwap(r, c, a, b) == s; c = step(c))
 				l.Add(c);
 		return l;
 	}
 
 	static bool Movable(Round r, int c)
 	{
-		return c >= 0 && r.cells[c].stateCell == Cell.fieldEnum.Active && Sub(r, c, -1, -1) > 0 && r.cells[c].curObjLayers[2] == null &&
+		return c >= 0 && r.cells[c].stateCell == Cell.fieldEnum.Active && SubtypeAfterSwap(r, c, -1, -1) > 0 && r.cells[c].curObjLayers[2] == null &&
 			r.cells[c].curObjLayers[1].GetComponent<ChipSimple>().isMovableChip;
 	}
 
@@ -440,9 +440,9 @@ public static class TestGame
 	}
 }
 
-/// <summary>Base of the job tests: a test also fails when the engine logged an error while it ran
+/// <summary>Base of the play tests: a test also fails when the engine logged an error while it ran
 /// (an exception in a game callback, a message nobody received).</summary>
-public abstract class JobTest : IDisposable
+public abstract class PlayTest : IDisposable
 {
 	public void Dispose()
 	{

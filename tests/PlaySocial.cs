@@ -7,7 +7,7 @@ using static TestGame;
 
 /// <summary>Facebook and VK sign-in, the friends top list with the server's scores, friends on the
 /// map, requests, mail, score upload.</summary>
-public class JobsSocial : JobTest
+public class PlaySocial : PlayTest
 {
 	/// <summary>In the social window: net_connect (fb, vk) signs in to net, shown by net_disconnect
 	/// and stored as state, connected checks more while signed in; then net_disconnect signs out.</summary>

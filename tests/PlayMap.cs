@@ -3,7 +3,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>Map locations, rewarded video (out of moves, video coins), the other-games window.</summary>
-public class JobsMap : JobTest
+public class PlayMap : PlayTest
 {
 	static bool CloudsShow()
 	{

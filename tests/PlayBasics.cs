@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>The first path (issue 5): title to level 1, the map, a swap, win and lose, pause and exit.</summary>
-public class JobsPlay : JobTest
+/// <summary>Basic play: title to level 1, the map, a swap, win and lose, pause and exit.</summary>
+public class PlayBasics : PlayTest
 {
 	[Fact]
 	public void NewPlayerTapsPlayAndLandsInLevel1()

@@ -4,7 +4,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>Bonuses made by matches and fired by the chip above them; mania time.</summary>
-public class JobsChips : JobTest
+public class PlayChips : PlayTest
 {
 	/// <summary>Makes the bonus by a swap that want accepts, then plays on, matching over the bonus,
 	/// until its effect shows.</summary>
@@ -66,7 +66,7 @@ public class JobsChips : JobTest
 }
 
 /// <summary>The special chips: wrap, surprise, hard, ice, cannon, walls.</summary>
-public class JobsSpecialChips : JobTest
+public class PlaySpecialChips : PlayTest
 {
 	[Fact]
 	public void LineOfWrapChipsWrapsIntoOnePlainChip()
@@ -157,7 +157,7 @@ public class JobsSpecialChips : JobTest
 }
 
 /// <summary>The round types besides the ordinary one: Manual, Claw, Boss.</summary>
-public class JobsRoundTypes : JobTest
+public class PlayRoundTypes : PlayTest
 {
 	/// <summary>Cards on the two task places come from a pool (boxestext) as goals are met.</summary>
 	static void CardsComeFromThePool<T>(int level) where T : Component

@@ -5,7 +5,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>Boosters, lives, coins and the store, the offer.</summary>
-public class JobsMeta : JobTest
+public class PlayMeta : PlayTest
 {
 	static bool Used(string booster) { return Base.getChildObjectByName(Obj(booster), "back_used").GetComponent<SpriteRenderer>().enabled; }
 
@@ -161,7 +161,7 @@ public class JobsMeta : JobTest
 }
 
 /// <summary>Ads, settings, tutorial, rate-us, chests.</summary>
-public class JobsMenus : JobTest
+public class PlayMenus : PlayTest
 {
 	/// <summary>From a round: pause, quit the level, exit; returns what the exit printed.</summary>
 	static string QuitLevel()
