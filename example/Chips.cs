@@ -7,13 +7,13 @@ using UnityEngine;
 /// </summary>
 static class Chips
 {
-	public static GameObject[] wraps = new GameObject[6], hards, characters_girl, characters_boss;
+	public static GameObject[] wraps = new GameObject[Prefabs.Colours.Length], hards, characters_girl, characters_boss;
 	public static GameObject movesParticle, transporter, taptoset, taskManual, taskClaw, surprise, ice, cannon,
 		wall, hardBox, hardStone, tutorial, taskGem;
 
 	public static void Build()
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Prefabs.Colours.Length; i++)
 		{
 			ChipWrap cw = Prefabs.Chip<ChipWrap>("wrap_" + Prefabs.Colours[i], TypeChip.ChipWrap);
 			cw.chipnext = Prefabs.chips[i];
@@ -189,7 +189,7 @@ static class Chips
 	{
 		Round r = Levels.L(n, 6, 6, moves, 4, 300 * count, 600 * count, 900 * count, Levels.T(0, count), Levels.T(1, count), Levels.T(2, count), Levels.T(3, count));
 		r.boosters = new GameObject[6];
-		System.Array.Copy(Prefabs.boosters, r.boosters, 6);
+		System.Array.Copy(Prefabs.boosters, r.boosters, r.boosters.Length);
 		return r;
 	}
 

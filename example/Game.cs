@@ -116,10 +116,10 @@ public static class Game
 					Tap(a.Length > 1 ? a[1] : "");
 					break;
 				case "tapat":
-					Press(Screen(F(a[1]), F(a[2])));
+					Press(ScreenPoint(F(a[1]), F(a[2])));
 					break;
 				case "drag":
-					Drag(Screen(F(a[1]), F(a[2])), Screen(F(a[3]), F(a[4])));
+					Drag(ScreenPoint(F(a[1]), F(a[2])), ScreenPoint(F(a[3]), F(a[4])));
 					break;
 				case "wait":
 					Frames((int)Math.Round(F(a[1]) / Step));
@@ -174,7 +174,7 @@ public static class Game
 			Host.Frame(Step);
 	}
 
-	static Vector3 Screen(float x, float y)
+	static Vector3 ScreenPoint(float x, float y)
 	{
 		return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
 	}
@@ -219,7 +219,7 @@ public static class Game
 			return;
 		}
 		Vector3 p = Camera.main.WorldToScreenPoint(best.transform.TransformPoint(best.center));
-		if (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height)
+		if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height)
 			Console.WriteLine(name + " is off the screen (drag to scroll)");
 		else
 			Press(p);

@@ -14,13 +14,13 @@ static class Levels
 	public static Vector3 MapPos(int n)
 	{
 		float[] xs = { -1.5f, 0, 1.5f, 0 };
-		return new Vector3(xs[(n - 1) % 4], (n - 1) * 1.4f, 0);
+		return new Vector3(xs[(n - 1) % xs.Length], (n - 1) * 1.4f, 0);
 	}
 
 	public static void Build()
 	{
 		rounds = new GameObject[45];
-		// the first path: three ordinary levels
+		// levels 1-3: ordinary levels
 		rounds[0] = L(1, 5, 5, 15, 4, 1000, 2000, 3000, T(0, 16)).gameObject;
 		rounds[1] = L(2, 5, 5, 8, 4, 1500, 3000, 4500, T(1, 30), T(3, 30)).gameObject;
 		rounds[2] = L(3, 5, 6, 16, 4, 2000, 4000, 6000, T(0, 12), T(1, 12), T(2, 12), T(3, 12)).gameObject;

@@ -9,7 +9,7 @@ static class Prefabs
 {
 	public static readonly string[] Colours = { "red", "yellow", "green", "blue", "purple", "orange" };
 
-	public static GameObject[] chips = new GameObject[6], tasks = new GameObject[6], boosters = new GameObject[8];
+	public static GameObject[] chips = new GameObject[Colours.Length], tasks = new GameObject[Colours.Length], boosters = new GameObject[8];
 	public static GameObject[] cellbacks, bonusLayer, characters_good;
 	public static GameObject particle, chipsMask, comboCount, comboText, nomatches, movesleft, maniatime,
 		taskComplete, taskFailed, boosterLock, roundsun, portraitMe, taskDone, toplistOff;
@@ -19,7 +19,7 @@ static class Prefabs
 		particle = Fading("particle", 0.5f);
 		taskDone = B.P("task_done");
 		B.Spr(taskDone);
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Colours.Length; i++)
 		{
 			chips[i] = Movable(Chip<ChipSimple>("chip_" + Colours[i], TypeChip.ChipSimple), i + 1);
 			tasks[i] = Task("task_" + Colours[i], TypeChip.ChipSimple, i + 1);
@@ -71,7 +71,7 @@ static class Prefabs
 		boosterLock.AddComponent<Booster>();
 		B.S("back_used", boosterLock, 0, 0, -0.01f, null, false);
 		B.S("plus_used", boosterLock, 0.3f, -0.3f, -0.02f, null, false);
-		for (int n = 1; n <= 8; n++)
+		for (int n = 1; n <= boosters.Length; n++)
 		{
 			GameObject b = boosters[n - 1] = B.P("booster" + n);
 			B.Spr(b);

@@ -188,7 +188,7 @@ static class Windows
 		games.GetComponent<MenuGames>().gamerowprefab = row;
 
 		int[] prices = { 10, 20, 15, 25, 30, 20, 35, 20 };
-		for (int n = 1; n <= 8; n++)
+		for (int n = 1; n <= boosterMenus.Length; n++)
 		{
 			GameObject m = boosterMenus[n - 1] = W<MenuBooster>("MenuBooster" + n, -6);
 			MenuBooster mb = m.GetComponent<MenuBooster>();
@@ -202,7 +202,7 @@ static class Windows
 			Close(m);
 			Coins(m);
 		}
-		for (int n = 1; n <= 7; n++)
+		for (int n = 1; n <= offerMenus.Length; n++)
 		{
 			GameObject m = offerMenus[n - 1] = W<MenuOffer>("MenuOffer" + n, -6);
 			MenuOffer mo = m.GetComponent<MenuOffer>();

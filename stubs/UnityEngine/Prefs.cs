@@ -11,12 +11,12 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static string dataPath = Path.Combine(Path.GetTempPath(), "game-data");
+		static string persistentPath = Path.Combine(Path.GetTempPath(), "game-data");
 		/// <summary>Settable by the host; the directory is made when set.</summary>
 		public static string persistentDataPath
 		{
-			get { Directory.CreateDirectory(dataPath); return dataPath; }
-			set { dataPath = value; PlayerPrefs.data = null; }
+			get { Directory.CreateDirectory(persistentPath); return persistentPath; }
+			set { persistentPath = value; PlayerPrefs.data = null; }
 		}
 		public static bool isMobilePlatform { get; set; }
 		public static bool isPlaying { get { return true; } }
@@ -38,20 +38,20 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		internal static Dictionary<string, string> data;
-		static string File { get { return Path.Combine(Application.persistentDataPath, "prefs.json"); } }
+		static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "prefs.json"); } }
 		static Dictionary<string, string> Data
 		{
 			get
 			{
 				if (data == null)
-					data = System.IO.File.Exists(File) ? JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, string>();
+					data = File.Exists(PrefsFile) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(PrefsFile)) : new Dictionary<string, string>();
 				return data;
 			}
 		}
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
 		public static string GetString(string key) { return Data.TryGetValue(key, out var v) ? v : ""; }
 		public static void SetString(string key, string value) { Data[key] = value; }
-		public static void Save() { System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Data)); }
+		public static void Save() { File.WriteAllText(PrefsFile, JsonSerializer.Serialize(Data)); }
 	}
 
 	public static class JsonUtility
