@@ -69,7 +69,7 @@ public class DataController : MonoBehaviour {
     count += count_plus;
     count = count < 0 ? 0 : count;
     count = count > 5 ? 5 : count;
-    SetPref("energy", count.ToString() + ";" + date.ToString());
+    SetPref("energy", count.ToString() + ";" + date);
     DataResult servdata = new DataResult();
     servdata.resp = "true";
     sdelegate(servdata);
@@ -380,7 +380,7 @@ public class DataController : MonoBehaviour {
     int.TryParse(booster[0], out counter);
     counter += count;
     date = System.DateTime.Now.ToString();
-    SetPref("booster" + num_booster.ToString(), counter.ToString() + ";" + date.ToString());
+    SetPref("booster" + num_booster.ToString(), counter.ToString() + ";" + date);
     DataResult servdata = new DataResult();
     servdata.resp = "true";
     sdelegate(servdata);

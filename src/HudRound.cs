@@ -756,8 +756,7 @@ public class HudRound : MonoBehaviour {
     public void SetLifeBossDone()
     {
         GameObject textlife = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "lifeboss"), "lifecount");
-        int start = 0;
-        textlife.GetComponent<TextMeshPro>().text = start.ToString();
+        textlife.GetComponent<TextMeshPro>().text = "0";
 
         // mask
         GameObject mask = Base.getChildObjectByName(Base.getChildObjectByName(gameObject, "lifeboss"), "mask");

@@ -9,14 +9,14 @@ public class LocationData
 {
     public LocationData() { }
     public LocationData(int newnum, 
-        string newopen,
+        string newactive,
         string newdateopen,
         string newkey1,
         string newkey2,
         string newkey3)
     {
         num = newnum;
-        active = newopen;
+        active = newactive;
         dateopen = newdateopen;
         key1 = newkey1;
         key2 = newkey2;
