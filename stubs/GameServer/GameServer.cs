@@ -107,11 +107,11 @@ public static class GameServer
 	// p = op, game, then the op's arguments; returns the reply's resp, null for an unknown op.
 	static string Op(string[] p)
 	{
-		string game = p[1], key = game + "," + p[2];
+		string game = p[1];
 		switch (p[0])
 		{
 			case "2": // 2,game,user,level,score: keep the best score
-				if (int.Parse(p[4]) > Score(game, p[2], p[3])) scores[key + "," + p[3]] = int.Parse(p[4]);
+				if (int.Parse(p[4]) > Score(game, p[2], p[3])) scores[game + "," + p[2] + "," + p[3]] = int.Parse(p[4]);
 				return "true";
 			case "5": // 5,game,level,friend ids...,user: those with a score at the level, best first: ids, then scores
 				string level = p[2];
