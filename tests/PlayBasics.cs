@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -50,7 +51,7 @@ public class PlayBasics : PlayTest
 		Round r = Level1();
 		Swap s = FindSwap();
 		GameObject a = r.cells[s.a].curObjLayers[1], b = r.cells[s.b].curObjLayers[1];
-		System.Collections.Generic.List<GameObject> line = s.cells.ConvertAll(c => c == s.a ? b : c == s.b ? a : r.cells[c].curObjLayers[1]);
+		List<GameObject> line = s.cells.ConvertAll(c => c == s.a ? b : c == s.b ? a : r.cells[c].curObjLayers[1]);
 		Drag(s.a, s.b);
 		Assert.True(Until(() => Ready()));
 		Assert.Equal(14, Moves);
@@ -65,7 +66,7 @@ public class PlayBasics : PlayTest
 	{
 		Round r = Level1();
 		string show = Run("wait 5", "show");
-		System.Collections.Generic.List<int> hint = new System.Collections.Generic.List<int>();
+		List<int> hint = new List<int>();
 		for (int c = 0; c < r.cells.Length; c++)
 			if (r.cells[c].curObjLayers[1].GetComponent<Animation>().playing == "hint")
 				hint.Add(c);
